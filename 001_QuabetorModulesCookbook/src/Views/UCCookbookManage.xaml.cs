@@ -1,0 +1,29 @@
+using IxroVo.ControlLibrary;
+using IxroVo.CoreLibrary.PublicLib;
+using Quabetor.Modules.Cookbook.Enums;
+using Quabetor.Modules.Cookbook.Models;
+using Quabetor.Modules.Cookbook.ViewModels;
+using Quabetor.Modules.Third.IxroVo.Service;
+using Quabetor.Modules.Third.IxroVo.Services;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using GetDataAPI = Quabetor.Modules.Cookbook.API.GetDataAPI;
+
+namespace Quabetor.Modules.Cookbook.Views
+{
+    /// <summary>
+    /// UCCookbookManage.xaml 的交互逻辑
+    /// </summary>
+    public partial class UCCookbookManage : UserControl
+    {
+        /// <summary>
+        /// Builds the controls declared in UCCookbookManage.xaml; this class has no data loading of
+        /// its own.
+        /// </summary>
+        public UCCookbookManage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Quabetor.HttpRequest;
+using Quabetor.Models;
+using RestSharp;
+
+namespace Quabetor.HttpRequest.Handlers
+{
+    /// <summary>
+    /// Request to add a school department. The handler adds no query values.
+    /// </summary>
+    public class AddSchoolDepartmentHandler : HttpRequestHandler
+    {
+        public AddSchoolDepartmentHandler()
+        {
+            Route = "/api/Teacher/AddSchoolDepartment";
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Quabetor.HttpRequest;
+using Quabetor.Models;
+using RestSharp;
+
+namespace Quabetor.HttpRequest.Handlers
+{
+    /// <summary>
+    /// Request to add a student. The handler sets no query values.
+    /// </summary>
+    public class AddStudentHandler : HttpRequestHandler
+    {
+        public AddStudentHandler()
+        {
+            Route = "/api/Student/AddStudent";
+        }
+    }
+}

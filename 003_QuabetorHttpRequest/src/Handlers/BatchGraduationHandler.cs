@@ -1,0 +1,18 @@
+using Quabetor.HttpRequest;
+using Quabetor.Models;
+using Newtonsoft.Json.Linq;
+using RestSharp;
+
+namespace Quabetor.HttpRequest.Handlers
+{
+    /// <summary>
+    /// Request to graduate several students at once. The handler adds no query values.
+    /// </summary>
+    public class BatchGraduationHandler:HttpRequestHandler
+    {
+        public BatchGraduationHandler()
+        {
+            Route = "/api/Student/BatchGraduation";
+        }
+    }
+}

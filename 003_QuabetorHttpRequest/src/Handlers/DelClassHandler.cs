@@ -1,0 +1,17 @@
+using Quabetor.HttpRequest;
+using Quabetor.Models;
+using RestSharp;
+
+namespace Quabetor.HttpRequest.Handlers
+{
+    /// <summary>
+    /// Request to delete a class. The handler sets no query values.
+    /// </summary>
+    public class DelClassHandler : HttpRequestHandler
+    {
+        public DelClassHandler()
+        {
+            Route = "/api/Class/DelClass";
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Quabetor.HttpRequest;
+using Quabetor.Models;
+using Newtonsoft.Json.Linq;
+using RestSharp;
+
+namespace Quabetor.HttpRequest.Handlers
+{
+    /// <summary>
+    /// Request to delete a school year. The handler adds no query values.
+    /// </summary>
+    public class DelSchoolYearHandler:HttpRequestHandler
+    {
+        public DelSchoolYearHandler()
+        {
+            Route = "/api/SchoolYear/DelSchoolYear";
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Quabetor.HttpRequest;
+using Quabetor.Models;
+using RestSharp;
+
+namespace Quabetor.HttpRequest.Handlers
+{
+    /// <summary>
+    /// Request for grouped student lists. The handler adds no query values.
+    /// </summary>
+    public class GetStudentListGroupListHandler:HttpRequestHandler
+    {
+        public GetStudentListGroupListHandler()
+        {
+            Route = "/api/Class/GetStudentListGroupList";
+        }
+    }
+}

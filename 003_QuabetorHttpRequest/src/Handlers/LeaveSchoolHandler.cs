@@ -1,0 +1,17 @@
+using Quabetor.HttpRequest;
+using Quabetor.Models;
+using RestSharp;
+
+namespace Quabetor.HttpRequest.Handlers
+{
+    /// <summary>
+    /// Request to mark a student as leaving school. It sets no query values.
+    /// </summary>
+    public class LeaveSchoolHandler : HttpRequestHandler
+    {
+        public LeaveSchoolHandler()
+        {
+            Route = "/api/Student/LeaveSchool";
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Quabetor.HttpRequest;
+using Quabetor.Models;
+using RestSharp;
+
+namespace Quabetor.HttpRequest.Handlers
+{
+    /// <summary>
+    /// Request to update courseware. The handler adds no query values.
+    /// </summary>
+    public class UpdateCoursewareHandler : HttpRequestHandler
+    {
+        public UpdateCoursewareHandler()
+        {
+            Route = "/api/Courseware/UpdateCourseware";
+        }
+    }
+}

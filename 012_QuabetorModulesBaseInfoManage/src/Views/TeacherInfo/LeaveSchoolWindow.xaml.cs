@@ -1,0 +1,44 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Quabetor.Modules.BaseInfoManage.Views.TeacherInfo
+{
+    /// <summary>
+    /// LeaveSchoolWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class LeaveSchoolWindow : Window
+    {
+        private DateTime changeDate;
+
+        public DateTime ChangeDate
+        {
+            get { return changeDate; }
+            set { changeDate = value; }
+        }
+
+        public LeaveSchoolWindow(string title, string name)
+        {
+            InitializeComponent();
+            btnClose.Click += BtnClose_Click;
+            btnOK.Click += BtnOK_Click;
+
+            this.Title = title;
+            // Defaults to today; OK reads SelectedDate.Value and fails if the picker has been
+            // cleared.
+            this.dpChangeDate.SelectedDate = DateTime.Now;
+            runTeacherName.Text = name;
+        }
+
+        private void BtnOK_Click(object sender, RoutedEventArgs e)
+        {
+            this.ChangeDate = dpChangeDate.SelectedDate.Value;
+            this.DialogResult = true;
+        }
+
+        private void BtnClose_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = false;
+        }
+    }
+}

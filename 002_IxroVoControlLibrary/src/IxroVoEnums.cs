@@ -45,7 +45,8 @@ namespace IxroVo.ControlLibrary
          None,
          Error,
          Question,
-         Warning
+         Warning,
+         Information
 
      }
 }

@@ -22,10 +22,18 @@ namespace IxroVo.ControlLibrary
         }
 
         /// <summary>
+        /// 无所属窗口的模态框（如程序启动时）
+        /// </summary>
+        public static IxroVoMessageBoxResult Show(string cmessageBoxText, string caption, IxroVoMessageBoxButton IxroVoMessageBoxButton, IxroVoMessageBoxImage IxroVoMessageBoxImage)
+        {
+            return Show(null, cmessageBoxText, caption, IxroVoMessageBoxButton, IxroVoMessageBoxImage);
+        }
+
+        /// <summary>
         /// Modal box. It blocks until the window closes, then returns whatever the window left in
         /// Result.
         /// </summary>
-        public static IxroVoMessageBoxResult Show(Window owner ,string cmessageBoxText, string caption, IxroVoMessageBoxButton IxroVoMessageBoxButton, IxroVoMessageBoxImage IxroVoMessageBoxImage)
+        public static IxroVoMessageBoxResult Show(Window owner ,string cmessageBoxText, string caption, IxroVoMessageBoxButton IxroVoMessageBoxButton, IxroVoMessageBoxImage IxroVoMessageBoxImage = IxroVoMessageBoxImage.None)
         {
             IxroVoMessageBoxWindow win = null;
             win = new IxroVoMessageBoxWindow();
@@ -83,6 +91,9 @@ namespace IxroVo.ControlLibrary
                     break;
                  case IxroVoMessageBoxImage.Warning:
                     win.ImagePath = "/IxroVo.ThemeLibrary;component/Images/2-37.png";
+                    break;
+                 case IxroVoMessageBoxImage.Information:
+                    win.ImagePath = "/IxroVo.ThemeLibrary;component/Images/2-39.png";
                     break;
                
             }

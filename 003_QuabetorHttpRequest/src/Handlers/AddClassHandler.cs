@@ -1,5 +1,4 @@
 using Quabetor.HttpRequest;
-using Quabetor.Models;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 

@@ -1,4 +1,3 @@
-using Quabetor.Models;
 using RestSharp;
 
 namespace Quabetor.HttpRequest.Handlers

@@ -3,8 +3,6 @@ using RestSharp;
 using RestSharp.Deserializers;
 using RestSharp.Serializers;
 using Quabetor.HttpRequest.Models;
-using Quabetor.HttpRequest.JsonX;
-using Quabetor.HttpRequest.Models.Tool;
 using IxroVo.CoreLibrary.CoreBase;
 namespace Quabetor.HttpRequest.Handlers
 {

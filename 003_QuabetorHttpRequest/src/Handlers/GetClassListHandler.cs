@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using RestSharp;
-using Quabetor.Models;
 using Quabetor.HttpRequest;
 
 namespace Quabetor.HttpRequest.Handlers

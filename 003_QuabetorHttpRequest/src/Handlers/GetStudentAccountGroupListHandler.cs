@@ -1,5 +1,4 @@
 using Quabetor.HttpRequest;
-using Quabetor.Models;
 using RestSharp;
 
 namespace Quabetor.HttpRequest.Handlers

@@ -3,7 +3,6 @@ using RestSharp;
 using RestSharp.Deserializers;
 using RestSharp.Serializers;
 using Quabetor.HttpRequest.Models;
-using Quabetor.HttpRequest.JsonX;
 using IxroVo.CoreLibrary.CoreBase;
 namespace Quabetor.HttpRequest.Handlers
 {

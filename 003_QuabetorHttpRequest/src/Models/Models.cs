@@ -380,6 +380,25 @@ namespace Quabetor.HttpRequest.Models
         public string ErrorMessage { get; set; }
         public object Data { get; set; }
     }
+
+    /// <summary>
+    /// 服务器响应状态码（HttpResponseModel.ResponseStatus）
+    /// </summary>
+    public enum ResponseStatusCode
+    {
+        /// <summary>
+        /// 成功
+        /// </summary>
+        Success = 1,
+        /// <summary>
+        /// 参数错误
+        /// </summary>
+        PARAMERROR = 2,
+        /// <summary>
+        /// 令牌过期，需重新获取令牌
+        /// </summary>
+        TOKENTOOLD = 4
+    }
 }
 
 namespace Quabetor.HttpRequest.Models

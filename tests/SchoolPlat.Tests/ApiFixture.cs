@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using IxroVo.CoreLibrary.CoreBase;
+using IxroVo.CoreLibrary.Models;
+using IxroVo.CoreLibrary.PublicLib;
+using Quabetor.HttpRequest.Handlers;
+using Quabetor.HttpRequest.Models.Account;
+using SchoolApi;
+using Xunit;
+
+namespace SchoolPlat.Tests
+{
+    /// <summary>
+    /// Starts stubs/SchoolApi in-process on a free loopback port and points ConfigBase at it the way
+    /// App.OnStartup does (SoftApiAddress, then SoftConfigInfo from GetSoftInfoById).
+    /// Test classes share it with [Collection("Api")].
+    /// </summary>
+    public class ApiFixture : IDisposable
+    {
+        public ApiServer Server { get; private set; }
+
+        public ApiFixture()
+        {
+            var settings = Settings.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.json"));
+            settings.Port = 0;
+            Server = new ApiServer(settings);
+            ConfigBase.SoftApiAddress = Server.Start();
+            var r = new GetSoftInfoByIdHandler("0", string.Empty, 0).GetWithSign();
+            ConfigBase.SoftConfigInfo = JsonHelper.ToObject<SoftInfoModel>(r.Data.ToString());
+        }
+
+        /// <summary>
+        /// Logs in as LoginWindowViewModel does (default: the settings' first account); on success
+        /// sets ConfigBase.UserId and JWTToken as LoginSuccess does.
+        /// </summary>
+        public LoginResultModel Login(string userName = null, string password = null)
+        {
+            var account = Server.Store.Settings.Account;
+            var model = new LoginModel
+            {
+                UserName = userName ?? account.LoginName,
+                Pwd = MD5EncryptHelper.Encry((password ?? account.Password) + HttpRequestBase.APPID),
+                PlatId = HttpRequestBase.APPID
+            };
+            var result = new LoginHandler().PostWithSign(model);
+            var login = JsonHelper.ToObject<LoginResultModel>(result.Data.ToString());
+            if (login.LoginStatus == E_Login.登录成功)
+            {
+                ConfigBase.UserId = login.TeacherId;
+                ConfigBase.JWTToken = login.Token;
+            }
+            return login;
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+        }
+    }
+
+    [CollectionDefinition("Api")]
+    public class ApiCollection : ICollectionFixture<ApiFixture>
+    {
+    }
+}

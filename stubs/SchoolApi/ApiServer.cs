@@ -27,7 +27,6 @@ namespace SchoolApi
     {
         public const int Success = 1;
         public const int ParamError = 2;
-        public const int TokenError = 3;
         public const int TokenOld = 4;
     }
 
@@ -248,7 +247,7 @@ namespace SchoolApi
         {
             if (token == null) return null;
             Token t;
-            if (!Store.Tokens.TryGetValue(token, out t)) return ApiReply.Fail(Status.TokenError, "令牌无效");
+            if (!Store.Tokens.TryGetValue(token, out t)) return ApiReply.Fail(Status.ParamError, "令牌无效");
             if (t.Expires < DateTime.UtcNow) return ApiReply.Fail(Status.TokenOld, "令牌已过期");
             request.UserId = t.UserId;
             return null;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 
@@ -30,16 +29,12 @@ namespace SchoolApi
         }
     }
 
+    /// <summary>
+    /// 最新版本号与其安装包（本地文件路径，由本服务以 /soft/文件名 提供下载）
+    /// </summary>
     public class SoftSettings
     {
         public int VersionNum { get; set; }
-        public NewVersionSettings NewVersion { get; set; }
-    }
-
-    public class NewVersionSettings
-    {
-        public int VersionNum { get; set; }
-        /// <summary>安装包的本地文件路径，由本服务以 /soft/文件名 提供下载</summary>
         public string Installer { get; set; }
     }
 
@@ -170,14 +165,6 @@ namespace SchoolApi
         public static string NewId()
         {
             return Guid.NewGuid().ToString("N");
-        }
-
-        public static string Md5(string text)
-        {
-            using (var md5 = MD5.Create())
-            {
-                return string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
-            }
         }
 
         public Account FindAccount(string id)

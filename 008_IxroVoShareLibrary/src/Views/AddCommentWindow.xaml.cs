@@ -1,4 +1,3 @@
-using IxroVo.CoreLibrary.BaseModel;
 using System.Windows;
 
 namespace IxroVo.ShareLibrary.Views

@@ -6,11 +6,8 @@ using System.Windows.Documents;
 using IxroVo.ControlLibrary;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest;
-using IxroVo.CoreLibrary.BaseModel;
-using IxroVo.CoreLibrary.Http.HttpModel;
 using Newtonsoft.Json;
 using System.Windows.Threading;
-using IxroVo.ControlLibrary.TemplateControl.ImageControl;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 

@@ -1,4 +1,3 @@
-using IxroVo.CoreLibrary.BaseModel;
 using IxroVo.CoreLibrary.CoreBase;
 using System;
 using System.Windows;

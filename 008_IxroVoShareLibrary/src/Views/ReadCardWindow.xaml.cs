@@ -1,6 +1,4 @@
-using IxroVo.CoreLibrary.BaseModel;
 using IxroVo.CoreLibrary.CoreBase;
-using IxroVo.CoreLibrary.View;
 using System;
 using System.Windows;
 

@@ -1,9 +1,4 @@
-using IxroVo.CoreLibrary.BaseModel;
-using IxroVo.CoreLibrary.BaseModel.BaseViewModel;
-using IxroVo.CoreLibrary.Common;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.CoreLibrary.View;
-using IxroVo.ShareLibrary.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows;
 using System.Windows.Controls;

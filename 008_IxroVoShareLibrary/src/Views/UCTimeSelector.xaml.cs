@@ -1,14 +1,10 @@
 using Quabetor.HttpRequest.Models;
-using IxroVo.CoreLibrary.Common;
-using IxroVo.CoreLibrary.PublicLib.LocalConfig;
 using IxroVo.ControlLibrary;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using IxroVo.CoreLibrary.View;
-using IxroVo.CoreLibrary.OptionConfig;
 using IxroVo.CoreLibrary.PublicLib;
 
 namespace IxroVo.ShareLibrary.Views

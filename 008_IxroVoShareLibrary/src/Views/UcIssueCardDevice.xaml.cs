@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.CoreLibrary.View;
 
 namespace IxroVo.ShareLibrary.Views
 {

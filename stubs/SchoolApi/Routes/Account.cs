@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using IxroVo.CoreLibrary.PublicLib;
 
 namespace SchoolApi.Routes
 {
@@ -39,7 +40,7 @@ namespace SchoolApi.Routes
             if (string.IsNullOrWhiteSpace(userName) || string.IsNullOrWhiteSpace(pwd)) return ApiReply.Fail(Status.ParamError, "用户名和密码不能为空");
             var a = db.Accounts.FirstOrDefault(x => x.LoginName == userName.Trim());
             if (a == null) return LoginResult(2, "用户不存在");
-            if (!string.Equals(Store.Md5(a.Password + (string)m["PlatId"]), pwd, StringComparison.OrdinalIgnoreCase)) return LoginResult(3, "密码错误");
+            if (!string.Equals(MD5EncryptHelper.Encry(a.Password + (string)m["PlatId"]), pwd, StringComparison.OrdinalIgnoreCase)) return LoginResult(3, "密码错误");
             if (db.PermissionsOf(a).Count == 0) return LoginResult(4, "无管理权限");
             return ApiReply.Ok(new
             {
@@ -58,13 +59,13 @@ namespace SchoolApi.Routes
         }
 
         /// <summary>
-        /// 答复 GrowingLoginResultModel，LoginStatus 取 E_GrowingLogin 的值
+        /// password 为 DES 加密的密码；答复 GrowingLoginResultModel，LoginStatus 取 E_GrowingLogin 的值
         /// </summary>
         ApiReply LoginGrowingAdmin(ApiRequest r)
         {
             var a = db.Accounts.FirstOrDefault(x => x.LoginName == r["userName"]);
             if (a == null) return ApiReply.Ok(new { LoginStatus = 2 });
-            if (r["password"] != a.Password) return ApiReply.Ok(new { LoginStatus = 0 });
+            if (r["password"] != DESEncryptHelper.Encrypt(a.Password)) return ApiReply.Ok(new { LoginStatus = 0 });
             return ApiReply.Ok(new { LoginStatus = 1, TrueName = a.TeacherName, UserId = a.Id, UserName = a.LoginName });
         }
 
@@ -75,7 +76,7 @@ namespace SchoolApi.Routes
         {
             Token t;
             string old = r["oldToken"] ?? string.Empty;
-            if (!db.Tokens.TryGetValue(old, out t) || t.UserId != r["userId"]) return ApiReply.Fail(Status.TokenError, "令牌无效");
+            if (!db.Tokens.TryGetValue(old, out t) || t.UserId != r["userId"]) return ApiReply.Fail(Status.ParamError, "令牌无效");
             db.Tokens.Remove(old);
             return ApiReply.Ok(db.IssueToken(t.UserId));
         }
@@ -209,7 +210,7 @@ namespace SchoolApi.Routes
             var a = db.FindAccount((string)m["UserId"]);
             string password = (string)m["Password"];
             if (a == null || string.IsNullOrEmpty(password)) return ApiReply.Ok(2);
-            if (!string.Equals(Store.Md5(a.Password), (string)m["OldPassword"], StringComparison.OrdinalIgnoreCase)) return ApiReply.Ok(0);
+            if (!string.Equals(MD5EncryptHelper.Encry(a.Password), (string)m["OldPassword"], StringComparison.OrdinalIgnoreCase)) return ApiReply.Ok(0);
             a.Password = password;
             return ApiReply.Ok(1);
         }

@@ -2,13 +2,24 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace SchoolApi.Routes
 {
     public class CommentRoutes : IRoutes
     {
+        static readonly ConditionalWeakTable<Store, CommentRoutes> all = new ConditionalWeakTable<Store, CommentRoutes>();
         Store db;
         readonly List<Comment> comments = new List<Comment>();
+
+        /// <summary>
+        /// 对象的评论数（与 GetCommentNum 相同），供其他区域的列表显示
+        /// </summary>
+        public static int CountOf(Store db, string objectId)
+        {
+            CommentRoutes routes;
+            return all.TryGetValue(db, out routes) ? routes.TopLevel(objectId).Count() : 0;
+        }
 
         class Comment
         {
@@ -20,6 +31,7 @@ namespace SchoolApi.Routes
         public void Register(ApiServer api)
         {
             db = api.Store;
+            all.Add(db, this);
             api.Add("/api/Comment/AddComment", AddComment);
             api.Add("/api/Comment/DelComment", DelComment);
             api.Add("/api/Comment/GetCommentNum", GetCommentNum);

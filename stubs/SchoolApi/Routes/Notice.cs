@@ -9,7 +9,7 @@ namespace SchoolApi.Routes
     public class NoticeRoutes : IRoutes
     {
         Store db;
-        // AddNoticeModel 原样保存，另加 AddDate
+        // AddNoticeModel 原样保存，另加 AddDate；按发布先后
         readonly List<JObject> notices = new List<JObject>();
 
         public void Register(ApiServer api)
@@ -36,8 +36,7 @@ namespace SchoolApi.Routes
         IEnumerable<JObject> NoticesOf(ApiRequest r)
         {
             string key = r["searchContent"] ?? string.Empty;
-            return notices.Where(n => (string)n["SchoolId"] == r["schoolId"] && (((string)n["Title"]).Contains(key) || ((string)n["Content"]).Contains(key)))
-                .OrderByDescending(n => (DateTime)n["AddDate"]);
+            return notices.AsEnumerable().Reverse().Where(n => (string)n["SchoolId"] == r["schoolId"] && (((string)n["Title"]).Contains(key) || ((string)n["Content"]).Contains(key)));
         }
 
         JObject Find(string noticeId)
@@ -136,7 +135,7 @@ namespace SchoolApi.Routes
                     Id = (string)file["Id"], FileName = (string)file["FileName"], CoverImg = db.Url((string)file["Thumbnail"]), FilePath = db.Url((string)file["FilePath"]), FileSize = (double)file["FileSize"]
                 },
                 IsAllowComment = (int)n["IsAllowComment"],
-                CommentNum = 0,
+                CommentNum = CommentRoutes.CountOf(db, (string)n["NoticeId"]),
                 IsDel = false
             };
         }

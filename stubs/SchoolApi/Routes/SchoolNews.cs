@@ -10,7 +10,7 @@ namespace SchoolApi.Routes
     public class SchoolNewsRoutes : IRoutes
     {
         Store db;
-        // AddCommentModel 原样保存，另加 AddDate；ParentId 为空是一级评论，否则是其下的回复
+        // AddCommentModel 原样保存（按添加先后），另加 AddDate；ParentId 为空是一级评论，否则是其下的回复
         readonly List<JObject> comments = new List<JObject>();
 
         public void Register(ApiServer api)
@@ -43,7 +43,7 @@ namespace SchoolApi.Routes
         /// </summary>
         IEnumerable<JObject> TopLevel(string newsId)
         {
-            return comments.Where(c => (string)c["ObjectId"] == newsId && string.IsNullOrEmpty((string)c["ParentId"])).OrderByDescending(c => (DateTime)c["AddDate"]);
+            return comments.AsEnumerable().Reverse().Where(c => (string)c["ObjectId"] == newsId && string.IsNullOrEmpty((string)c["ParentId"]));
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace SchoolApi.Routes
             m["IsTeacher"] = sender == null ? 0 : 1;
             m["IsManage"] = (string)c["UserId"] == userId ? 1 : 0;
             m["ChildComment"] = string.IsNullOrEmpty((string)c["ParentId"])
-                ? new JArray(comments.Where(x => (string)x["ParentId"] == (string)c["CommentId"]).OrderBy(x => (DateTime)x["AddDate"]).Select(x => ToModel(x, userId)))
+                ? new JArray(comments.Where(x => (string)x["ParentId"] == (string)c["CommentId"]).Select(x => ToModel(x, userId)))
                 : null;
             return m;
         }

@@ -12,44 +12,42 @@ namespace SchoolApi.Routes
             db = api.Store;
             api.Add("/api/Soft/GetSoftInfoById", GetSoftInfoById);
             // 新版本安装包由本服务提供下载
-            var nv = db.Settings.Soft.NewVersion;
-            if (nv != null && !string.IsNullOrEmpty(nv.Installer) && File.Exists(nv.Installer))
+            var soft = db.Settings.Soft;
+            if (!string.IsNullOrEmpty(soft.Installer) && File.Exists(soft.Installer))
             {
-                db.Files[InstallerPath(nv)] = new MemoryStream(File.ReadAllBytes(nv.Installer));
+                db.Files[InstallerPath()] = new MemoryStream(File.ReadAllBytes(soft.Installer));
             }
         }
 
-        static string InstallerPath(NewVersionSettings nv)
+        string InstallerPath()
         {
-            return "/soft/" + Path.GetFileName(nv.Installer);
+            return "/soft/" + Path.GetFileName(db.Settings.Soft.Installer);
         }
 
         /// <summary>
-        /// ApiUrl、FileUrl、BaseUrl 都指向本服务；NewVersion 只在设置了更高的版本号和安装包时给出
+        /// SoftInfoModel：ApiUrl、FileUrl、BaseUrl 都指向本服务；NewVersion 只在设置的版本号高于客户端的且有安装包时给出
         /// </summary>
         ApiReply GetSoftInfoById(ApiRequest r)
         {
             var soft = db.Settings.Soft;
-            var nv = soft.NewVersion;
             object newVersion = null;
-            if (nv != null && nv.VersionNum > r.Int("versionNum") && db.Files.ContainsKey(InstallerPath(nv)))
+            if (soft.VersionNum > r.Int("versionNum") && db.Files.ContainsKey(InstallerPath()))
             {
-                newVersion = new { VersionNum = nv.VersionNum, DownloadPath = db.BaseUrl + InstallerPath(nv) };
+                newVersion = new { VersionNum = soft.VersionNum, DownloadPath = db.BaseUrl + InstallerPath() };
             }
             return ApiReply.Ok(new
             {
-                VersionNum = soft.VersionNum,
                 ApiUrl = db.BaseUrl,
                 FileUrl = db.BaseUrl,
                 BaseUrl = db.BaseUrl,
-                PathCourseware = "/upload/courseware/",
+                PathTeacherPhoto = "/upload/teacher/",
+                PathSchoolLogo = "/upload/school/",
                 PathDrawbook = "/upload/drawbook/",
                 PathMusic = "/upload/music/",
                 PathNotice = "/upload/notice/",
-                PathSchoolLogo = "/upload/school/",
+                PathCourseware = "/upload/courseware/",
                 PathTeachCase = "/upload/teachcase/",
                 PathTeachTheme = "/upload/teachtheme/",
-                PathTeacherPhoto = "/upload/teacher/",
                 NewVersion = newVersion
             });
         }

@@ -189,14 +189,14 @@ namespace SchoolApi.Routes
         }
 
         /// <summary>
-        /// WorkbookClassStatisticsModel：班级在日期内布置的作品集（布置日期在 startDate 与 endDate 之间）
+        /// WorkbookClassStatisticsModel：班级在日期内布置的作品集（布置的日子在 startDate 与 endDate 两天之间，含这两天）
         /// </summary>
         ApiReply ClassStatistics(ApiRequest r)
         {
-            DateTime start = DateTime.Parse(r["startDate"]), end = DateTime.Parse(r["endDate"]);
+            DateTime start = DateTime.Parse(r["startDate"]).Date, end = DateTime.Parse(r["endDate"]).Date;
             return ApiReply.Ok(info.ClassesOf(r["yearId"], r["gradeId"]).Select(c =>
             {
-                var books = data.Books.Where(b => b.ClassId == c.Id && b.AddDate >= start && b.AddDate <= end).ToList();
+                var books = data.Books.Where(b => b.ClassId == c.Id && b.AddDate.Date >= start && b.AddDate.Date <= end).ToList();
                 var files = books.SelectMany(FilesOf).ToList();
                 return new
                 {

@@ -90,7 +90,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                 FileType = (int)E_File_Type.附件,
                 OrderNum = 1,
                 UploadProgress = 0,
-                UploadStatus = (int)E_Upload_Status.未上传
+                UploadStatus = (int)E_Upload_Status.未开始
             };
 
             this.runFileName.Text = this.FileModel.FileName;
@@ -184,7 +184,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                     byte[] buff = split.GetPieceByOffset(uploadedSize);
                     //分片上传
                     var result = handler.PostFile(buff, this.FileModel.FileName);
-                    if (result == null || result.ResponseStatus != (int)ResponseStatus.Success)
+                    if (result == null || result.ResponseStatus != (int)ResponseStatusCode.Success)
                     {
                         // A failed piece leaves the loop. The continuation below runs in either
                         // case.

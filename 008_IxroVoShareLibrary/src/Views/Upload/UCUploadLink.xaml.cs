@@ -1,6 +1,5 @@
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.Domain;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Upload;

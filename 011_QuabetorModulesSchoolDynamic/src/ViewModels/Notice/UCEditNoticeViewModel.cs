@@ -1,7 +1,5 @@
 using IxroVo.ControlLibrary;
-using IxroVo.ControlLibrary.ControlModel;
 using IxroVo.CoreLibrary.CoreBase;
-using IxroVo.CoreLibrary.CoreBase.Message;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.ShareLibrary;
 using IxroVo.ShareLibrary.Views;
@@ -255,7 +253,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                 // Closing is cancelled unless the user explicitly answers Yes. With no pending
                 // changes it closes without asking.
                 if (IxroVoMessageBox.Show(System.Windows.Window.GetWindow(ucEditNotice),
-                            "通知公告尚未保存，您确定要关闭吗?", string.Empty, IxroVoMessageBoxButton.YesNo,
+                            "通知公告尚未保存，您确定要关闭吗?", string.Empty, IxroVoMessageBoxButton.YesNO,
                             IxroVoMessageBoxImage.Warning) != IxroVoMessageBoxResult.Yes)
                 {
                     e.Cancel = true;
@@ -492,7 +490,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
             // gradeList is bound to the UI, so it may only be changed on the UI thread.
             ucEditNotice.Dispatcher.Invoke(new Action(() =>
             {
-                if (result != null && result.ResponseStatus == (int)HttpResponseStatus.Success)
+                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                 {
                     List<DicModel> models = JsonHelper.ToObject<List<DicModel>>(result.Data.ToString());
 
@@ -558,7 +556,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                 // collections and controls happens on the dispatcher.
                 ucEditNotice.Dispatcher.Invoke(new Action(() =>
                 {
-                    if (result != null && result.ResponseStatus == (int)HttpResponseStatus.Success)
+                    if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         // Setting through the property raises SelectedNotice and hooks
                         // PropertyChanged on the loaded model, so later edits set isChanged.
@@ -717,7 +715,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                 ucEditNotice.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     bool addSuccess = false;
-                    if (result1 != null && result1.ResponseStatus == (int)HttpResponseStatus.Success)
+                    if (result1 != null && result1.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         // Even when the request succeeds, the server's Data must convert to true;
                         // otherwise the save is reported as failed.
@@ -747,7 +745,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                 ucEditNotice.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     bool updateSuccess = false;
-                    if (result1 != null && result1.ResponseStatus == (int)HttpResponseStatus.Success)
+                    if (result1 != null && result1.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         updateSuccess = Convert.ToBoolean(result1.Data);
                     }
@@ -823,7 +821,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                     if (ucEditNotice.tiPhoto.IsSelected && UCUploadPhotoList.Count > 0)
                     {
                         //判断是否有正在上传的照片
-                        if (UCUploadPhotoList.Any(p => p.UploadStatus == E_Upload_Status.Ing))
+                        if (UCUploadPhotoList.Any(p => p.UploadStatus == E_Upload_Status.上传中))
                         {
                             IxroVoMessageBox.Show(System.Windows.Window.GetWindow(ucEditNotice), "请等待图片上传完成");
                             return;
@@ -849,7 +847,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                         }
                     }
 
-                    if (ucEditNotice.tiVideo.IsSelected && UCUploadVideoView != null && UCUploadVideoView.UploadStatus == E_Upload_Status.Ing)  //判断视频是否正在上传
+                    if (ucEditNotice.tiVideo.IsSelected && UCUploadVideoView != null && UCUploadVideoView.UploadStatus == E_Upload_Status.上传中)  //判断视频是否正在上传
                     {
                         IxroVoMessageBox.Show(System.Windows.Window.GetWindow(ucEditNotice), "请等待视频上传完成");
                         return;
@@ -859,7 +857,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                     // content. The link's thumbnail must finish uploading first.
                     if (ucEditNotice.tiLink.IsSelected && ucEditNotice.ucUploadLink.HaveContent())  //判断是否有内容
                     {
-                        if (ucEditNotice.ucUploadLink.UploadStatus == E_Upload_Status.Ing)
+                        if (ucEditNotice.ucUploadLink.UploadStatus == E_Upload_Status.上传中)
                         {
                             IxroVoMessageBox.Show(System.Windows.Window.GetWindow(ucEditNotice), "请等待链接图片上传完成");
                             return;
@@ -878,7 +876,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                     }
 
 
-                    if (ucEditNotice.tiAttachment.IsSelected && UCUploadAttachmentView != null && UCUploadAttachmentView.UploadStatus == E_Upload_Status.Ing)  //判断附件是否正在上传
+                    if (ucEditNotice.tiAttachment.IsSelected && UCUploadAttachmentView != null && UCUploadAttachmentView.UploadStatus == E_Upload_Status.上传中)  //判断附件是否正在上传
                     {
                         IxroVoMessageBox.Show(System.Windows.Window.GetWindow(ucEditNotice), "请等待附件上传完成");
                         return;

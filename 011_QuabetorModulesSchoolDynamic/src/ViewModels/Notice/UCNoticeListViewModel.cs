@@ -189,7 +189,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                     {
                         try
                         {
-                            if (IxroVoMessageBox.Show(Window.GetWindow(ucNoticeList), Application.Current.Resources["IsDeleteNotice"].ToString() + "?", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
+                            if (IxroVoMessageBox.Show(Window.GetWindow(ucNoticeList), Application.Current.Resources["IsDeleteNotice"].ToString() + "?", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
                             {
                                 NoticeListModel model = (NoticeListModel)x;
                                 PubDelModel delModel = new PubDelModel()

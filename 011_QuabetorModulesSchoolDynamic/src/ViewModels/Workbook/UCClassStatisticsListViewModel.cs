@@ -1,13 +1,11 @@
 using IxroVo.CoreLibrary;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.ControlLibrary.Exports;
 using IxroVo.ShareLibrary.Views.ReportView;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Workbook;
-using Quabetor.HttpRequest.Models.Student;
 using Quabetor.Modules.SchoolDynamic.Views.Workbook;
 using System;
 using System.Linq;
@@ -326,7 +324,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         /// </summary>
         void LoadYearList()
         {
-            GetYearListForFilterHandler httpHandler = new GetYearListForFilterHandler(CoreBase.ConfigBase.SchoolId);
+            GetYearListForFilterHandler httpHandler = new GetYearListForFilterHandler(IxroVo.CoreLibrary.CoreBase.ConfigBase.SchoolId);
             HttpResponseModel yearResult = httpHandler.GetWithJWT();
             if (yearResult != null)
             {
@@ -348,7 +346,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                         {
                             // The selection falls back to the year whose Id equals the configured
                             // current year. If none matches, SelectedYear becomes null.
-                            SelectedYear = dicModels.FirstOrDefault(p => p.Id == CoreBase.ConfigBase.CurrentYearId);
+                            SelectedYear = dicModels.FirstOrDefault(p => p.Id == IxroVo.CoreLibrary.CoreBase.ConfigBase.CurrentYearId);
                         }
                     }));
                 }

@@ -292,9 +292,9 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
             {
                 return new RelayCommand<object>((x) =>
                 {
-                    // This command expects a WorkbookListModel, while the list holds
-                    // WorkbookFileModel items. Any other parameter type is ignored without error.
-                    WorkbookListModel workbookModel = x as WorkbookListModel;
+                    // The list holds WorkbookFileModel items; the work's BookId names its
+                    // collection. Any other parameter type is ignored without error.
+                    WorkbookFileModel workbookModel = x as WorkbookFileModel;
                     if (workbookModel != null)
                     {
                         Quabetor.Modules.SchoolDynamic.Workbook.PlayOpusSetWindow playWindow = new SchoolDynamic.Workbook.PlayOpusSetWindow(workbookModel.BookId, true);

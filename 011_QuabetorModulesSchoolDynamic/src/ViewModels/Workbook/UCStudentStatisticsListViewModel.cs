@@ -260,7 +260,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                                 ixrovoProgressBar.Visibility = Visibility.Hidden;
                                 // On a failed or null result the bar is hidden and nothing else
                                 // happens, with no message to the user.
-                                if (result != null && result.ResponseStatus == ResponseStatusEnum.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     string dir = Path.Combine(rootDir, model.StudentName + "的作品");
                                     // The student name comes from the server and may hold ".." or
@@ -308,7 +308,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                                         // FileDownload message.
                                         Messenger.Default.Send(fileDownload);
                                     }
-                                    IxroVoMessageBox.Show(Window.GetWindow(ucStudentStatisticsList), "已开始下载，请到下载列表中查看进度", string.Empty, IxroVoMessageBoxButton.OK, IxroVoMessageBoxImage.Success);
+                                    IxroVoMessageBox.Show(Window.GetWindow(ucStudentStatisticsList), "已开始下载，请到下载列表中查看进度", string.Empty, IxroVoMessageBoxButton.OK, IxroVoMessageBoxImage.Information);
                                 }
                             }));
                         });
@@ -409,7 +409,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         {
             GetYearListForFilterHandler getYearListHandler = new GetYearListForFilterHandler(ConfigBase.SchoolId);
             var yearResult = getYearListHandler.GetWithJWT();
-            if (yearResult != null && yearResult.ResponseStatus == ResponseStatusEnum.Success)
+            if (yearResult != null && yearResult.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 ucStudentStatisticsList.Dispatcher.Invoke(() =>
                 {
@@ -433,7 +433,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         {
             GetGradeListForFilterHandler getGradeListHandler = new GetGradeListForFilterHandler(selectedYear.Id, true);
             var gradeResult = getGradeListHandler.GetWithJWT();
-            if (gradeResult != null && gradeResult.ResponseStatus == ResponseStatusEnum.Success)
+            if (gradeResult != null && gradeResult.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 ucStudentStatisticsList.Dispatcher.Invoke(() =>
                 {
@@ -458,7 +458,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         {
             GetClassListForFilterHandler getClassListHandler = new GetClassListForFilterHandler(selectedYear.Id, selectedGrade.Id, true);
             var classResult = getClassListHandler.GetWithJWT();
-            if (classResult != null && classResult.ResponseStatus == ResponseStatusEnum.Success)
+            if (classResult != null && classResult.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 ucStudentStatisticsList.Dispatcher.Invoke(() =>
                 {
@@ -484,7 +484,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
             // The search key is trimmed so leading or trailing spaces do not narrow the match.
             GetWorkbookStudentStatisticsListHandler handler = new GetWorkbookStudentStatisticsListHandler(selectedYear.Id, selectedGrade.Id, selectedClass.Id, searchKey.Trim());
             var result = handler.GetWithJWT();
-            if (result != null && result.ResponseStatus == ResponseStatusEnum.Success)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 ucStudentStatisticsList.Dispatcher.Invoke(() =>
                 {

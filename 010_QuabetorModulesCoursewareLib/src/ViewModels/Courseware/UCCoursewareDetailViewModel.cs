@@ -5,6 +5,7 @@ using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Courseware;
 using Quabetor.Modules.CoursewareLib.Views.Courseware;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Windows;
@@ -614,7 +615,37 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
             {
                 return new RelayCommand(() =>
                 {
-
+                    // 选班级、日期和上下午后排进课程表
+                    List<DicModel> classList = new List<DicModel>();
+                    HttpResponseModel classResult = new GetClassListForSelectHandler(ConfigBase.SchoolId).GetWithJWT();
+                    if (classResult != null && classResult.ResponseStatus == 1)
+                    {
+                        classList = JsonHelper.ToObject<List<DicModel>>(classResult.Data.ToString());
+                    }
+                    ArrangeCourseWindow window = new ArrangeCourseWindow(classList);
+                    window.Owner = Window.GetWindow(ucCoursewareDetail);
+                    if (window.ShowDialog().Value)
+                    {
+                        AddCourseTableModel model = new AddCourseTableModel()
+                        {
+                            CourseTableId = Guid.NewGuid().ToString(),
+                            CoursewareId = this.CoursewareId,
+                            CourseName = this.CoursewareName,
+                            TeacherId = ConfigBase.UserId,
+                            ClassId = window.ClassId,
+                            CourseDate = window.CourseDate,
+                            Nood = window.Nood
+                        };
+                        HttpResponseModel result = new AddCourseTableHandler().PostWithJWT(model);
+                        if (result != null && result.ResponseStatus == 1 && Convert.ToBoolean(result.Data))
+                        {
+                            IxroVoMessageBox.Show(Window.GetWindow(ucCoursewareDetail), "安排课程成功！");
+                        }
+                        else
+                        {
+                            IxroVoMessageBox.Show(Window.GetWindow(ucCoursewareDetail), "安排课程失败！");
+                        }
+                    }
                 });
             }
         }

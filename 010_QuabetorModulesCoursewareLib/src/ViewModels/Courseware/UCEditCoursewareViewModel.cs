@@ -516,7 +516,9 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
                         TeachPlanContent = GetHtmlContent(),
                         CoverImg = this.saveCoverImg,
                         ResList = this.ResList.ToList(),
-                        TeachCaseList = this.VideoList.ToList()
+                        RemoveResList = this.RemoveResList,
+                        TeachCaseList = this.VideoList.ToList(),
+                        RemoveTeachCaseList = this.RemoveTeachCaseList
                     };
 
                     System.Threading.Tasks.Task.Factory.StartNew(() =>

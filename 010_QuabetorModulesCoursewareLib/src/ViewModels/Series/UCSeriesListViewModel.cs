@@ -200,7 +200,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Series
             {
                 return new RelayCommand<object>(x =>
                 {
-                    IxroVoMessageBoxResult confirm = IxroVoMessageBox.Show(Window.GetWindow(ucSeriesList), "确定要将该系列作废吗？", "提示", IxroVoMessageBoxButton.OKCancel, IxroVoMessageBoxImage.Exclamation);
+                    IxroVoMessageBoxResult confirm = IxroVoMessageBox.Show(Window.GetWindow(ucSeriesList), "确定要将该系列作废吗？", "提示", IxroVoMessageBoxButton.OKCancel, IxroVoMessageBoxImage.Warning);
                     if (confirm == IxroVoMessageBoxResult.OK)
                     {
                         SerieslistModel model = x as SerieslistModel;
@@ -245,7 +245,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Series
             {
                 return new RelayCommand<object>(x =>
                 {
-                    IxroVoMessageBoxResult confirm = IxroVoMessageBox.Show(Window.GetWindow(ucSeriesList), "确定要将该系列恢复吗？", "提示", IxroVoMessageBoxButton.OKCancel, IxroVoMessageBoxImage.Exclamation);
+                    IxroVoMessageBoxResult confirm = IxroVoMessageBox.Show(Window.GetWindow(ucSeriesList), "确定要将该系列恢复吗？", "提示", IxroVoMessageBoxButton.OKCancel, IxroVoMessageBoxImage.Warning);
                     if (confirm == IxroVoMessageBoxResult.OK)
                     {
                         SerieslistModel model = x as SerieslistModel;

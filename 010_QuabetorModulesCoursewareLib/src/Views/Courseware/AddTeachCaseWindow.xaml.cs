@@ -1,6 +1,7 @@
 using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
+using IxroVo.ShareLibrary.Views.Upload;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Upload;

@@ -150,7 +150,10 @@ namespace Quabetor.Modules.Setting.ViewModels
                 {
                     var updatePhoneWindow = new UpdatePhoneWindow();
                     updatePhoneWindow.Owner = Window.GetWindow(ucPersonalInfo);
-                    updatePhoneWindow.ShowDialog();
+                    if (updatePhoneWindow.ShowDialog().Value)
+                    {
+                        PhoneNumber = updatePhoneWindow.PhoneNumber;
+                    }
 
                 });
             }
@@ -186,16 +189,16 @@ namespace Quabetor.Modules.Setting.ViewModels
                             {
                                 ixrovoProgressBar.Visibility = Visibility.Hidden;
 
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.OK)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     // Data holds an E_UpdatePassword value. Any value other than
                                     // Success is shown to the user as its enum name.
                                     var intResult = JsonHelper.ToObject<E_UpdatePassword>(result.Data.ToString());
 
-                                    if (intResult == E_UpdatePassword.Success)
+                                    if (intResult == E_UpdatePassword.修改成功)
                                     {
                                         if (IxroVoMessageBox.Show(Window.GetWindow(ucPersonalInfo), "密码修改成功，请重新打开软件登录", string.Empty,
-                                        IxroVoMessageBoxButton.OK, IxroVoMessageBoxImage.Info) == IxroVoMessageBoxResult.OK)
+                                        IxroVoMessageBoxButton.OK, IxroVoMessageBoxImage.Information) == IxroVoMessageBoxResult.OK)
                                         {
                                             // After a successful change the app exits once the
                                             // message is acknowledged, so the user has to log in
@@ -249,7 +252,7 @@ namespace Quabetor.Modules.Setting.ViewModels
                         {
                             ucPersonalInfo.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.OK)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     bool isSuccess = Convert.ToBoolean(result.Data);
                                     if (isSuccess)
@@ -300,7 +303,7 @@ namespace Quabetor.Modules.Setting.ViewModels
                 {
                     // On a failed or null response, nothing is assigned and the progress bar stays
                     // visible.
-                    if (result != null && result.ResponseStatus == (int)ResponseStatus.OK)
+                    if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         var responseModel = JsonHelper.ToObject<PersonalModel>(result.Data.ToString());
 
@@ -350,7 +353,7 @@ namespace Quabetor.Modules.Setting.ViewModels
                         var handler = new UploadCarveFileHandler(serverFile, uploadedSize, (uploadedSize + fileSplit.PieceSize < fileSize) ? 0 : 1, 1);
                         var pieceData = fileSplit.GetPieceByOffset(uploadedSize);
                         HttpResponseModel responseModel = handler.PostFile(pieceData, Path.GetFileName(localFilePath));//上传当前分片数据
-                        if (responseModel != null && responseModel.ResponseStatus == (int)ResponseStatus.OK)
+                        if (responseModel != null && responseModel.ResponseStatus == (int)ResponseStatusCode.Success)
                         {
                             //上传成功
                             var fileRes = JsonHelper.ToObject<FileResponseModel>(responseModel.Data.ToString());
@@ -399,7 +402,7 @@ namespace Quabetor.Modules.Setting.ViewModels
                 HttpResponseModel responseModel = new UpdatePersonalPhotoHandler().PostWithJWT(model);
 
                 // Success needs a response, an OK status, and a Data value that converts to true.
-                return responseModel != null && responseModel.ResponseStatus == (int)ResponseStatus.OK && Convert.ToBoolean(responseModel.Data);
+                return responseModel != null && responseModel.ResponseStatus == (int)ResponseStatusCode.Success && Convert.ToBoolean(responseModel.Data);
             }).ContinueWith(t =>
             {
                 ucPersonalInfo.Dispatcher.Invoke(new Action(() =>

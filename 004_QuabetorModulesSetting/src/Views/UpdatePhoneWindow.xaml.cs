@@ -116,20 +116,21 @@ namespace Quabetor.Modules.Setting.Views
                 UserId=ConfigBase.UserId
             };
             //请求
-            new BindPhoneHandler().PostWithSignAsync(model, new Action<HttpResponseModel>(result => {
+            new BindPhoneHandler().PostWithSignAsync(model, new Action<HttpResponseModel>(result => Dispatcher.BeginInvoke(new Action(() => {
                 // A failed request or non-success result leaves the dialog open; the bind status
                 // is shown before any close.
                 if (result != null && result.ResponseStatus == 1)
                 {
                     var bindPhone = JsonHelper.ToObject<E_BindPhone>(result.Data.ToString());
                     IxroVoMessageBox.Show(this, bindPhone.ToString());
-                    if(bindPhone== E_BindPhone.Success)
+                    if(bindPhone== E_BindPhone.绑定成功)
                     {
+                        PhoneNumber = model.Phone;
                         //设置返回值为true
                         DialogResult = true;
                     }
                 }
-            }));
+            }))));
         }
 
         /// <summary>
@@ -228,13 +229,13 @@ namespace Quabetor.Modules.Setting.Views
                         // button unchanged.
                         switch (browsePhotoModel.SendStatus)
                         {
-                            case E_PhoneCode_Send.Limit:
-                            case E_PhoneCode_Send.Fail:
-                            case E_PhoneCode_Send.Exception:
+                            case E_PhoneCode_Send.太频繁:
+                            case E_PhoneCode_Send.发送失败:
+                            case E_PhoneCode_Send.手机号码有误:
                                 ResetCode();
                                 IxroVoMessageBox.Show(this, browsePhotoModel.SendStatus.ToString());
                                 break;
-                            case E_PhoneCode_Send.Success://开始
+                            case E_PhoneCode_Send.发送成功://开始
                                 // OK stays disabled until a send succeeds, so no bind can be
                                 // submitted without a codeId.
                                 btnOK.IsEnabled = true;
@@ -268,12 +269,12 @@ namespace Quabetor.Modules.Setting.Views
                         this.codeId = browsePhotoModel.CodeId;
                         switch (browsePhotoModel.SendStatus)
                         {
-                            case E_PhoneCode_Send.Limit:
-                            case E_PhoneCode_Send.Fail:
-                            case E_PhoneCode_Send.Exception:
+                            case E_PhoneCode_Send.太频繁:
+                            case E_PhoneCode_Send.发送失败:
+                            case E_PhoneCode_Send.手机号码有误:
                                 ResetVoiceCode();
                                 break;
-                            case E_PhoneCode_Send.Success://开始
+                            case E_PhoneCode_Send.发送成功://开始
                                 btnOK.IsEnabled = true;
                                 break;
                         }

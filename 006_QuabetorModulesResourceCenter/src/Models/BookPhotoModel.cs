@@ -310,7 +310,7 @@ namespace Quabetor.Modules.ResourceCenter.Models
                     // piece reaches the end of the file. For example, with a 1000-byte file and
                     // 400-byte pieces, the offsets 0 and 400 send 0, and offset 800 sends 1.
                     HttpResponseModel res = new UploadCarveFileHandler(serverPath, uploadedSize, uploadedSize + fileSplit.PieceSize < fileSize ? 0 : 1, 1).PostFile(fileSplit.GetPieceByOffset(uploadedSize), serverPath);
-                    if (res != null && res.ResponseStatus == StatusType.Success)
+                    if (res != null && res.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         FileResponseModel result = JsonHelper.ToObject<FileResponseModel>(res.Data.ToString());
                         // The next offset comes from the server's reply, not from adding the piece

@@ -284,7 +284,7 @@ namespace Quabetor.Modules.Setting.ViewModels.Holiday
             {
                 return new RelayCommand<object>((x) =>
                 {
-                    if (IxroVoMessageBox.Show(Window.GetWindow(ucHolidayList), "您确定要删除此假日吗？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Help) == IxroVoMessageBoxResult.Yes)
+                    if (IxroVoMessageBox.Show(Window.GetWindow(ucHolidayList), "您确定要删除此假日吗？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
                     {
                         // A null or wrong-typed parameter turns model into null, and the worker
                         // task then fails on model.GroupId with the progress bar left showing.

@@ -162,7 +162,7 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
             {
                 ucSchoolInfo.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (result != null && result.ResponseStatus == (int)ResponseStatus.OK)
+                    if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         // Replaces the whole model. On failure the previous SchoolInfo, possibly
                         // null, stays in place.
@@ -201,7 +201,7 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
                         var handler = new UploadCarveFileHandler(serverFile, uploadedSize, (uploadedSize + fileSplit.PieceSize < fileSize) ? 0 : 1, 1);
                         var pieceData = fileSplit.GetPieceByOffset(uploadedSize);
                         HttpResponseModel responseModel = handler.PostFile(pieceData, Path.GetFileName(localFilePath));//上传当前分片数据
-                        if (responseModel != null && responseModel.ResponseStatus == (int)ResponseStatus.OK)
+                        if (responseModel != null && responseModel.ResponseStatus == (int)ResponseStatusCode.Success)
                         {
                             //上传成功
                             var fileRes = JsonHelper.ToObject<FileResponseModel>(responseModel.Data.ToString());
@@ -244,7 +244,7 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
                 HttpResponseModel responseModel = new UpdateSchoolLogoHandler().PostWithJWT(dictionaryPara);
 
                 // True only with an OK status and Data converting to true.
-                return responseModel != null && responseModel.ResponseStatus == (int)ResponseStatus.OK && Convert.ToBoolean(responseModel.Data);
+                return responseModel != null && responseModel.ResponseStatus == (int)ResponseStatusCode.Success && Convert.ToBoolean(responseModel.Data);
             }).ContinueWith(t =>
             {
                 ucSchoolInfo.Dispatcher.Invoke(new Action(() =>

@@ -79,8 +79,8 @@ namespace Quabetor.Modules.Setting.Views.Holiday
             StartDate = dpStartDate.SelectedDate.Value;
             EndDate = dpEndDate.SelectedDate.Value;
             // Student is the fallback whenever neither "everyone" nor "teacher" is checked.
-            ObjectType = (rbtnAll.IsChecked == true ? E_Holidays_Object.所有人 :
-                          (rbtnTeacher.IsChecked == true ? E_Holidays_Object.教师 : E_Holidays_Object.学生));
+            ObjectType = (rbtnAll.IsChecked == true ? E_Holidays_Object.全部 :
+                          (rbtnTeacher.IsChecked == true ? E_Holidays_Object.仅教师 : E_Holidays_Object.仅学生));
             Note = txtNote.Text.Trim();
             this.DialogResult = true;
         }

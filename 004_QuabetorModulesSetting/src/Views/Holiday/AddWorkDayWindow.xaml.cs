@@ -1,8 +1,5 @@
 using IxroVo.ControlLibrary;
-using Quabetor.HttpRequest.Apis;
-using Quabetor.HttpRequest.Models.Common;
 using Quabetor.HttpRequest.Models.Holiday;
-using Quabetor.Models;
 using Quabetor.Modules.Setting.ViewModels;
 using System;
 using System.Windows;
@@ -69,8 +66,8 @@ namespace Quabetor.Modules.Setting.Views.Holiday
             HolidayName = txtName.Text.Trim();
             FullDate = dpDate.SelectedDate.Value;
             // Student is the fallback whenever neither "everyone" nor "teacher" is checked.
-            ObjectType = (rbtnAll.IsChecked == true ? E_Holidays_Object.所有人 :
-                          (rbtnTeacher.IsChecked == true ? E_Holidays_Object.教师 : E_Holidays_Object.学生));
+            ObjectType = (rbtnAll.IsChecked == true ? E_Holidays_Object.全部 :
+                          (rbtnTeacher.IsChecked == true ? E_Holidays_Object.仅教师 : E_Holidays_Object.仅学生));
             Note = txtNote.Text.Trim();
             this.DialogResult = true;
         }

@@ -1,5 +1,4 @@
 using IxroVo.ControlLibrary;
-using Quabetor.HttpRequest.Models.Common;
 using Quabetor.Modules.Setting.ViewModels;
 using System;
 using System.Windows;

@@ -1,7 +1,4 @@
 using IxroVo.ControlLibrary;
-using Quabetor.HttpRequest.Models.Common;
-using Quabetor.HttpRequest.Models.School;
-using Quabetor.Models;
 using Quabetor.Modules.Setting.ViewModels;
 using Microsoft.Win32;
 using System.Windows;

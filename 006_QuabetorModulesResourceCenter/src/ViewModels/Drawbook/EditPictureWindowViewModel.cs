@@ -416,7 +416,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                     {
                         BookPhotoModel currBookPhoto= (BookPhotoModel)args;
                         // Nothing is removed unless the user confirms.
-                        if (IxroVoMessageBox.Show(editPictureWindow, "确定要删除绘本页?", "提示",IxroVoMessageBoxButton.OKCancle,IxroVoMessageBoxImage.Question)== IxroVoMessageBoxResult.OK)
+                        if (IxroVoMessageBox.Show(editPictureWindow, "确定要删除绘本页?", "提示",IxroVoMessageBoxButton.OKCancel,IxroVoMessageBoxImage.Question)== IxroVoMessageBoxResult.OK)
                         {
                             ImageList.Remove(currBookPhoto);  //绘本图片集合中删除
                             // If the deleted page was the last one, selection moves to the new
@@ -452,7 +452,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                 {
                     // On confirm, the edit flags are cleared and any edited file at LocalImagePath
                     // is deleted, so the pages fall back to their unedited state.
-                    if (IxroVoMessageBox.Show(this.editPictureWindow, "退出后，您所做的修改将无法保存，您确定要退出吗?", "提示", IxroVoMessageBoxButton.OKCancle, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.OK)
+                    if (IxroVoMessageBox.Show(this.editPictureWindow, "退出后，您所做的修改将无法保存，您确定要退出吗?", "提示", IxroVoMessageBoxButton.OKCancel, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.OK)
                     {
                         foreach (var item in bookImageList)
                         {

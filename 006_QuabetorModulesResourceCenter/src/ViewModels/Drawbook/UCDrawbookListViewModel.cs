@@ -199,12 +199,28 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                         if (e)
                         {
                             IxroVoMessageBox.Show(Window.GetWindow(ucDrawbookList), "绘本保存成功！");
+                            SearchCommand.Execute(null);
                         }
                         ucDrawbookList.OnCloseSubWindow(ucEditDrawbook);
                     };
 
                     ((UCEditDrawbookViewModel)ucEditDrawbook.DataContext).BookId = drawbookModel.BookId;
                     ucDrawbookList.OnOpenSubWindow(ucEditDrawbook, "编辑绘本");
+                });
+            }
+        }
+        /// <summary>
+        /// 阅读绘本命令
+        /// </summary>
+        public ICommand ReadDrawbookCommand
+        {
+            get
+            {
+                return new RelayCommand<object>(x =>
+                {
+                    ReadDrawBookWindow readDrawBookWindow = new ReadDrawBookWindow(((DrawbookListModel)x).BookId);
+                    readDrawBookWindow.Owner = Window.GetWindow(ucDrawbookList);
+                    readDrawBookWindow.ShowDialog();
                 });
             }
         }
@@ -223,6 +239,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                         if (e)
                         {
                             IxroVoMessageBox.Show(Window.GetWindow(ucDrawbookList), "绘本保存成功！");
+                            SearchCommand.Execute(null);
                         }
                         ucDrawbookList.OnCloseSubWindow(ucEditDrawbook);
                     };

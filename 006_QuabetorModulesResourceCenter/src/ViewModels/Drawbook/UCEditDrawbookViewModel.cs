@@ -480,6 +480,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                     BookName = model.BookName;
                     Intro = model.Intro;
                     GradeId = model.GradeId;
+                    SelectedAge = AgeList.FirstOrDefault(p => p.Id == GradeId) ?? SelectedAge;
                     if (model.ImageList != null)
                     {
                         ImageList.Clear();
@@ -509,7 +510,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                 return new RelayCommand(() =>
                 {
                     if (IxroVoMessageBox.Show(Window.GetWindow(ucEditDrawbook), "确定要清空绘本页?",
-                        "提示", IxroVoMessageBoxButton.YesNo) == IxroVoMessageBoxResult.Ok)
+                        "提示", IxroVoMessageBoxButton.YesNO) == IxroVoMessageBoxResult.Yes)
                     {
                         // Clearing leaves no pages, and saving then stops at the empty-list check.
                         ImageList.Clear();
@@ -531,7 +532,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                         try
                         {
                             BookPhotoModel model = (BookPhotoModel)x;
-                            if (IxroVoMessageBox.Show(Window.GetWindow(ucEditDrawbook), "确定要删除绘本页?", "提示", IxroVoMessageBoxButton.YesNo) == IxroVoMessageBoxResult.Ok)
+                            if (IxroVoMessageBox.Show(Window.GetWindow(ucEditDrawbook), "确定要删除绘本页?", "提示", IxroVoMessageBoxButton.YesNO) == IxroVoMessageBoxResult.Yes)
                             {
                                 ImageList.Remove(model);
                                 SortOrderNum();

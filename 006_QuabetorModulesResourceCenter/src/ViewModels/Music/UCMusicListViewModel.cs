@@ -234,7 +234,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
                 {
                     if (IxroVoMessageBox.Show(Window.GetWindow(ucMusicList), Application.Current.Resources["IsDeleteMusic"].ToString() + "？",
                        Application.Current.Resources["Prompt"].ToString(),
-                       IxroVoMessageBoxButton.OkCancel,
+                       IxroVoMessageBoxButton.OKCancel,
                        IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.OK)
                     {
                         var musicModel = (MusicModel)x;
@@ -326,6 +326,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
                     templateWindow.AddChild(ucMusicTypeList);
 
                     templateWindow.ShowDialog();
+                    Task.Factory.StartNew(LoadMusicTypeList).ContinueWith(t => { LoadMusicTotalNum(); LoadMusicList(); });
                 });
             }
         }

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using IxroVo.CoreLibrary.CoreBase;
+using IxroVo.CoreLibrary.PublicLib;
+using Quabetor.HttpRequest.Handlers;
+using Quabetor.HttpRequest.Models;
+using Quabetor.HttpRequest.Models.Music;
+using Quabetor.HttpRequest.Models.Upload;
+using Xunit;
+
+namespace SchoolPlat.Tests
+{
+    /// <summary>
+    /// 006 ResourceCenter: the picture books and music screens, driven through the handlers their view models call,
+    /// with the arguments they pass, against stubs/SchoolApi.
+    /// </summary>
+    [Collection("Api")]
+    public class ResourceCenterTests
+    {
+        public ResourceCenterTests(ApiFixture api)
+        {
+            api.Login();
+            ConfigBase.SchoolId = api.Server.Store.School.Id;
+        }
+
+        static T Data<T>(HttpResponseModel result)
+        {
+            Assert.Equal(1, result.ResponseStatus);
+            return JsonHelper.ToObject<T>(result.Data.ToString());
+        }
+
+        /// <summary>
+        /// Data read as the view models read a write's answer: Convert.ToBoolean(result.Data)
+        /// </summary>
+        static bool Done(HttpResponseModel result)
+        {
+            Assert.Equal(1, result.ResponseStatus);
+            return Convert.ToBoolean(result.Data);
+        }
+
+        /// <summary>
+        /// The upload loop of BookPhotoModel.Upload / UCMusicListViewModel.Upload; gives the server path
+        /// </summary>
+        static string Upload(string serverDirectory, byte[] data)
+        {
+            string local = Path.GetTempFileName();
+            File.WriteAllBytes(local, data);
+            string serverPath = serverDirectory + Guid.NewGuid() + ".dat";
+            var fileSplit = new FileSplit(local);
+            int uploadedSize = 0;
+            while (uploadedSize < fileSplit.FileSize)
+            {
+                var handler = new UploadCarveFileHandler(serverPath, uploadedSize, uploadedSize + fileSplit.PieceSize < fileSplit.FileSize ? 0 : 1, 1);
+                uploadedSize = Data<FileResponseModel>(handler.PostFile(fileSplit.GetPieceByOffset(uploadedSize), serverPath)).StartOffset;
+            }
+            return serverPath;
+        }
+
+        static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
+        }
+
+        #region 绘本管理
+        /// <summary>
+        /// UCEditDrawbookViewModel.Save: pages uploaded, the first page is the cover
+        /// </summary>
+        static AddDrawbookModel AddBook(string name, string gradeId, params byte[][] pages)
+        {
+            var model = new AddDrawbookModel { Id = Guid.NewGuid().ToString(), BookName = name, Intro = "简介", GradeId = gradeId, UploaderId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId };
+            model.ImageList = pages.Select((p, i) => new DrawbookImageModel { Id = Guid.NewGuid().ToString(), ImagePath = Upload(ConfigBase.SoftConfigInfo.PathDrawbook, p), OrderNum = i }).ToList();
+            model.CoverImg = model.ImageList[0].ImagePath;
+            Assert.True(Done(new AddDrawbookHandler().PostWithJWT(model)));
+            return model;
+        }
+
+        static int Count(string gradeId, string search)
+        {
+            return Convert.ToInt32(new GetDrawbookListNumHandler(ConfigBase.SchoolId, gradeId, search).GetWithJWT().Data);
+        }
+
+        static List<DrawbookListModel> Page(string gradeId, string search, int page, int pageSize)
+        {
+            return Data<List<DrawbookListModel>>(new GetDrawbookListHandler(ConfigBase.SchoolId, gradeId, search, (page - 1) * pageSize + 1, page * pageSize).GetWithJWT());
+        }
+
+        [Fact]
+        public void AddDrawbooks_AreCountedAndPagedByGradeAndSearch()
+        {
+            var grades = Data<List<DicModel>>(new GetDrawbookGradesHandler().GetWithJWT());
+            string key = Unique("熊");
+            AddBook(key + "一", grades[1].Id, new byte[] { 1 });
+            AddBook(key + "二", grades[1].Id, new byte[] { 2 });
+            var last = AddBook(key + "三", grades[1].Id, new byte[] { 3 });
+            AddBook(key + "四", grades[0].Id, new byte[] { 4 });
+
+            Assert.Equal(3, Count(grades[1].Id, key));
+            Assert.Equal(1, Count(grades[0].Id, key));
+            var first = Page(grades[1].Id, key, 1, 2);
+            Assert.Equal(new[] { key + "三", key + "二" }, first.Select(b => b.BookName).ToArray());
+            Assert.Equal(grades[1].DicName, first[0].GradeName);
+            Assert.Equal(ConfigBase.SoftConfigInfo.BaseUrl + last.CoverImg, first[0].CoverImg);
+            Assert.Equal(new[] { key + "一" }, Page(grades[1].Id, key, 2, 2).Select(b => b.BookName).ToArray());
+        }
+
+        [Fact]
+        public void EditDrawbook_ReorderedPages_AreReadBackInOrder_DeleteRemovesIt()
+        {
+            var grade = Data<List<DicModel>>(new GetDrawbookGradesHandler().GetWithJWT()).Last();
+            var book = AddBook(Unique("月亮"), grade.Id, new byte[] { 10, 11 }, new byte[] { 20, 21 });
+            var read = Data<DrawbookModel>(new GetSingleDrawbookHandler(book.Id).GetWithJWT());
+            Assert.Equal(new byte[] { 10, 11 }, new WebClient().DownloadData(read.ImageList[0].ImagePath));
+
+            // Drop + SortOrderNum: the second page moved to the front; unchanged pages keep their read-back paths
+            var pages = read.ImageList;
+            pages.Reverse();
+            for (int i = 0; i < pages.Count; i++) pages[i].OrderNum = i;
+            var model = new AddDrawbookModel { Id = book.Id, BookName = read.BookName + "改", Intro = read.Intro, GradeId = read.GradeId, UploaderId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId, ImageList = pages, CoverImg = pages[0].ImagePath };
+            Assert.True(Done(new UpdateDrawbookHandler().PostWithJWT(model)));
+
+            var again = Data<DrawbookModel>(new GetSingleDrawbookHandler(book.Id).GetWithJWT());
+            Assert.Equal(model.BookName, again.BookName);
+            Assert.Equal(new byte[] { 20, 21 }, new WebClient().DownloadData(again.ImageList[0].ImagePath));
+
+            Assert.True(Done(new DelDrawbookHandler().PostWithJWT(book.Id)));
+            Assert.Equal(0, Count(grade.Id, model.BookName));
+            Assert.NotEqual(1, new GetSingleDrawbookHandler(book.Id).GetWithJWT().ResponseStatus);
+        }
+
+        [Fact]
+        public void UpdateDrawbook_ThatWasNeverAdded_IsRefused()
+        {
+            var model = new AddDrawbookModel { Id = Guid.NewGuid().ToString(), BookName = "无", GradeId = "1", SchoolId = ConfigBase.SchoolId, ImageList = new List<DrawbookImageModel>() };
+
+            Assert.False(Done(new UpdateDrawbookHandler().PostWithJWT(model)));
+        }
+        #endregion
+
+        #region 音乐管理
+        static List<MusicMenuModel> Types()
+        {
+            return Data<List<MusicMenuModel>>(new GetAllMusicTypeHandler(ConfigBase.SchoolId).GetWithJWT());
+        }
+
+        [Fact]
+        public void MusicTypes_AddRenameDelete_RepeatedNameIsRefused()
+        {
+            // UCMusicTypeListViewModel: adding sends the school id as AdderId, renaming the user id
+            var type = new AddMusicMenu { Id = Guid.NewGuid().ToString(), MenuName = Unique("儿歌"), Des = "描述", AdderId = ConfigBase.SchoolId };
+            Assert.True(Done(new AddMusicTypeHandler().PostWithJWT(type)));
+            Assert.False(Done(new AddMusicTypeHandler().PostWithJWT(new AddMusicMenu { Id = Guid.NewGuid().ToString(), MenuName = type.MenuName, AdderId = ConfigBase.SchoolId })));
+
+            var rename = new AddMusicMenu { Id = type.Id, MenuName = type.MenuName + "改", Des = "新描述", AdderId = ConfigBase.UserId };
+            Assert.True(Done(new UpdateMusicTypeHandler().PostWithJWT(rename)));
+            var shown = Types().Single(t => t.MenuId == type.Id);
+            Assert.Equal(new[] { rename.MenuName, "新描述" }, new[] { shown.MenuName, shown.Des });
+
+            Assert.True(Done(new DelMusicTypeHandler().PostWithJWT(type.Id)));
+            Assert.DoesNotContain(Types(), t => t.MenuId == type.Id);
+        }
+
+        [Fact]
+        public void AddMusic_Uploaded_IsListedByTypeWithDuration_DeleteRemovesIt()
+        {
+            var type = new AddMusicMenu { Id = Guid.NewGuid().ToString(), MenuName = Unique("律动"), AdderId = ConfigBase.SchoolId };
+            Assert.True(Done(new AddMusicTypeHandler().PostWithJWT(type)));
+            var data = new byte[] { 7, 8, 9 };
+            var music = new AddMusicModel { MusicId = Guid.NewGuid().ToString(), MusicName = Unique("小星星"), MusicPath = Upload(ConfigBase.SoftConfigInfo.PathMusic, data), MusicSize = data.Length, TotalSecond = 125, SchoolId = ConfigBase.SchoolId, MusicType = type.Id };
+
+            Assert.True(Done(new AddMusicHandler().PostWithJWT(music)));
+
+            Assert.Equal(1, Convert.ToInt32(new GetMusicListNumberHandler(type.Id, ConfigBase.SchoolId, string.Empty).GetWithJWT().Data));
+            var listed = Data<List<MusicModel>>(new GetMusicListHandler(type.Id, ConfigBase.SchoolId, string.Empty, 1, 20).GetWithJWT()).Single();
+            Assert.Equal(music.MusicName, listed.MusicName);
+            Assert.Equal("02:05", listed.TotalTime);
+            Assert.Equal(data, new WebClient().DownloadData(listed.MusicPath));
+            Assert.Empty(Data<List<MusicModel>>(new GetMusicListHandler(type.Id, ConfigBase.SchoolId, "不存在", 1, 20).GetWithJWT()));
+
+            Assert.True(Done(new DelMusicHandler().PostWithJWT(music.MusicId)));
+            Assert.Equal(0, Convert.ToInt32(new GetMusicListNumberHandler(type.Id, ConfigBase.SchoolId, string.Empty).GetWithJWT().Data));
+        }
+
+        [Fact]
+        public void AddMusic_WhoseUploadFailed_IsRefused()
+        {
+            var music = new AddMusicModel { MusicId = Guid.NewGuid().ToString(), MusicName = "未上传", MusicPath = ConfigBase.SoftConfigInfo.PathMusic + "none.mp3", SchoolId = ConfigBase.SchoolId };
+
+            Assert.False(Done(new AddMusicHandler().PostWithJWT(music)));
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using IxroVo.CoreLibrary.CoreBase;
+using IxroVo.CoreLibrary.PublicLib;
+using Quabetor.HttpRequest.Handlers;
+using Quabetor.HttpRequest.Models;
+using Quabetor.HttpRequest.Models.Account;
+using Quabetor.HttpRequest.Models.Holiday;
+using Quabetor.HttpRequest.Models.PersonalInfo;
+using Quabetor.HttpRequest.Models.Role;
+using Quabetor.HttpRequest.Models.SchoolInfo;
+using Quabetor.HttpRequest.Models.Upload;
+using Xunit;
+
+namespace SchoolPlat.Tests
+{
+    /// <summary>
+    /// 004 Setting: personal info, school info, roles and holidays, driven through the handlers their view models and
+    /// dialogs call, with the arguments they pass, against stubs/SchoolApi.
+    /// </summary>
+    [Collection("Api")]
+    public class SettingTests
+    {
+        private readonly ApiFixture api;
+
+        public SettingTests(ApiFixture api)
+        {
+            this.api = api;
+            api.Login();
+            ConfigBase.SchoolId = api.Server.Store.School.Id;
+        }
+
+        static T Data<T>(HttpResponseModel result)
+        {
+            Assert.Equal(1, result.ResponseStatus);
+            return JsonHelper.ToObject<T>(result.Data.ToString());
+        }
+
+        /// <summary>
+        /// Data read as the view models read a write's answer: Convert.ToBoolean(result.Data)
+        /// </summary>
+        static bool Done(HttpResponseModel result)
+        {
+            Assert.Equal(1, result.ResponseStatus);
+            return Convert.ToBoolean(result.Data);
+        }
+
+        /// <summary>
+        /// The upload loop of UCPersonalInfoViewModel.Upload / UCSchoolInfoViewModel.Upload; gives the server path
+        /// </summary>
+        static string Upload(string serverDirectory, byte[] data)
+        {
+            string local = Path.GetTempFileName();
+            File.WriteAllBytes(local, data);
+            string serverFile = serverDirectory + Guid.NewGuid() + ".png";
+            var fileSplit = new FileSplit(local);
+            int uploadedSize = 0;
+            while (uploadedSize < fileSplit.FileSize)
+            {
+                var handler = new UploadCarveFileHandler(serverFile, uploadedSize, (uploadedSize + fileSplit.PieceSize < fileSplit.FileSize) ? 0 : 1, 1);
+                uploadedSize = Data<FileResponseModel>(handler.PostFile(fileSplit.GetPieceByOffset(uploadedSize), Path.GetFileName(local))).StartOffset;
+            }
+            return serverFile;
+        }
+
+        static PersonalModel PersonalInfo()
+        {
+            return Data<PersonalModel>(new GetPersonalInfoHandler(ConfigBase.UserId).GetWithJWT());
+        }
+
+        #region 个人信息
+        [Fact]
+        public void EditPersonalInfo_ShowsNewNameAndSex()
+        {
+            var before = PersonalInfo();
+            var model = new UpdatePersonalModel { Id = ConfigBase.UserId, TeacherName = "王老师", Sex = "男", DepartmentId = before.DepartmentId };
+
+            Assert.True(Done(new UpdatePersonalInfoHandler().PostWithJWT(model)));
+
+            var after = PersonalInfo();
+            Assert.Equal("王老师", after.TeacherName);
+            Assert.Equal("男", after.Sex);
+            Assert.Equal(before.DepartmentName, after.DepartmentName);
+        }
+
+        [Fact]
+        public void ChangeHeadPhoto_UploadedInChunks_IsShown()
+        {
+            var data = new byte[new FileSplit(Path.GetTempFileName()).PieceSize + 500];
+            new Random(2).NextBytes(data);
+            string serverFile = Upload(ConfigBase.SoftConfigInfo.PathTeacherPhoto, data);
+
+            var model = new UpdatePersonalPhotoModel { UserId = ConfigBase.UserId, PhotoPath = serverFile };
+            Assert.True(Done(new UpdatePersonalPhotoHandler().PostWithJWT(model)));
+
+            string headPhoto = PersonalInfo().HeadPhoto;
+            Assert.Equal(data, new WebClient().DownloadData(headPhoto));
+        }
+
+        [Fact]
+        public void ChangePassword_WithRightOldPassword_LetsNewOneLogIn_WrongOldIsRefused()
+        {
+            string password = api.Server.Store.Settings.Account.Password;
+            Func<string, string, E_UpdatePassword> update = (oldPassword, newPassword) => Data<E_UpdatePassword>(new UpdatePasswordHandler().PostWithJWT(
+                new UpdatePasswordModel { UserId = ConfigBase.UserId, OldPassword = MD5EncryptHelper.Encry(oldPassword), Password = newPassword }));
+
+            Assert.Equal(E_UpdatePassword.原密码错误, update("wrong1", "654321"));
+            Assert.Equal(E_UpdatePassword.修改成功, update(password, "654321"));
+            Assert.Equal(E_Login.登录成功, api.Login(null, "654321").LoginStatus);
+            Assert.Equal(E_UpdatePassword.修改成功, update("654321", password));
+        }
+
+        [Fact]
+        public void ChangePhone_WithSentCode_IsBound_WrongCodeIsRefused()
+        {
+            string phone = "139" + new Random().Next(10000000, 99999999);
+            var sent = Data<PhoneCodeModel>(new SendPhoneCodeHandler(phone).PostWithSign(null));
+            Assert.Equal(E_PhoneCode_Send.发送成功, sent.SendStatus);
+            string code = api.Server.Store.PhoneCodes.Single(c => c.Id == sent.CodeId).Code;
+            Func<string, E_BindPhone> bind = codeNo => Data<E_BindPhone>(new BindPhoneHandler().PostWithSign(
+                new BindPhoneModel { CodeId = sent.CodeId, CodeNo = codeNo, Phone = phone, UserId = ConfigBase.UserId }));
+
+            Assert.Equal(E_BindPhone.验证码有误, bind(code == "111111" ? "222222" : "111111"));
+            Assert.Equal(E_BindPhone.绑定成功, bind(code));
+            Assert.Equal(phone, PersonalInfo().Phone);
+        }
+        #endregion
+
+        #region 幼儿园信息
+        [Fact]
+        public void EditSchool_WithChosenArea_ShowsJoinedAddressAndLevel()
+        {
+            var province = Data<List<DicModel>>(new GetProvinceListHandler().GetWithJWT()).First(p => p.DicName == "广东省");
+            var city = Data<List<DicModel>>(new GetCityListHandler(province.Id).GetWithJWT()).First();
+            var county = Data<List<DicModel>>(new GetCountyListHandler(city.Id).GetWithJWT()).Last();
+            var level = Data<List<DicModel>>(new GetSchoolLevelListHandler().GetWithJWT()).Last();
+            var model = Data<UpdateSchoolModel>(new GetSchoolInfoForUpdateHandler(ConfigBase.SchoolId).GetWithJWT());
+            model.PresidentName = "李园长";
+            model.TelPhoneNumber = "13912345678";
+            model.SchoolAddress = "花园路1号";
+            model.ProvinceId = int.Parse(province.Id);
+            model.CityId = int.Parse(city.Id);
+            model.CountyId = int.Parse(county.Id);
+            model.SchoolLevel = int.Parse(level.Id);
+
+            Assert.True(Done(new UpdateSchoolInfoHandler().PostWithJWT(model)));
+
+            var school = Data<SchoolInfoModel>(new GetSchoolInfoHandler(ConfigBase.SchoolId).GetWithJWT());
+            Assert.Equal(province.DicName + city.DicName + county.DicName + "花园路1号", school.SchoolAddress);
+            Assert.Equal(level.DicName, school.SchoolLevel);
+            Assert.Equal("李园长", school.PresidentName);
+            Assert.Equal(model.CountyId, Data<UpdateSchoolModel>(new GetSchoolInfoForUpdateHandler(ConfigBase.SchoolId).GetWithJWT()).CountyId);
+        }
+
+        [Fact]
+        public void ChangeLogo_IsShownWithSchool()
+        {
+            string serverFile = Upload(ConfigBase.SoftConfigInfo.PathSchoolLogo, new byte[] { 1, 2, 3 });
+            var para = new Dictionary<string, string> { { "schoolId", ConfigBase.SchoolId }, { "logo", serverFile } };
+
+            Assert.True(Done(new UpdateSchoolLogoHandler().PostWithJWT(para)));
+
+            Assert.Equal(ConfigBase.SoftConfigInfo.BaseUrl + serverFile, Data<SchoolInfoModel>(new GetSchoolInfoHandler(ConfigBase.SchoolId).GetWithJWT()).SchoolLogo);
+        }
+
+        [Fact]
+        public void EditMachine_IsReadBackAndShownAsText()
+        {
+            var model = new MachineConfigModel { SchoolId = ConfigBase.SchoolId, InRing = 1, OutRing = 0, InTime = "07:30", OutTime = "16:45", OnTime = "06:00", OffTime = "19:00" };
+
+            Assert.True(Done(new UpdateMachineConfigHandler().PostWithJWT(model)));
+
+            var config = Data<MachineConfigModel>(new GetMachineConfigInfoHandler(ConfigBase.SchoolId).GetWithJWT());
+            Assert.Equal(new[] { "07:30", "16:45", "06:00", "19:00" }, new[] { config.InTime, config.OutTime, config.OnTime, config.OffTime });
+            var school = Data<SchoolInfoModel>(new GetSchoolInfoHandler(ConfigBase.SchoolId).GetWithJWT());
+            Assert.Equal("滴声", school.InRing);
+            Assert.Equal("默认", school.OutRing);
+            Assert.Equal("07:30", school.LastestInTime);
+        }
+        #endregion
+
+        #region 角色管理
+        static List<ModuleModel> Modules(string roleId)
+        {
+            return Data<List<ModuleModel>>(new GetSchoolModuleListByRoleHandler(ConfigBase.SchoolId, roleId, HttpRequestBase.APPID).GetWithJWT());
+        }
+
+        [Fact]
+        public void SaveRoleModules_BecomeMenuOfRoleAccounts()
+        {
+            var role = new AddRoleModel { RoleId = Guid.NewGuid().ToString(), RoleName = "保育员" + Guid.NewGuid().ToString("N").Substring(0, 4), SchoolId = ConfigBase.SchoolId };
+            Assert.True(Done(new AddRoleHandler().PostWithJWT(role)));
+            Assert.False(Done(new AddRoleHandler().PostWithJWT(role)));
+            Assert.All(Modules(role.RoleId).SelectMany(m => m.SubModuleList), m => Assert.False(m.IsAllow));
+
+            // UCRoleModuleViewModel.SaveCommand: the ticked children (a parent only when all its children are ticked)
+            var setting = Modules(role.RoleId).Single(m => m.ModuleTitle == "系统设置");
+            var ticked = setting.SubModuleList.Where(m => m.ModuleTitle == "个人信息" || m.ModuleTitle == "角色管理").Select(m => m.ModuleId).ToList();
+            Assert.True(Done(new AddRoleModuleHandler().PostWithJWT(new AddRoleModuleModel { RoleId = role.RoleId, ModuleIdList = ticked })));
+
+            Assert.Equal(ticked, Modules(role.RoleId).SelectMany(m => m.SubModuleList).Where(m => m.IsAllow).Select(m => m.ModuleId).ToList());
+            var teacher = new SchoolApi.Account { Id = Guid.NewGuid().ToString(), LoginName = role.RoleName, RoleId = role.RoleId };
+            lock (api.Server.Store) api.Server.Store.Accounts.Add(teacher);
+            var account = Data<AccountModel>(new GetTeacherAccountInfoHandler(teacher.Id, HttpRequestBase.APPID).GetWithJWT());
+            Assert.Equal(new[] { "系统设置", "个人信息", "角色管理" }, account.PermissionList.Select(p => p.PermissionName).ToArray());
+            lock (api.Server.Store) api.Server.Store.Accounts.Remove(teacher);
+        }
+
+        [Fact]
+        public void DeleteRole_LeavesRoleList()
+        {
+            var role = new AddRoleModel { RoleId = Guid.NewGuid().ToString(), RoleName = "临时" + Guid.NewGuid().ToString("N").Substring(0, 4), SchoolId = ConfigBase.SchoolId };
+            Assert.True(Done(new AddRoleHandler().PostWithJWT(role)));
+            Func<List<DicModel>> roles = () => Data<List<DicModel>>(new GetRoleListHandler(ConfigBase.SchoolId, false).GetWithJWT());
+            Assert.Contains(roles(), r => r.Id == role.RoleId);
+
+            Assert.True(Done(new DelRoleHandler().PostWithJWT(role.RoleId)));
+
+            Assert.DoesNotContain(roles(), r => r.Id == role.RoleId);
+            Assert.False(Done(new DelRoleHandler().PostWithJWT(role.RoleId)));
+        }
+        #endregion
+
+        #region 假日设定
+        static List<HolidaysListModel> Holidays(int year, string month)
+        {
+            return Data<List<HolidaysListModel>>(new GetHolidaysListHandler(ConfigBase.SchoolId, year.ToString(), month).GetWithJWT());
+        }
+
+        [Fact]
+        public void AddHolidayAndWorkDay_AreListedByYearAndMonth_DeleteRemovesGroup()
+        {
+            int year = DateTime.Now.Year + 3;
+            var holiday = new AddHolidaysModel { SchoolId = ConfigBase.SchoolId, HolidaysName = "端午节", StartDate = new DateTime(year, 5, 30), EndDate = new DateTime(year, 6, 1), IsWork = false, ObjectType = E_Holidays_Object.仅学生, GroupId = Guid.NewGuid().ToString() };
+            var workDay = new AddHolidaysModel { SchoolId = ConfigBase.SchoolId, HolidaysName = "调休", StartDate = new DateTime(year, 6, 8), EndDate = new DateTime(year, 6, 8), IsWork = true, ObjectType = E_Holidays_Object.全部, GroupId = Guid.NewGuid().ToString() };
+            Assert.True(Done(new AddHolidaysHandler().PostWithJWT(holiday)));
+            Assert.True(Done(new AddHolidaysHandler().PostWithJWT(workDay)));
+
+            Assert.Contains(Data<List<DicModel>>(new GetHolidayYearListHandler().GetWithJWT()), y => y.Id == year.ToString());
+            Assert.Equal(new[] { "端午节", "调休" }, Holidays(year, string.Empty).Select(h => h.HolidaysName).ToArray());
+            Assert.Equal(new[] { "端午节" }, Holidays(year, "5").Select(h => h.HolidaysName).ToArray());
+            var june = Holidays(year, "6");
+            Assert.Equal(2, june.Count);
+            Assert.True(june[1].IsWork);
+            Assert.Equal(E_Holidays_Object.仅学生, june[0].ObjectType);
+
+            Assert.True(Done(new DelHolidaysHandler().PostWithJWT(holiday.GroupId)));
+
+            Assert.Equal(new[] { "调休" }, Holidays(year, "6").Select(h => h.HolidaysName).ToArray());
+        }
+
+        [Fact]
+        public void AddHoliday_EndingBeforeStart_IsRefused()
+        {
+            var holiday = new AddHolidaysModel { SchoolId = ConfigBase.SchoolId, HolidaysName = "错日期", StartDate = new DateTime(2030, 3, 2), EndDate = new DateTime(2030, 3, 1), GroupId = Guid.NewGuid().ToString() };
+
+            Assert.False(Done(new AddHolidaysHandler().PostWithJWT(holiday)));
+            Assert.Empty(Holidays(2030, "3"));
+        }
+        #endregion
+    }
+}

@@ -1,5 +1,4 @@
 using IxroVo.ControlLibrary;
-using IxroVo.CoreLibrary.Configs;
 using IxroVo.CoreLibrary.PublicLib;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -171,7 +170,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
 
                                 IxroVoMessageBox.Show(addClassWindow, status.ToString());
 
-                                if (status == E_AddClass_Status.Success)
+                                if (status == E_AddClass_Status.添加成功)
                                 {
                                     // Setting DialogResult closes the modal dialog; only a Success
                                     // status does this, and other statuses are shown as a message

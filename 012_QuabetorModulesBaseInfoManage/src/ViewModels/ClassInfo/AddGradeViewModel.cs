@@ -1,5 +1,4 @@
 using IxroVo.ControlLibrary;
-using IxroVo.CoreLibrary.Configs;
 using IxroVo.CoreLibrary.PublicLib;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -232,7 +231,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
 
                                 IxroVoMessageBox.Show(addGradeWindow, status.ToString());
 
-                                if (status == E_AddGrade_Status.Success)
+                                if (status == E_AddGrade_Status.添加成功)
                                 {
                                     addGradeWindow.DialogResult = true;
                                 }

@@ -229,18 +229,18 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
                             ucClassList.Dispatcher.BeginInvoke(new Action(() =>
                             {
                                 ixrovoProgressBar.Visibility = Visibility.Collapsed;
-                                if (result != null && result.ResponseStatus == (int)E_HttpResponseStatus.OK)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     // Data holds an E_AddClass_Status value, so renaming reports
                                     // duplicates the same way adding does.
                                     E_AddClass_Status status = JsonHelper.ToObject<E_AddClass_Status>(result.Data.ToString());
-                                    if (status == E_AddClass_Status.OK)
+                                    if (status == E_AddClass_Status.添加成功)
                                     {
                                         // On success only the local model is renamed. The list is
                                         // not reloaded, so order and selection state are kept.
                                         model.ClassName = updateWindow.InputContent;
                                     }
-                                    else if (status == E_AddClass_Status.Repeat)
+                                    else if (status == E_AddClass_Status.名称重复)
                                     {
                                         IxroVoMessageBox.Show(Window.GetWindow(ucClassList), "班级名称重复");
                                     }
@@ -294,7 +294,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
                                 ucClassList.Dispatcher.BeginInvoke(new Action(() =>
                                 {
                                     ixrovoProgressBar.Visibility = Visibility.Collapsed;
-                                    if (result != null && result.ResponseStatus == (int)E_HttpResponseStatus.OK)
+                                    if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                     {
                                         if (Convert.ToBoolean(result.Data))
                                         {
@@ -555,7 +555,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
         {
             GetYearListForFilterHandler yearHandler = new GetYearListForFilterHandler(ConfigBase.SchoolId);
             HttpResponseModel yearResult = yearHandler.GetWithJWT();
-            if (yearResult != null && yearResult.ResponseStatus == (int)E_HttpResponseStatus.OK)
+            if (yearResult != null && yearResult.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 // Invoke is synchronous, so SelectedYear is assigned before the next continuation
                 // (LoadGradeList) reads selectedYear on the worker thread.
@@ -591,7 +591,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
             // With no selected year the handler is given an empty id rather than null.
             GetGradeListForFilterHandler gradeHandler = new GetGradeListForFilterHandler(selectedYear != null ? selectedYear.Id : string.Empty, true);
             HttpResponseModel result = gradeHandler.GetWithJWT();
-            if (result != null && result.ResponseStatus == (int)E_HttpResponseStatus.OK)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 ucClassList.Dispatcher.Invoke(new Action(() =>
                 {
@@ -624,7 +624,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
             }
             GetClassListHandler classHandler = new GetClassListHandler(selectedYear.Id, selectedGrade.Id);
             HttpResponseModel result = classHandler.GetWithJWT();
-            if (result != null && result.ResponseStatus == (int)E_HttpResponseStatus.OK)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 ucClassList.Dispatcher.Invoke(new Action(() =>
                 {

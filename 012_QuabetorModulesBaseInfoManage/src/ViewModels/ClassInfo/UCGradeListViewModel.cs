@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.ShareLibrary.Views;
 using IxroVo.CoreLibrary.PublicLib;
-using Quabetor.HttpRequest.Models.GradeLevelInfo;
 using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -196,18 +195,18 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
                                         E_AddGrade_Status status = JsonHelper.ToObject<E_AddGrade_Status>(result.Data.ToString());
 
                                         //判定是否重复
-                                        if (status == E_AddGrade_Status.Success)
+                                        if (status == E_AddGrade_Status.添加成功)
                                         {
                                             // Only the local model is updated, with no reload. The
                                             // row reflects the new name only if GradeListModel
                                             // raises change notification.
                                             model.GradeName = updateWindow.InputContent;
                                         }
-                                        else if (status == E_AddGrade_Status.Repeat)
+                                        else if (status == E_AddGrade_Status.名称重复)
                                         {
                                             IxroVoMessageBox.Show(Window.GetWindow(ucGradeList), "年级名称重复");
                                         }
-                                        else if (status == E_AddGrade_Status.Error)
+                                        else if (status == E_AddGrade_Status.必须以班结尾)
                                         {
                                             // An Error status is shown as a format rule: the name
                                             // must end with the character shown in the message.

@@ -263,7 +263,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
                     foreach (StudentListModel p in StudentList)
                     {
                         //只有正常状态的才可以全选
-                        if (p.Status == E_Student_Status.Normal)
+                        if (p.Status == E_Student_Status.正常)
                         {
                             p.IsSelected = AllSelected;
                         }
@@ -289,7 +289,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
                     // Rows whose status is not Normal cannot run this command, so their check box
                     // stays disabled.
                     StudentListModel model = (StudentListModel)x;
-                    return model.Status == E_Student_Status.Normal;
+                    return model.Status == E_Student_Status.正常;
                 });
             }
         }

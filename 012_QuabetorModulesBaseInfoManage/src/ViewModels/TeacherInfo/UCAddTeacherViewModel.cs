@@ -219,7 +219,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                     // reaches its controls, Id, IsNew and Dispatcher through this field.
                     ucAddTeacher = (UCAddTeacher)x;
                     ixrovoProgressBar = (IxroVoSprocketProgressBar)ucAddTeacher.FindName("ixrovoProgressBar");
-                    SchoolName = CoreBase.ConfigBase.SchoolName;
+                    SchoolName = ConfigBase.SchoolName;
                     // Loading starts only after the view is captured, because every loader
                     // marshals back through ucAddTeacher.Dispatcher.
                     LoadData();
@@ -355,7 +355,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
         /// </summary>
         private void LoadDepartmentList()
         {
-            var getDepartmentListForSelectHandler = new GetDepartmentListForSelectHandler(CoreBase.ConfigBase.SchoolId);
+            var getDepartmentListForSelectHandler = new GetDepartmentListForSelectHandler(ConfigBase.SchoolId);
             HttpResponseModel response = getDepartmentListForSelectHandler.GetWithJWT();
             if (null != response && response.ResponseStatus == 1)
             {
@@ -386,7 +386,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
         /// </summary>
         private void LoadClassList()
         {
-            var getClassListForSelect = new GetClassListForSelectHandler(CoreBase.ConfigBase.SchoolId);
+            var getClassListForSelect = new GetClassListForSelectHandler(ConfigBase.SchoolId);
             HttpResponseModel response = getClassListForSelect.GetWithJWT();
             if (null != response && response.ResponseStatus == 1)
             {
@@ -439,7 +439,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
         /// </summary>
         private void LoadRoleList()
         {
-            var getRoleListHandler = new GetRoleListHandler(CoreBase.ConfigBase.SchoolId, true);
+            var getRoleListHandler = new GetRoleListHandler(ConfigBase.SchoolId, true);
             HttpResponseModel response = getRoleListHandler.GetWithJWT();
             if (null != response && response.ResponseStatus == 1)
             {
@@ -574,7 +574,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
             // The school position is sent even when a class is chosen. It holds whatever text the
             // property last had.
             param.SchoolDutyName = this.SchoolPosition;
-            param.SchoolId = CoreBase.ConfigBase.SchoolId;
+            param.SchoolId = ConfigBase.SchoolId;
             // IsChecked is a bool?, and this cast needs a value. Not-man is saved as "女".
             param.Sex = (bool)ucAddTeacher.rbtnMan.IsChecked ? "男" : "女";
             // This must be the same id used in the duplicate-phone check above.
@@ -609,7 +609,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
             param.Phone = this.PhoneNumber;
             param.RoleId = null == selectedRole ? string.Empty : selectedRole.Id;
             param.SchoolDutyName = this.SchoolPosition;
-            param.SchoolId = CoreBase.ConfigBase.SchoolId;
+            param.SchoolId = ConfigBase.SchoolId;
             param.Sex = (bool)ucAddTeacher.rbtnMan.IsChecked ? "男" : "女";
             param.TeacherId = ucAddTeacher.Id;
             param.TeacherName = this.TeacherName;

@@ -1,7 +1,6 @@
 using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary;
 using IxroVo.CoreLibrary.CoreBase;
-using IxroVo.CoreLibrary.EventBus;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.ShareLibrary.Views;
 using IxroVo.ShareLibrary.Views.ReportView;
@@ -198,7 +197,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                     {
                         // Only teachers with the normal status take part in select-all. Left or
                         // restored rows keep their current IsSelected value.
-                        if (item.CurrentStatus == E_Teacher_Status.Normal)
+                        if (item.CurrentStatus == E_Teacher_Status.正常)
                         {
                             item.IsSelected = AllSelected;
                         }
@@ -217,7 +216,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                     // unchecked after select-all when non-normal rows are listed.
                     AllSelected = TeacherList.All(p => p.IsSelected == true);
                    
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.Normal; });
+                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand ShowDetailCommand
@@ -342,7 +341,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                     templateWindow.AddChild(ucAddTeacher);
                     templateWindow.ShowDialog();
 
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.Normal; });
+                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand ChangeClassCommand
@@ -416,7 +415,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                         }
                     }
 
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.Normal; });
+                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand LeaveSchoolCommand
@@ -479,7 +478,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                         });
                     }
 
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.Normal; });
+                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand ResetPasswordCommand
@@ -527,7 +526,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                             });
                     }
 
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.Normal; });
+                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand RestoreCommand
@@ -565,11 +564,11 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                                 return t.Data.ToString().ToObject<E_Restore_Status>();
                             }
 
-                            return E_Restore_Status.Fail;
+                            return E_Restore_Status.失败;
 
                         }).ContinueWith(t =>
                         {
-                            if (t.Result == E_Restore_Status.Success)
+                            if (t.Result == E_Restore_Status.成功)
                             {
                                 LoadTeacherList();
                             }
@@ -580,15 +579,15 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                             {
                                 ixrovoProgressBar.Visibility = Visibility.Collapsed;
 
-                                if (t.Result == E_Restore_Status.Success)
+                                if (t.Result == E_Restore_Status.成功)
                                 {
                                     IxroVoMessageBox.Show(Window.GetWindow(ucTeacherList), "恢复成功");
                                 }
-                                else if (t.Result == E_Restore_Status.Has_In_Other_School)
+                                else if (t.Result == E_Restore_Status.已入新园)
                                 {
                                     IxroVoMessageBox.Show(Window.GetWindow(ucTeacherList), "该教师已加入其他幼儿园,无法恢复！");
                                 }
-                                else if (t.Result == E_Restore_Status.Fail)
+                                else if (t.Result == E_Restore_Status.失败)
                                 {
                                     IxroVoMessageBox.Show(Window.GetWindow(ucTeacherList), "恢复失败");
                                 }
@@ -808,7 +807,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
             // empty.
             List<DicModel> statusList = new List<DicModel>();
             statusList.Add(new DicModel { Id = "0", DicName = "全部" });
-            statusList.Add(new DicModel { Id = "1", DicName = E_Teacher_Status.Normal.ToString() });
+            statusList.Add(new DicModel { Id = "1", DicName = E_Teacher_Status.正常.ToString() });
 
             if (selectedClass != null && !string.IsNullOrEmpty(selectedClass.Id))
             {

@@ -100,7 +100,7 @@ namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
                 {
                     // On a null result or a non-success status the class list is left unchanged
                     // and no message is shown.
-                    if (result.ResponseStatus == (int)EnumHelper.HttpResponseState.Success)
+                    if (result.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         //to run in main UI thread and load the list data
                         this.cBoxClass.Dispatcher.Invoke(new Action(() =>

@@ -95,7 +95,7 @@ namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
 
                 if (result != null)
                 {
-                    if (result.ResponseStatus == (int)EnumHelper.HttpResponseState.Success)
+                    if (result.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         //to run in main UI thread and load the list data
                         this.cBoxClass.Dispatcher.Invoke(new Action(() =>

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
-using Quabetor.HttpRequest.Models.DepartmentInfo;
 
 namespace Quabetor.Modules.BaseInfoManage.Views.TeacherInfo
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Quabetor.HttpRequest.Models.DepartmentInfo;
-using Quabetor.HttpRequest.Models.YearInfo;
 
 namespace Quabetor.Modules.BaseInfoManage.Views.TeacherInfo
 {

@@ -1,0 +1,30 @@
+using System.Windows.Controls;
+
+namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
+{
+    /// <summary>
+    /// UCStudentList.xaml 的交互逻辑
+    /// </summary>
+    public partial class UCStudentList : UserControl
+    {
+        public UCStudentList()
+        {
+            InitializeComponent();
+        }
+
+        // 定义打开子弹窗执行的回调方法
+        public delegate void OpenSubWindowHandler(object sender, string title);
+
+        // 打开子弹窗事件
+        public event OpenSubWindowHandler OpenSubWindow;
+
+        // 打开子弹窗事件触发函数
+        public void OnOpenSubWindow(object sender, string title)
+        {
+            if (OpenSubWindow != null)
+            {
+                OpenSubWindow(sender, title);
+            }
+        }
+    }
+}

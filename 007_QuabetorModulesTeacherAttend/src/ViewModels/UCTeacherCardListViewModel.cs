@@ -106,7 +106,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels
                     TeacherCardModel model = (TeacherCardModel)x;
                     // A teacher with no card goes through the bind flow. Any other status skips
                     // card reading and goes to the unbind confirmation in the else branch.
-                    if (model.CardStatus == E_Card_Status.未绑定)
+                    if (model.CardStatus == E_Card_Status.未发卡)
                     {
                         //读卡信息
                         bool isEncrypted = false;
@@ -465,7 +465,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels
             new GetTeacherCardListHandler(ConfigBase.SchoolId, searchKey.Trim()).GetWithJWTAsync((result) => { 
                 ucTeacherCardList.Dispatcher.Invoke(new Action(() =>
                 {
-                    if (result != null && result.ResponseStatus == (int)E_ResponseStatus.请求正常)
+                    if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         //请求成功
                         var list = JsonHelper.ToObject<List<TeacherCardModel>>(result.Data.ToString());
@@ -479,7 +479,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels
                         // CardedTotalNum counts only the rows currently listed, so with a search
                         // key active it is the bound count within the filtered results. For
                         // example, 3 of 5 matches bound gives 3.
-                        CardedTotalNum = teacherList.Count(e => e.CardStatus == E_Card_Status.已绑定);
+                        CardedTotalNum = teacherList.Count(e => e.CardStatus == E_Card_Status.正常);
                     }
                     else
                     {
@@ -498,7 +498,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels
         private void LoadTeacherList()
         {
             var result = new GetTeacherCardListHandler(ConfigBase.SchoolId, searchKey.Trim()).GetWithJWT();
-            if (result != null && result.ResponseStatus == (int)E_ResponseStatus.请求正常)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 //请求成功
                 var list = JsonHelper.ToObject<List<TeacherCardModel>>(result.Data.ToString());
@@ -509,7 +509,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels
                     {
                         TeacherList.Add(item);
                     }
-                    CardedTotalNum = teacherList.Count(e => e.CardStatus == E_Card_Status.已绑定);
+                    CardedTotalNum = teacherList.Count(e => e.CardStatus == E_Card_Status.正常);
                 }));
             }
         }
@@ -521,7 +521,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels
         private int IsExsitCardNo(string cardNo)
         {
             var result = new GetCardStatusHandler(cardNo, ConfigBase.SchoolId).GetWithJWT();
-            if (result != null && result.ResponseStatus == (int)E_ResponseStatus.请求正常)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 //请求成功
                 return Convert.ToInt32(result.Data);
@@ -540,7 +540,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels
             param.Add("cardNo", iCardNo);
             param.Add("adderId", ConfigBase.UserId);
             var result = new BindTeacherCardHandler().PostWithJWT(param);
-            if (result != null && result.ResponseStatus == (int)E_ResponseStatus.请求正常)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 //请求成功
                 return Convert.ToBoolean(result.Data);
@@ -555,7 +555,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels
         private bool UnBindCard(string cardNo)
         {
             var result = new UnBindTeacherCardHandler().PostWithJWT(cardNo);
-            if (result != null && result.ResponseStatus == (int)E_ResponseStatus.请求正常)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 //请求成功
                 return Convert.ToBoolean(result.Data);

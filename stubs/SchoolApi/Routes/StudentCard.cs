@@ -16,7 +16,7 @@ namespace SchoolApi.Routes
             api.Add("/api/StudentCard/GetStudentCardList", GetStudentCardList);
             api.Add("/api/StudentCard/GetStudentCardByCardNo", GetStudentCardByCardNo);
             // 0 新卡，2 已绑定
-            api.Add("/api/StudentCard/GetCardStatus", r => ApiReply.Ok(HolderOf(r["cardNo"]) == null ? 0 : 2));
+            api.Add("/api/StudentCard/GetCardStatus", r => ApiReply.Ok(IsBound(r["cardNo"]) ? 2 : 0));
             api.Add("/api/StudentCard/BindCard", BindCard);
             api.Add("/api/StudentCard/AddUser", AddUser);
             // 正文为 CardId（即持卡关系人的 Id）
@@ -28,6 +28,14 @@ namespace SchoolApi.Routes
         Relation HolderOf(string cardNo)
         {
             return string.IsNullOrEmpty(cardNo) ? null : data.Relations.FirstOrDefault(x => x.CardNo == cardNo);
+        }
+
+        /// <summary>
+        /// 卡号已绑在关系人或教师（TeacherAttendRoutes 的教师卡）身上
+        /// </summary>
+        bool IsBound(string cardNo)
+        {
+            return HolderOf(cardNo) != null || TeacherAttendRoutes.TeacherCardsOf(data.Db).Contains(cardNo);
         }
 
         static bool Free(IEnumerable<Relation> holders)
@@ -109,9 +117,8 @@ namespace SchoolApi.Routes
             var m = r.Json();
             var relation = data.Relations.FirstOrDefault(x => x.Id == (string)m["relationId"] && x.IsDel == 0);
             string cardNo = (string)m["cardNo"];
-            var holder = HolderOf(cardNo);
             if (relation == null || string.IsNullOrEmpty(cardNo)) return ApiReply.Fail(Status.ParamError, "关系人不存在");
-            if (holder != null && holder != relation) return ApiReply.Fail(Status.ParamError, "该卡已被绑定");
+            if (IsBound(cardNo) && HolderOf(cardNo) != relation) return ApiReply.Fail(Status.ParamError, "该卡已被绑定");
             relation.CardNo = cardNo;
             return ApiReply.Ok(CardOf(relation, data.Students.First(s => s.Id == relation.StudentId)));
         }
@@ -125,7 +132,7 @@ namespace SchoolApi.Routes
             var m = r.Json();
             string studentId = (string)m["studentId"], name = (string)m["relationName"], phone = (string)m["phone"], cardNo = (string)m["cardNo"];
             var relations = data.Relations.Where(x => x.StudentId == studentId && x.IsDel == 0).ToList();
-            if (!data.Students.Any(s => s.Id == studentId) || string.IsNullOrWhiteSpace(name) || string.IsNullOrEmpty(cardNo) || HolderOf(cardNo) != null) return ApiReply.Ok(4);
+            if (!data.Students.Any(s => s.Id == studentId) || string.IsNullOrWhiteSpace(name) || string.IsNullOrEmpty(cardNo) || IsBound(cardNo)) return ApiReply.Ok(4);
             if (relations.Any(x => x.RelationName == name)) return ApiReply.Ok(1);
             if (!string.IsNullOrEmpty(phone) && relations.Any(x => data.ParentOf(x).Phone == phone)) return ApiReply.Ok(2);
             var parent = string.IsNullOrEmpty(phone) ? null : data.Parents.FirstOrDefault(p => p.Phone == phone);

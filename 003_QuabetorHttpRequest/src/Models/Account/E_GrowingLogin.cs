@@ -8,6 +8,8 @@ namespace Quabetor.HttpRequest.Models.Account
     {
         用户名和密码不匹配 = 0,
         登录成功 = 1,
-        用户名不存在 = 2
+        用户名不存在 = 2,
+        未开通成长 = 3,
+        帐户被停用 = 4
     }
 }

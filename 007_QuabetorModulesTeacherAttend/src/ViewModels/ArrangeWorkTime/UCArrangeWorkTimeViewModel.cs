@@ -375,7 +375,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.ArrangeWorkTime
                     List<ArrangeTeacherlistModel> selectedTeacheList = ArrangeTeacherList.Where(p => p.IsSelected).ToList();
                     if (selectedTeacheList != null && selectedTeacheList.Count > 0)
                     {
-                        IxroVoMessageBoxResult dialogResult = IxroVoMessageBox.Show(Window.GetWindow(ucArrangeWorkTime), "确定要清除所选教师的排班吗?", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Warning);
+                        IxroVoMessageBoxResult dialogResult = IxroVoMessageBox.Show(Window.GetWindow(ucArrangeWorkTime), "确定要清除所选教师的排班吗?", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Warning);
                         if (dialogResult == IxroVoMessageBoxResult.Yes)
                         {
                             ClearArrangeWorkTimeModel model = new ClearArrangeWorkTimeModel

@@ -1,5 +1,6 @@
 using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary;
+using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -248,7 +249,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendSetting
             editAttendGroupWindow.AttendGroupName = AttendGroupName;
             editAttendGroupWindow.SelectedWorkTimes = SelectedWorkTimes.ToList();
             // Any state of the day button other than checked is saved as week cycling.
-            editAttendGroupWindow.LoopRule = editAttendGroupWindow.rbtnByDay.IsChecked.Value ? E_LoopRule.ByDay : E_LoopRule.ByWeek;
+            editAttendGroupWindow.LoopRule = editAttendGroupWindow.rbtnByDay.IsChecked.Value ? E_LoopRule.按天循环 : E_LoopRule.按周循环;
             // The window stores the opposite sense of this flag, scheduling in holidays.
             editAttendGroupWindow.IsWorkInHoliday = !this.NotArrangeInHoliday;
             editAttendGroupWindow.SelectedGroupLeaders = SelectedGroupLeaders.ToList();
@@ -280,7 +281,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendSetting
         /// </summary>
         private void LoadWorkTimeList()
         {
-            var httpResponse = new GetWorkTimeListForFilterHandler(CoreBase.ConfigBase.SchoolId, false).GetWithJWT();
+            var httpResponse = new GetWorkTimeListForFilterHandler(ConfigBase.SchoolId, false).GetWithJWT();
             // Only status 1 fills the list. Any other response leaves the full list null, and the
             // filters then do nothing because they require a non-empty full list.
             if (httpResponse != null && httpResponse.ResponseStatus == 1)
@@ -346,7 +347,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendSetting
         /// </summary>
         private void LoadTeacherList()
         {
-            var httpResponse = new GetTeacherListForFilterHandler(CoreBase.ConfigBase.SchoolId).GetWithJWT();
+            var httpResponse = new GetTeacherListForFilterHandler(ConfigBase.SchoolId).GetWithJWT();
             if (httpResponse != null && httpResponse.ResponseStatus == 1)
             {
                 var list = JsonHelper.ToObject<List<DicModel>>(httpResponse.Data.ToString());
@@ -406,7 +407,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendSetting
                     {
                         AttendGroupName = model.AttendGroupName;
                         // Any rule other than ByDay checks the week button.
-                        if (model.LoopRule == E_LoopRule.ByDay)
+                        if (model.LoopRule == E_LoopRule.按天循环)
                         {
                             editAttendGroupWindow.rbtnByDay.IsChecked = true;
                         }

@@ -146,7 +146,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendSetting
                         {
 
                             if (IxroVoMessageBox.Show(Window.GetWindow(ucAttendGroupMember), "确定要移除所选成员吗?", string.Empty,
-                                IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Asterisk) == IxroVoMessageBoxResult.Yes)
+                                IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Information) == IxroVoMessageBoxResult.Yes)
                             {
                                 JoinAttendGroupModel param = new JoinAttendGroupModel()
                                 {
@@ -218,7 +218,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendSetting
                             if (selList != null && selList.Count > 0)
                             {
                                 if (IxroVoMessageBox.Show(Window.GetWindow(ucAttendGroupMember), "确定要移除所选成员吗?", string.Empty,
-                                IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Asterisk) == IxroVoMessageBoxResult.Yes)
+                                IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Information) == IxroVoMessageBoxResult.Yes)
                                 {
                                     JoinAttendGroupModel param = new JoinAttendGroupModel()
                                     {

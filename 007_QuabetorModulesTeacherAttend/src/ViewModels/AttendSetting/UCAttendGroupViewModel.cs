@@ -183,7 +183,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendSetting
                     {
                         var model = (AttendGrouplistModel)x;
                         if (IxroVoMessageBox.Show(Window.GetWindow(ucAttendGroup), "确定要删除所选考勤组吗?", string.Empty,
-                 IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Asterisk) == IxroVoMessageBoxResult.Yes)
+                 IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Information) == IxroVoMessageBoxResult.Yes)
                         {
 
                             // Only the id is sent; the row is removed locally on success and

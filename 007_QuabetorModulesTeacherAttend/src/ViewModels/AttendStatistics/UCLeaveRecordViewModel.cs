@@ -216,7 +216,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendStatistics
                 return new RelayCommand<object>(x =>
                 {
                     // Nothing is sent to the service unless the user confirms with Yes.
-                    if (IxroVoMessageBox.Show(Window.GetWindow(ucLeaveRecord), "确定要删除此记录吗?", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
+                    if (IxroVoMessageBox.Show(Window.GetWindow(ucLeaveRecord), "确定要删除此记录吗?", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
                     {
                         LeaveRecordModel model = (LeaveRecordModel)x;
                         // The result callback may arrive off the UI thread. BeginInvoke moves the

@@ -212,7 +212,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendStatistics
                 {
                     // The record is removed from the list only after the server confirms, and only
                     // on the UI thread, because the callback arrives on another thread.
-                    if (IxroVoMessageBox.Show(Window.GetWindow(ucManualRecord), "确定要取消补签吗?", "", IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
+                    if (IxroVoMessageBox.Show(Window.GetWindow(ucManualRecord), "确定要取消补签吗?", "", IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
                     {
                         ManualRecordModel model = (ManualRecordModel)x;
 

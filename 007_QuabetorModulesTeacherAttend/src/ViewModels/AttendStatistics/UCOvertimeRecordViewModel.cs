@@ -324,7 +324,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendStatistics
                 return new RelayCommand<object>((x) =>
                 {
 
-                    if (IxroVoMessageBox.Show(Window.GetWindow(ucOvertimeRecord), "确定要删除此记录吗?", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) != IxroVoMessageBoxResult.Yes)
+                    if (IxroVoMessageBox.Show(Window.GetWindow(ucOvertimeRecord), "确定要删除此记录吗?", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) != IxroVoMessageBoxResult.Yes)
                     {
                         return;
                     }

@@ -438,7 +438,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                     // contains the key as typed.
                     var result = string.IsNullOrWhiteSpace(inputKey) ? allTeacherList : allTeacherList.Where((p) => {
 
-                        return p.DicName.GetAbbreviation().StartsWith(inputKey.ToLower())
+                        return SpellHelper.GetAbbreviation(p.DicName).StartsWith(inputKey.ToLower())
                             || p.DicName.Contains(inputKey);
 
                     }).ToList();

@@ -12,11 +12,9 @@ using IxroVo.ControlLibrary;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Handlers;
-using Quabetor.HttpRequest.Models.Enums;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using System.Threading;
-using IxroVo.CoreLibrary.PublicLib.Classes;
 
 namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
 {
@@ -508,7 +506,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                             // applied.
                             new UpdateTeacherAttendGroupHandler().PostWithJWTAsync(p, (result) =>
                             {
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     ucEveryDayAttend.Dispatcher.BeginInvoke(new Action(() =>
                                     {
@@ -579,7 +577,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         {
                             ucEveryDayAttend.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     var workTimeId = Convert.ToInt32(result.Data);
                                     if (workTimeId >= 0)
@@ -589,7 +587,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                                         // loaded.
                                         model.EveryDayAttend.FirstSign.SignInStatus = (E_SignIn_Status)workTimeId;
                                         model.EveryDayAttend.FirstSign.SignInTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignIn_Status.BeLate)
+                                        if (workTimeId == (int)E_SignIn_Status.迟到)
                                         {
                                             // Incremented without checking whether this teacher
                                             // was already counted as late. The total can differ
@@ -644,7 +642,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         {
                             ucEveryDayAttend.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     var workTimeId = Convert.ToInt32(result.Data);
                                     // Same reply contract as sign-in, but the value is read as a
@@ -653,7 +651,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                                     {
                                         model.EveryDayAttend.FirstSign.SignOutStatus = (E_SignOut_Status)workTimeId;
                                         model.EveryDayAttend.FirstSign.SignOutTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignOut_Status.Early)
+                                        if (workTimeId == (int)E_SignOut_Status.早退)
                                         {
                                             // Same counting rule as the late total: each
                                             // successful early manual sign-out adds 1.
@@ -709,7 +707,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         {
                             ucEveryDayAttend.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     var workTimeId = Convert.ToInt32(result.Data);
                                     if (workTimeId >= 0)
@@ -719,7 +717,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                                         // not.
                                         model.EveryDayAttend.SecondSign.SignInStatus = (E_SignIn_Status)workTimeId;
                                         model.EveryDayAttend.SecondSign.SignInTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignIn_Status.BeLate)
+                                        if (workTimeId == (int)E_SignIn_Status.迟到)
                                         {
                                             BeLateCount++;
                                         }
@@ -772,14 +770,14 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         {
                             ucEveryDayAttend.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     var workTimeId = Convert.ToInt32(result.Data);
                                     if (workTimeId >= 0)
                                     {
                                         model.EveryDayAttend.SecondSign.SignOutStatus = (E_SignOut_Status)workTimeId;
                                         model.EveryDayAttend.SecondSign.SignOutTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignOut_Status.Early)
+                                        if (workTimeId == (int)E_SignOut_Status.早退)
                                         {
                                             EarlyCount++;
                                         }
@@ -832,14 +830,14 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         {
                             ucEveryDayAttend.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     var workTimeId = Convert.ToInt32(result.Data);
                                     if (workTimeId >= 0)
                                     {
                                         model.EveryDayAttend.ThirdSign.SignInStatus = (E_SignIn_Status)workTimeId;
                                         model.EveryDayAttend.ThirdSign.SignInTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignIn_Status.BeLate)
+                                        if (workTimeId == (int)E_SignIn_Status.迟到)
                                         {
                                             BeLateCount++;
                                         }
@@ -892,14 +890,14 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         {
                             ucEveryDayAttend.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     var workTimeId = Convert.ToInt32(result.Data);
                                     if (workTimeId >= 0)
                                     {
                                         model.EveryDayAttend.ThirdSign.SignOutStatus = (E_SignOut_Status)workTimeId;
                                         model.EveryDayAttend.ThirdSign.SignOutTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignOut_Status.Early)
+                                        if (workTimeId == (int)E_SignOut_Status.早退)
                                         {
                                             EarlyCount++;
                                         }
@@ -1159,7 +1157,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
             // update is marshalled to the UI thread.
             HttpResponseModel result = new GetDepartmentListForFilterHandler(ConfigBase.SchoolId, true).GetWithJWT();
 
-            if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 // Data is assumed to be non-null on success. ToString on null would throw and end
                 // this step; the next ContinueWith still runs, because continuations run whatever
@@ -1191,7 +1189,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
             // Classes are filtered by the current year, not by school or the selected department.
             HttpResponseModel result = new GetClassListForFilterHandler(ConfigBase.CurrentYearId, string.Empty, true).GetWithJWT();
 
-            if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 var objList = JsonHelper.ToObject<List<DicModel>>(result.Data.ToString());
 
@@ -1217,7 +1215,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
             // The group list also depends on the current user.
             HttpResponseModel result = new GetAttendGroupListForFilterHandler(ConfigBase.SchoolId, ConfigBase.UserId, true).GetWithJWT();
 
-            if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 var objList = JsonHelper.ToObject<List<DicModel>>(result.Data.ToString());
 
@@ -1242,7 +1240,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
         {
             HttpResponseModel result = new GetWorkTimeListForFilterHandler(ConfigBase.SchoolId, true).GetWithJWT();
 
-            if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 var objList = JsonHelper.ToObject<List<DicModel>>(result.Data.ToString());
 
@@ -1272,10 +1270,10 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
             List<DicModel> list = new List<DicModel>
             {
                 new DicModel(){ Id = string.Empty, DicName = "全部" },
-                new DicModel(){ Id = ((int)E_Attend_Status.Normal).ToString(), DicName = E_Attend_Status.Normal.ToString() },
-                new DicModel(){ Id = ((int)E_Attend_Status.Leave).ToString(), DicName = E_Attend_Status.Leave.ToString() },
-                new DicModel(){ Id = ((int)E_Attend_Status.Overtime).ToString(), DicName = E_Attend_Status.Overtime.ToString() },
-                new DicModel(){ Id = ((int)E_Attend_Status.Travel).ToString(), DicName = E_Attend_Status.Travel.ToString() }
+                new DicModel(){ Id = ((int)E_Attend_Status.正常).ToString(), DicName = E_Attend_Status.正常.ToString() },
+                new DicModel(){ Id = ((int)E_Attend_Status.请假).ToString(), DicName = E_Attend_Status.请假.ToString() },
+                new DicModel(){ Id = ((int)E_Attend_Status.加班).ToString(), DicName = E_Attend_Status.加班.ToString() },
+                new DicModel(){ Id = ((int)E_Attend_Status.出差).ToString(), DicName = E_Attend_Status.出差.ToString() }
             };
 
             ucEveryDayAttend.Dispatcher.Invoke(new Action(() =>
@@ -1324,7 +1322,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
             var result = new GetAttendListByDayHandler(ConfigBase.SchoolId, SelectedDepartment==null?string.Empty:SelectedDepartment.Id, SelectedClass == null ? string.Empty : SelectedClass.Id, SelectedAttendGroup == null ? string.Empty : SelectedAttendGroup.Id, SelectedWorkTime == null ? string.Empty : SelectedWorkTime.Id, SelectedAttendStatus == null ? string.Empty : SelectedAttendStatus.Id, ConfigBase.UserId, SearchKey, SelectedDate).GetWithJWT();
             // On failure nothing below runs. The old rows and totals stay on screen with no
             // message.
-            if (result != null && result.ResponseStatus == (int)ResponseStatus.Success)
+            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 var list = JsonHelper.ToObject<List<TeacherAttendModel>>(result.Data.ToString());
                 ucEveryDayAttend.Dispatcher.Invoke(new Action(() =>
@@ -1347,31 +1345,31 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                             // who also signed in late is counted only as leave.
                             switch (obj.EveryDayAttend.AttendStatus)
                             {
-                                case E_Attend_Status.Normal:
+                                case E_Attend_Status.正常:
                                     {
                                         // A teacher counts once as late if any of the three slots
                                         // is late. For example, late in the morning and the
                                         // evening still adds 1. A slot that is null is skipped.
-                                        if ((obj.EveryDayAttend.FirstSign != null && obj.EveryDayAttend.FirstSign.SignInStatus == E_SignIn_Status.BeLate) || (obj.EveryDayAttend.SecondSign != null && obj.EveryDayAttend.SecondSign.SignInStatus == E_SignIn_Status.BeLate) || (obj.EveryDayAttend.ThirdSign != null && obj.EveryDayAttend.ThirdSign.SignInStatus == E_SignIn_Status.BeLate))
+                                        if ((obj.EveryDayAttend.FirstSign != null && obj.EveryDayAttend.FirstSign.SignInStatus == E_SignIn_Status.迟到) || (obj.EveryDayAttend.SecondSign != null && obj.EveryDayAttend.SecondSign.SignInStatus == E_SignIn_Status.迟到) || (obj.EveryDayAttend.ThirdSign != null && obj.EveryDayAttend.ThirdSign.SignInStatus == E_SignIn_Status.迟到))
                                         {
                                             BeLateCount++;
                                         }
 
                                         // Counted independently of lateness, so one teacher can
                                         // add to both the late and the early totals.
-                                        if ((obj.EveryDayAttend.FirstSign != null && obj.EveryDayAttend.FirstSign.SignOutStatus == E_SignOut_Status.Early) || (obj.EveryDayAttend.SecondSign != null && obj.EveryDayAttend.SecondSign.SignOutStatus == E_SignOut_Status.Early) || (obj.EveryDayAttend.ThirdSign != null && obj.EveryDayAttend.ThirdSign.SignOutStatus == E_SignOut_Status.Early))
+                                        if ((obj.EveryDayAttend.FirstSign != null && obj.EveryDayAttend.FirstSign.SignOutStatus == E_SignOut_Status.早退) || (obj.EveryDayAttend.SecondSign != null && obj.EveryDayAttend.SecondSign.SignOutStatus == E_SignOut_Status.早退) || (obj.EveryDayAttend.ThirdSign != null && obj.EveryDayAttend.ThirdSign.SignOutStatus == E_SignOut_Status.早退))
                                         {
                                             EarlyCount++;
                                         }
                                     }
                                     break;
-                                case E_Attend_Status.Leave:
+                                case E_Attend_Status.请假:
                                     LeaveCount++;
                                     break;
-                                case E_Attend_Status.Overtime:
+                                case E_Attend_Status.加班:
                                     OvertimeCount++;
                                     break;
-                                case E_Attend_Status.Travel:
+                                case E_Attend_Status.出差:
                                     TravelCount++;
                                     break;
                             }

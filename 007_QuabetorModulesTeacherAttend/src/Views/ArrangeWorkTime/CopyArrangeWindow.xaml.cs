@@ -2,7 +2,6 @@ using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.ShareLibrary;
-using Quabetor.HttpRequest.DataService.TeacherAttend;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using Quabetor.Modules.TeacherAttend.Models;
@@ -48,6 +47,12 @@ namespace Quabetor.Modules.TeacherAttend.Views.ArrangeWorkTime
             this.AttendGroupId = attendGroupId;
             this.SearchKey = searchKey;
             this.SwitchMode = switchMode;
+            // 日期列：表头与可见性随所选日期段
+            for (int j = 0; this.SelectedDateRange != null && j < 31; j++)
+            {
+                this.dg.Columns[j + 1].Header = this.SelectedDateRange.Dates[j].WeekName;
+                this.dg.Columns[j + 1].Visibility = this.SelectedDateRange.Dates[j].Visible;
+            }
         }
 
         /// <summary>

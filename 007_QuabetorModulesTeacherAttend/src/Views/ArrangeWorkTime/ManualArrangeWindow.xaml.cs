@@ -2,7 +2,6 @@ using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.ShareLibrary;
-using Quabetor.HttpRequest.DataService.TeacherAttend;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using Quabetor.Modules.TeacherAttend.Models;
@@ -36,6 +35,12 @@ namespace Quabetor.Modules.TeacherAttend.Views.ArrangeWorkTime
             InitializeComponent();
             this.SelectedDateRange = model;
             this.ArrangeTeacherList = json.ToObject<List<ArrangeTeacherlistModel>>();
+            // 日期列：表头与可见性随所选日期段
+            for (int j = 0; j < 31; j++)
+            {
+                this.dg.Columns[j + 1].Header = this.SelectedDateRange.Dates[j].Header;
+                this.dg.Columns[j + 1].Visibility = this.SelectedDateRange.Dates[j].Visible;
+            }
         }
 
         /// <summary>

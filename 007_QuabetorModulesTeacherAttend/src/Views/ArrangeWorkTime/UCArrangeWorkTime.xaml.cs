@@ -1,6 +1,5 @@
 using IxroVo.CoreLibrary;
 using IxroVo.ShareLibrary;
-using Quabetor.HttpRequest.DataService.TeacherAttend;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using Quabetor.Modules.TeacherAttend.Models;

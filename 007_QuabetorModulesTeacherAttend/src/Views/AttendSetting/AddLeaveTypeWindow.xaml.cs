@@ -1,4 +1,3 @@
-using IxroVo.CoreLibrary.Extensions;
 using IxroVo.ControlLibrary;
 using System;
 using System.Windows;

@@ -1,6 +1,4 @@
-using IxroVo.CoreLibrary.Extensions;
 using IxroVo.ControlLibrary;
-using Quabetor.HttpRequest.APIs.TeacherTeacherAttend;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using System.Windows;

@@ -1,13 +1,7 @@
 using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary.CoreBase;
-using IxroVo.ShareLibrary.Helpers;
-using IxroVo.ShareLibrary.Utils;
-using Quabetor.HttpRequest.Dtos.TeacherAttend;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.TeacherAttend;
-using Quabetor.HttpRequest.Parse.TeacherAttend;
-using Quabetor.Modules.TeacherAttend.Events;
-using Quabetor.Modules.TeacherAttend.HttpService;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,12 +1,5 @@
 using IxroVo.ControlLibrary;
-using IxroVo.ShareLibrary.Utils;
-using Quabetor.HttpRequest.Dtos;
-using Quabetor.HttpRequest.Dtos.TeacherAttend;
 using Quabetor.HttpRequest.Models.TeacherAttend;
-using Quabetor.HttpRequest.Parse;
-using Quabetor.HttpRequest.Parse.Examination;
-using Quabetor.HttpRequest.Parse.TeacherAttend;
-using Quabetor.Modules.TeacherAttend.HttpService;
 using Newtonsoft.Json;
 using System.Windows;
 using System.Windows.Controls;

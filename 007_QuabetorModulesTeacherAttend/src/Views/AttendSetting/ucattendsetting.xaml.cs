@@ -1,4 +1,3 @@
-using IxroVo.ShareLibrary.Utils;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,8 +1,6 @@
 using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary;
-using IxroVo.CoreLibrary.ModuleHelper;
 using IxroVo.ShareLibrary;
-using Quabetor.HttpRequest.DataService.TeacherAttend;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using Quabetor.Modules.TeacherAttend.Models;

@@ -1,9 +1,5 @@
-using IxroVo.CoreLibrary.Extensions;
 using IxroVo.ControlLibrary;
-using Quabetor.HttpRequest.APIs.Department;
-using Quabetor.HttpRequest.APIs.TeacherTeacherAttend;
 using Quabetor.HttpRequest.Models;
-using Quabetor.HttpRequest.Models.Department;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using System;
 using System.Windows;

@@ -1,6 +1,5 @@
 using IxroVo.ControlLibrary;
 using Quabetor.HttpRequest.Handlers;
-using Quabetor.HttpRequest.Handlers.TeacherAttend;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using System.Windows;

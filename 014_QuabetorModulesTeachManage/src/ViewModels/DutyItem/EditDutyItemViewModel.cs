@@ -110,7 +110,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.DutyItem
             var result = handler.GetWithJWT();
             editDutyItemWindow.Dispatcher.Invoke(new Action(() =>
                 {
-                    if (result != null && result.ResponseStatus == (int)Helper.ResponseStatus.Success)
+                    if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         List<DicModel> models = JsonHelper.ToObject<List<DicModel>>(result.Data.ToString());
                         gradeList.Clear();

@@ -88,7 +88,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.DutyItem
                             };
                             AddDutyItemHandler handler = new AddDutyItemHandler();
                             var result = handler.PostWithJWT(model);
-                            if (result != null && result.ResponseStatus == (int)Helper.ResponseStatus.Success && Convert.ToBoolean(result.Data))
+                            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success && Convert.ToBoolean(result.Data))
                             {
                                 // The new item is shown only after the server reports success, and
                                 // it goes at the top of the list.
@@ -133,7 +133,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.DutyItem
                             // original Id.
                             AddDutyItemHandler handler = new AddDutyItemHandler();
                             var result = handler.PostWithJWT(updataModel);
-                            if (result != null && result.ResponseStatus == (int)Helper.ResponseStatus.Success && Convert.ToBoolean(result.Data))
+                            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success && Convert.ToBoolean(result.Data))
                             {
                                 // The existing list entry is updated field by field, only after
                                 // the server reports success.
@@ -161,7 +161,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.DutyItem
                         {
                             DelDutyItemHandler handler = new DelDutyItemHandler();
                             var result = handler.PostWithJWT(model.Id);
-                            if (result != null && result.ResponseStatus == (int)Helper.ResponseStatus.Success && Convert.ToBoolean(result.Data))
+                            if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success && Convert.ToBoolean(result.Data))
                             {
                                 DutyItemList.Remove(model);
                             }
@@ -183,7 +183,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.DutyItem
                      // Any failure leaves the list empty, so the display is cleared rather than
                      // keeping stale items.
                      List<DutyItemModel> list = new List<DutyItemModel>();
-                    if (result != null && result.ResponseStatus == (int)Helper.ResponseStatus.Success)
+                    if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                     {
                         list = JsonHelper.ToObject<List<DutyItemModel>>(result.Data.ToString());
                         if (list == null || list.Count == 0)
@@ -193,7 +193,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.DutyItem
                             // until the user answers, so isSuccess is set before it is read.
                             ucDutyItems.Dispatcher.Invoke(new Action(() =>
                                 {
-                                    isSuccess = IxroVoMessageBox.Show(Window.GetWindow(ucDutyItems), "本园还没有值日项，是否使用默认值日项？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
+                                    isSuccess = IxroVoMessageBox.Show(Window.GetWindow(ucDutyItems), "本园还没有值日项，是否使用默认值日项？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
                                 }));
                             if (isSuccess)
                             {
@@ -201,7 +201,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.DutyItem
                                 // Asking for the default set returns the newly created items, and
                                 // these replace the empty list.
                                 result = handler1.PostWithJWT(ConfigBase.SchoolId);
-                                if (result != null && result.ResponseStatus == (int)Helper.ResponseStatus.Success)
+                                if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
                                     list = JsonHelper.ToObject<List<DutyItemModel>>(result.Data.ToString());
                                 }

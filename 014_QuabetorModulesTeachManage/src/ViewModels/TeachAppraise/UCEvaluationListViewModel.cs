@@ -643,7 +643,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
                             // while the prompt's answer is handled.
                             ucEvaluationList.Dispatcher.Invoke(new Action(() =>
                             {
-                                if (IxroVoMessageBox.Show(Window.GetWindow(ucEvaluationList), "本园还没有评价体系，是否使用默认评价体系？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
+                                if (IxroVoMessageBox.Show(Window.GetWindow(ucEvaluationList), "本园还没有评价体系，是否使用默认评价体系？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
                                 {
                                     AddDefaultAppraiseHandler handler = new AddDefaultAppraiseHandler();
                                     var result = handler.PostWithJWT(ConfigBase.SchoolId);

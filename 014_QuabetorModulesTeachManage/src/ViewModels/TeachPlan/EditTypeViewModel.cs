@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Input;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.ShareLibrary.Handlers;
 using IxroVo.ShareLibrary.Models.TeachManage;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using DevExpress.Xpf.Charts;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.ShareLibrary.Handlers;
 using IxroVo.ShareLibrary.Models.TeachManage;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
@@ -18,7 +17,6 @@ using Quabetor.Modules.TeachManage.Views.TeachPlan;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Quabetor.Modules.TeachManage.Models;
-using IxroVo.ControlLibrary.FontIcon;
 
 #endregion using
 

@@ -572,7 +572,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
             {
                 return new RelayCommand(() =>
                 {
-                    var result = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "您确定要将当前教学计划标记为已审阅吗？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question);
+                    var result = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "您确定要将当前教学计划标记为已审阅吗？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question);
                     if (result == IxroVoMessageBoxResult.Yes)
                     {
                         var model = new VerifyWeekModel() { ClassId = selectedClass.Id, VerifierId = ConfigBase.UserId, WeekPlanId = weekInfo.Id };
@@ -631,7 +631,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                                 // The new name is added to the school's type dictionary without
                                 // waiting for a result; a failure there does not stop the week
                                 // type from being added.
-                                handler1.PostWithJWTAsync(dic);
+                                handler1.PostWithJWTAsync(dic, null);
                             }
 
                             var model = new ActivityTypeModel()
@@ -718,7 +718,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                                 dic.DicName = editTypeWindow.TypeName;
                                 dic.Tag = ConfigBase.SchoolId;
                                 var handler1 = new AddActivityTypeHandler();
-                                handler1.PostWithJWTAsync(dic);
+                                handler1.PostWithJWTAsync(dic, null);
                             }
 
                             var model = new ActivityTypeModel()
@@ -887,7 +887,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                                 dic.DicName = editTypeWindow.TypeName;
                                 dic.Tag = ConfigBase.SchoolId;
                                 var handler1 = new AddActivityTypeHandler();
-                                handler1.PostWithJWTAsync(dic);
+                                handler1.PostWithJWTAsync(dic, null);
                             }
 
                             var m = new ActivityTypeModel()
@@ -976,7 +976,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                         IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "请先删除本周属于该类型的所有活动，再删除类型", string.Empty, IxroVoMessageBoxButton.OK, IxroVoMessageBoxImage.Error);
                         return;
                     }
-                    var result = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "您确定要删除该活动类型吗？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question);
+                    var result = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "您确定要删除该活动类型吗？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question);
                     if (result == IxroVoMessageBoxResult.Yes)
                     {
                         var handler = new DelWeekActivityTypeHandler();
@@ -1087,7 +1087,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
             {
                 return new RelayCommand(() =>
                 {
-                    var result = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "您确定要删除该主题吗？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question);
+                    var result = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "您确定要删除该主题吗？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question);
                     if (result == IxroVoMessageBoxResult.Yes)
                     {
                         try
@@ -1227,7 +1227,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
             {
                 return new RelayCommand<Object>(x =>
                 {
-                    var result = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "您确定要删除此目标吗？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question);
+                    var result = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "您确定要删除此目标吗？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question);
                     if (result == IxroVoMessageBoxResult.Yes)
                     {
                         var model = (GoalModel)x;
@@ -1272,7 +1272,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                     // week, and reuse overwrites it only after confirmation.
                     if (weekInfo.GradeClassWeekStatus > 0)
                     {
-                        var ixroVoMessageBoxResult = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "当前年级本周已存在教学计划，如果继续引用将覆盖原有安排，是否确认引用？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question);
+                        var ixroVoMessageBoxResult = IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "当前年级本周已存在教学计划，如果继续引用将覆盖原有安排，是否确认引用？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question);
                         if (ixroVoMessageBoxResult == IxroVoMessageBoxResult.No)
                         {
                             isPublish = false;
@@ -1891,10 +1891,10 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
             pageSzCopy.w = (UInt32)16838;
             pageSzCopy.h = (UInt32)11906;
             NPOI.OpenXmlFormats.Wordprocessing.CT_PageMar pageMarCopy = new NPOI.OpenXmlFormats.Wordprocessing.CT_PageMar();
-            pageMarCopy.bottom = "720";
+            pageMarCopy.bottom = 720;
             pageMarCopy.left = (UInt32)720;
             pageMarCopy.right = (UInt32)720;
-            pageMarCopy.top = "720";
+            pageMarCopy.top = 720;
             pageMarCopy.header = (UInt32)851;
             pageMarCopy.footer = (UInt32)992;
             pageMarCopy.gutter = (UInt32)0;

@@ -226,7 +226,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
                 {
                     // Deletion only happens after the user answers Yes; any other answer leaves
                     // the list untouched.
-                    if (IxroVoMessageBox.Show(Window.GetWindow(ucEditTheme), "您确定要删除此资源吗？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
+                    if (IxroVoMessageBox.Show(Window.GetWindow(ucEditTheme), "您确定要删除此资源吗？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
                     {
                         FileModel file = (FileModel)x;
                         // The upload is stopped before the item leaves the list, so no transfer

@@ -269,7 +269,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
                 return new RelayCommand<object>(x =>
                 {
                     var model = (ThemeListModel)x;
-                    if (IxroVoMessageBox.Show(Window.GetWindow(ucThemeList), "您确定要删除该主题吗？", String.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
+                    if (IxroVoMessageBox.Show(Window.GetWindow(ucThemeList), "您确定要删除该主题吗？", String.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
                     {
                         PubDelModel delModel = new PubDelModel()
                         {

@@ -1,6 +1,5 @@
 using IxroVo.ControlLibrary;
 using IxroVo.ShareLibrary;
-using IxroVo.ShareLibrary.Enums;
 using Quabetor.HttpRequest.Models;
 using Quabetor.Modules.TeachManage.ViewModels.DutyItem;
 using System;

@@ -1,6 +1,5 @@
 using IxroVo.ControlLibrary;
 using IxroVo.ShareLibrary;
-using IxroVo.ShareLibrary.Enums;
 using IxroVo.ShareLibrary.Models.TeachManage;
 using Quabetor.HttpRequest.Models;
 using Quabetor.Modules.TeachManage.Models;

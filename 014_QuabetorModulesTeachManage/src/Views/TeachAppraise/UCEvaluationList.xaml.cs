@@ -4,9 +4,7 @@ using System.Windows.Media.Animation;
 using IxroVo.ControlLibrary;
 using System.Windows.Media.Media3D;
 using IxroVo.ShareLibrary;
-using IxroVo.ShareLibrary.Enums;
 using Quabetor.Modules.TeachManage.ViewModels.TeachAppraise;
-using Quabetor.HttpRequest.Args.TeachAppraise;
 using Quabetor.HttpRequest.Models;
 
 namespace Quabetor.Modules.TeachManage.Views.TeachAppraise

@@ -2,7 +2,6 @@ using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
-using Quabetor.HttpRequest.Api;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.TeachPlan;

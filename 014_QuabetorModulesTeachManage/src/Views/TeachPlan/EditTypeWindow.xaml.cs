@@ -1,12 +1,7 @@
 using IxroVo.ControlLibrary;
-using IxroVo.ControlLibrary.Handlers;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.ShareLibrary.HttpApi;
-using IxroVo.ShareLibrary.Models.HttpResult;
 using IxroVo.ShareLibrary.Models.TeachManage;
-using IxroVo.ShareLibrary.ViewModels.TeachPlan;
-using Quabetor.HttpRequest.Api;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.Modules.TeachManage.ViewModels.TeachPlan;
 using System;

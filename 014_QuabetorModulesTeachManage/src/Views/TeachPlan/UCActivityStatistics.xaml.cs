@@ -6,7 +6,6 @@ using System.Windows.Media.Animation;
 using IxroVo.ControlLibrary;
 using System.Windows.Media.Media3D;
 using IxroVo.ShareLibrary;
-using IxroVo.ShareLibrary.Enums;
 using Quabetor.Modules.TeachManage.ViewModels.TeachPlan;
 using DevExpress.Xpf.Charts;
 

@@ -3,7 +3,6 @@ using CefSharp.Wpf;
 using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
-using Quabetor.HttpRequest.Api;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.Modules.TeachManage.Models;

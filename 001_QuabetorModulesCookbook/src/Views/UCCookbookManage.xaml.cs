@@ -1,14 +1,10 @@
 using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary.PublicLib;
-using Quabetor.Modules.Cookbook.Enums;
 using Quabetor.Modules.Cookbook.Models;
 using Quabetor.Modules.Cookbook.ViewModels;
-using Quabetor.Modules.Third.IxroVo.Service;
-using Quabetor.Modules.Third.IxroVo.Services;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using GetDataAPI = Quabetor.Modules.Cookbook.API.GetDataAPI;
 
 namespace Quabetor.Modules.Cookbook.Views
 {

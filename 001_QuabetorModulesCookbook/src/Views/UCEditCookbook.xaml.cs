@@ -1,18 +1,12 @@
 using IxroVo.ControlLibrary;
 using IxroVo.CoreLibrary.PublicLib;
 using GalaSoft.MvvmLight.Messaging;
-using Quabetor.Modules.Cookbook.Enums;
 using Quabetor.Modules.Cookbook.Models;
-using Quabetor.Modules.Cookbook.Utils;
 using Quabetor.Modules.Cookbook.ViewModels;
 using Quabetor.Modules.Cookbook.Views;
-using Quabetor.Modules.Third.IxroVo.Service;
-using Quabetor.Modules.Third.IxroVo.Services;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using HttpRequest = Quabetor.HttpRequest.Model.HttpRequest;
-using HttpResult = Quabetor.HttpRequest.Model.HttpResult;
 
 namespace Quabetor.Modules.Cookbook.Views
 {

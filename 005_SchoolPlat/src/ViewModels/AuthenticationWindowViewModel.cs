@@ -3,7 +3,6 @@ using IxroVo.CoreLibrary;
 using IxroVo.CoreLibrary.CacheLib;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
-using IxroVo.ShareLibrary.OtherGlobalParams;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Quabetor.HttpRequest.Handlers;
@@ -325,12 +324,12 @@ namespace SchoolPlat.ViewModels
                         // A status not listed here leaves the countdown running, with no message.
                         switch (codeModel.SendStatus)
                         {
-                            case E_PhoneCode_Send.SendSuccessed:
+                            case E_PhoneCode_Send.发送成功:
                                 IsOK = true;
                                 break;
-                            case E_PhoneCode_Send.SendFailed:
-                            case E_PhoneCode_Send.NumberNotExsit:
-                            case E_PhoneCode_Send.SendFrequently:
+                            case E_PhoneCode_Send.发送失败:
+                            case E_PhoneCode_Send.手机号码有误:
+                            case E_PhoneCode_Send.太频繁:
                                 // Stops the countdown and restores the title at once, so an
                                 // immediate retry is offered. The button is still disabled,
                                 // though.
@@ -370,12 +369,12 @@ namespace SchoolPlat.ViewModels
                         this.codeId = codeModel.CodeId;
                         switch (codeModel.SendStatus)
                         {
-                            case E_PhoneCode_Send.SendSuccessed:
+                            case E_PhoneCode_Send.发送成功:
                                 IsOK = true;
                                 break;
-                            case E_PhoneCode_Send.SendFailed:
-                            case E_PhoneCode_Send.NumberNotExsit:
-                            case E_PhoneCode_Send.SendFrequently:
+                            case E_PhoneCode_Send.发送失败:
+                            case E_PhoneCode_Send.手机号码有误:
+                            case E_PhoneCode_Send.太频繁:
                                 ResetVoiceCode();
                                 break;
                         }

@@ -177,21 +177,24 @@ namespace SchoolPlat.ViewModels
                             UserId = ConfigBase.UserId
                         };
                         var request = new BindPhoneHandler();
-                        // This callback does not go through window.Dispatcher, unlike the send
-                        // callbacks.
+                        // The callback runs off the UI thread, so it goes through window.Dispatcher
+                        // like the send callbacks.
                         request.PostWithSignAsync(model, (HttpResponseModel result) =>
                         {
+                            window.Dispatcher.BeginInvoke(new Action(() =>
+                            {
                             if (result != null && result.ResponseStatus == 1)
                             {
                                 // Data is parsed as an E_BindPhone value. Only Success closes the
                                 // dialog; every other result is just shown.
                                 var e = JsonHelper.ToObject<E_BindPhone>(result.Data.ToString());
                                 IxroVoMessageBox.Show(window, e.ToString());
-                                if (e == E_BindPhone.Success)
+                                if (e == E_BindPhone.绑定成功)
                                 {
                                     window.DialogResult=true;
                                 }
                             }
+                            }));
                         });
                     }
                     catch (Exception ex)
@@ -271,20 +274,20 @@ namespace SchoolPlat.ViewModels
                         codeId = model.CodeId;
                         switch (model.SendStatus)
                         {
-                            case E_PhoneCode_Send.NotExist:
+                            case E_PhoneCode_Send.手机号码有误:
                                 ResetCode();
-                                IxroVoMessageBox.Show(window, E_PhoneCode_Send.NotExist.ToString());
+                                IxroVoMessageBox.Show(window, E_PhoneCode_Send.手机号码有误.ToString());
                                 break;
-                            case E_PhoneCode_Send.Ok:
+                            case E_PhoneCode_Send.发送成功:
                                 IsOK = true;
                                 break;
-                            case E_PhoneCode_Send.ServerError:
+                            case E_PhoneCode_Send.发送失败:
                                 ResetCode();
-                                IxroVoMessageBox.Show(window, E_PhoneCode_Send.ServerError.ToString());
+                                IxroVoMessageBox.Show(window, E_PhoneCode_Send.发送失败.ToString());
                                 break;
-                            case E_PhoneCode_Send.TooMuch:
+                            case E_PhoneCode_Send.太频繁:
                                 ResetCode();
-                                IxroVoMessageBox.Show(window, E_PhoneCode_Send.TooMuch.ToString());
+                                IxroVoMessageBox.Show(window, E_PhoneCode_Send.太频繁.ToString());
                                 break;
                             default:
                                 break;
@@ -313,16 +316,16 @@ namespace SchoolPlat.ViewModels
                         this.codeId = model.CodeId;
                         switch (model.SendStatus)
                         {
-                            case E_PhoneCode_Send.NotExist:
+                            case E_PhoneCode_Send.手机号码有误:
                                 ResetVoiceCode();
                                 break;
-                            case E_PhoneCode_Send.Ok:
+                            case E_PhoneCode_Send.发送成功:
                                 IsOK = true;
                                 break;
-                            case E_PhoneCode_Send.ServerError:
+                            case E_PhoneCode_Send.发送失败:
                                 ResetVoiceCode();
                                 break;
-                            case E_PhoneCode_Send.TooMuch:
+                            case E_PhoneCode_Send.太频繁:
                                 ResetVoiceCode();
                                 break;
                             default:

@@ -191,7 +191,7 @@ namespace SchoolPlat.ViewModels
                     var result = request.GetWithSign();
                     if (result != null && result.ResponseStatus == 1)
                     {
-                        if (result.Data == null)
+                        if (string.IsNullOrEmpty(result.Data.ToString())) // GetWithSign turns a null Data into ""
                         {
                             Step1ErrorInfo = "手机号码不存在";
                         }
@@ -419,21 +419,21 @@ namespace SchoolPlat.ViewModels
                         codeId = model.CodeId;
                         switch (model.SendStatus)
                         {
-                            case E_PhoneCode_Send.NotExist:
+                            case E_PhoneCode_Send.手机号码有误:
                                 ResetCode();
                                 // The enum member name itself is shown as the error text.
-                                Step1ErrorInfo = E_PhoneCode_Send.NotExist.ToString();
+                                Step1ErrorInfo = E_PhoneCode_Send.手机号码有误.ToString();
                                 break;
-                            case E_PhoneCode_Send.Ok:
+                            case E_PhoneCode_Send.发送成功:
                                 IsNextEnable = true;
                                 break;
-                            case E_PhoneCode_Send.ServerError:
+                            case E_PhoneCode_Send.发送失败:
                                 ResetCode();
-                                Step1ErrorInfo = E_PhoneCode_Send.ServerError.ToString();
+                                Step1ErrorInfo = E_PhoneCode_Send.发送失败.ToString();
                                 break;
-                            case E_PhoneCode_Send.TooMuch:
+                            case E_PhoneCode_Send.太频繁:
                                 ResetCode();
-                                Step1ErrorInfo = E_PhoneCode_Send.TooMuch.ToString();
+                                Step1ErrorInfo = E_PhoneCode_Send.太频繁.ToString();
                                 break;
                             default:
                                 break;
@@ -465,16 +465,16 @@ namespace SchoolPlat.ViewModels
                         this.codeId = model.CodeId;
                         switch (model.SendStatus)
                         {
-                            case E_PhoneCode_Send.NotExist:
+                            case E_PhoneCode_Send.手机号码有误:
                                 ResetVoiceCode();
                                 break;
-                            case E_PhoneCode_Send.Ok:
+                            case E_PhoneCode_Send.发送成功:
                                 IsNextEnable = true;
                                 break;
-                            case E_PhoneCode_Send.ServerError:
+                            case E_PhoneCode_Send.发送失败:
                                 ResetVoiceCode();
                                 break;
-                            case E_PhoneCode_Send.TooMuch:
+                            case E_PhoneCode_Send.太频繁:
                                 ResetVoiceCode();
                                 break;
                             default:

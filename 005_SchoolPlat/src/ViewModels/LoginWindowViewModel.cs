@@ -212,7 +212,7 @@ namespace SchoolPlat.ViewModels
                             LoginResultModel resultModel = JsonHelper.ToObject<LoginResultModel>(result.Data.ToString());
                             switch (resultModel.LoginStatus)
                             {
-                                case E_Login.成功:
+                                case E_Login.登录成功:
                                     LoginSuccess(resultModel);
                                     break;
                                 default:

@@ -22,7 +22,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
 using System.Timers;
 using System.Windows.Input;
-using IxroVo.ControlLibrary.Animation;
 using Quabetor.HttpRequest.Models.Account;
 using CefSharp;
 using Quabetor.HttpRequest.Models.HomePage;

@@ -48,13 +48,13 @@ namespace SchoolPlat.Views
                             var model = JsonHelper.ToObject<GrowingLoginResultModel>(result.Data.ToString());
                             switch (model.LoginStatus)
                             {
-                                case E_GrowingLogin.NotSchoolUser://该用户非学校成员
+                                case E_GrowingLogin.用户名不存在://该用户非学校成员
                                     break;
-                                case E_GrowingLogin.Success:
+                                case E_GrowingLogin.登录成功:
                                     this.DialogResult = true;
                                     break;
-                                case E_GrowingLogin.NotFoundSchool://未开通成长
-                                case E_GrowingLogin.DisabledUser://帐户被停用
+                                case E_GrowingLogin.未开通成长://未开通成长
+                                case E_GrowingLogin.帐户被停用://帐户被停用
                                     IxroVoMessageBox.Show(this, model.LoginStatus.ToString());
                                     break;
                                 default:

@@ -199,7 +199,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                         // FindCardNo reports through its ref flags whether the card is already
                         // encrypted and whether it is an ID card. Both flags decide the encryption
                         // step later.
-                        cardNo = CardHelper.FindCardNo(ref isEncrypted,ref isIDCard);
+                        cardNo = CardHelper.FindCardNo(ref isEncrypted,out isIDCard);
                     }
                     
                     // An empty or whitespace number means the read failed. A warning is shown and
@@ -226,7 +226,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                                 ucCardList.Dispatcher.Invoke(new Action(() =>
                                 {
                                     isNext = IxroVoMessageBox.Show(Window.GetWindow(ucCardList), Application.Current.Resources["CardNoExsited"].ToString() + "？", string.Empty,
-                                        IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
+                                        IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
                                 }));
                                 if (isNext)
                                 {
@@ -279,24 +279,24 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                                 }));
                                 return isNext;
                             }
-                            return E_Relation_Status.Failure;
+                            return E_Relation_Status.出错;
                         }).ContinueWith(t=>
                         {
                             ucCardList.Dispatcher.Invoke(new Action(() =>
                             {
                                 switch (t.Result)
                                 {
-                                    case E_Relation_Status.NameDuplicate:
+                                    case E_Relation_Status.重复关系名:
                                         IxroVoMessageBox.Show(Window.GetWindow(ucCardList), "称呼已存在");
                                         break;
-                                    case E_Relation_Status.PhoneDuplicate:
+                                    case E_Relation_Status.重复手机号:
                                         IxroVoMessageBox.Show(Window.GetWindow(ucCardList), "手机号码已存在");
                                         break;
-                                    case E_Relation_Status.Successful:
+                                    case E_Relation_Status.成功:
                                         IxroVoMessageBox.Show(Window.GetWindow(ucCardList), "新增卡成功");
                                         LoadStudentList();
                                         break;
-                                    case E_Relation_Status.Failure:
+                                    case E_Relation_Status.出错:
                                         IxroVoMessageBox.Show(Window.GetWindow(ucCardList), "新增卡失败");
                                         break;
                                 }
@@ -324,7 +324,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                     CardInfoModel model = (CardInfoModel)x;
                     // The same command does two things. A row with no card binds a newly read card
                     // to the existing relation. Any other status cancels the card by its CardId.
-                    if (model.CurrentStatus == E_Card_Status.UnCard)
+                    if (model.CurrentStatus == E_Card_Status.未发卡)
                     {//绑卡
                         bool isEncrypted = false;
                         bool isIDCard = false;
@@ -345,7 +345,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                         }
                         else
                         {
-                            cardNo = CardHelper.FindCardNo(ref isEncrypted,ref isIDCard);
+                            cardNo = CardHelper.FindCardNo(ref isEncrypted,out isIDCard);
                         }
                         
                         if (!string.IsNullOrWhiteSpace(cardNo))
@@ -364,7 +364,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                                     ucCardList.Dispatcher.Invoke(new Action(() =>
                                     {
                                         isNext = IxroVoMessageBox.Show(Window.GetWindow(ucCardList), Application.Current.Resources["CardNoExsited"].ToString() + "？", 
-                                            string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
+                                            string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
                                     }));
                                     if (isNext)
                                     {
@@ -398,7 +398,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                                         // number, student name and relation name, in that order.
                                         isNext = IxroVoMessageBox.Show(Window.GetWindow(ucCardList), 
                                             string.Format(Application.Current.Resources["IsBindCard"].ToString(),cardNo,model.StudentName,model.RelationName) + "？", string.Empty,
-                                              IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
+                                              IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
                                     }));
                                     if (isNext)
                                     {
@@ -457,7 +457,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                         // paths above unbind by card number instead.
                         if (IxroVoMessageBox.Show(Window.GetWindow(ucCardList), 
                             Application.Current.Resources["IsUnBindCard"].ToString() + "？", string.Empty,
-                            IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
+                            IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes)
                         {
                             ixrovoProgressBar.Visibility = Visibility.Visible;
 
@@ -541,7 +541,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                         }
                         else
                         {
-                            cardNo = CardHelper.FindCardNo(ref isEncrypted, ref isIDCard);
+                            cardNo = CardHelper.FindCardNo(ref isEncrypted, out isIDCard);
                         }
 
                         if (!string.IsNullOrWhiteSpace(cardNo))
@@ -605,7 +605,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                     bool isIDCard = false;
                     // Reset always reads through CardHelper, even when identity cards are
                     // configured, and the encryption flags it returns are not used.
-                    string cardNo = CardHelper.FindCardNo(ref isEncrypted, ref isIDCard);
+                    string cardNo = CardHelper.FindCardNo(ref isEncrypted, out isIDCard);
                     if (!string.IsNullOrWhiteSpace(cardNo))
                     {
                         Task.Factory.StartNew<int>(()=>
@@ -621,7 +621,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                                 bool isNext = false;
                                 ucCardList.Dispatcher.Invoke(new Action(() =>
                                 {
-                                    isNext = IxroVoMessageBox.Show(Window.GetWindow(ucCardList), Application.Current.Resources["CardNoBinded"].ToString() + "？", string.Empty, IxroVoMessageBoxButton.YesNo, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
+                                    isNext = IxroVoMessageBox.Show(Window.GetWindow(ucCardList), Application.Current.Resources["CardNoBinded"].ToString() + "？", string.Empty, IxroVoMessageBoxButton.YesNO, IxroVoMessageBoxImage.Question) == IxroVoMessageBoxResult.Yes;
                                 }));
                                 if (isNext)
                                 {
@@ -885,7 +885,7 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                 return JsonHelper.ToObject<E_Relation_Status>(responseModel.Data.ToString());
             }
             // A failed request or a status other than 1 is reported as Failure.
-            return E_Relation_Status.Failure;
+            return E_Relation_Status.出错;
         }
         #endregion
     }

@@ -97,7 +97,7 @@ namespace Quabetor.Modules.StudentAttend.Views
             {
                 // The reader fills isEncrypted and isIDCard, and these decide later whether the
                 // card gets encrypted.
-                cardNo = CardHelper.FindCardNo(ref isEncrypted, ref isIDCard);
+                cardNo = CardHelper.FindCardNo(ref isEncrypted, out isIDCard);
             }
             if (!string.IsNullOrWhiteSpace(cardNo))
             {
@@ -177,7 +177,7 @@ namespace Quabetor.Modules.StudentAttend.Views
                                 if (t.Result != null)
                                 {
                                     CardInfoModel cardInfo = this.studentList[currentIndex].CardList.First();
-                                    cardInfo.CurrentStatus = E_Card_Status.Yes;
+                                    cardInfo.CurrentStatus = E_Card_Status.正常;
                                     cardInfo.CardNo = cardNo;
                                     cardInfo.CardId = t.Result.CardId;
                                     this.BtnNext_Click(null, null);
@@ -237,7 +237,7 @@ namespace Quabetor.Modules.StudentAttend.Views
                     {
                         // Cards already bound are left out, so students with every card bound get
                         // no entry.
-                        cardlist = studentItem.CardList.Where(p => p.CurrentStatus != E_Card_Status.Yes).ToList();
+                        cardlist = studentItem.CardList.Where(p => p.CurrentStatus != E_Card_Status.正常).ToList();
                     }
                     if (cardlist != null && cardlist.Count > 0)
                     {
@@ -316,7 +316,7 @@ namespace Quabetor.Modules.StudentAttend.Views
             this.txtPhoneNumber.Text = card.Phone;
             // An entry bound in this session shows its number, and Bind is locked so it cannot be
             // bound twice.
-            if (card.CurrentStatus == E_Card_Status.Yes)
+            if (card.CurrentStatus == E_Card_Status.正常)
             {
                 this.txtCardNo.Text = card.CardNo;
                 this.txtReadCardNo.Text = card.CardNo;

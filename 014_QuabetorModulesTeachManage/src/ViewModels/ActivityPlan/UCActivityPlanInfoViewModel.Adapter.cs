@@ -421,6 +421,26 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
         }
 
         /// <summary>
+        /// 打开评论列表
+        /// </summary>
+        public ICommand OpenCommentListCommand
+        {
+            get
+            {
+                return new RelayCommand<object>(x =>
+                {
+                    var model = (RecordlistModel)x;
+                    var window = new UCCommentList(model.SenderId, model.Id);
+                    this.templateWindow = new TemplateWindow();
+                    this.templateWindow.Title = "评论";
+                    this.templateWindow.AddChild(window);
+                    this.templateWindow.Owner = Window.GetWindow(this.ucActivityPlanInfo);
+                    this.templateWindow.Show();
+                });
+            }
+        }
+
+        /// <summary>
         /// 滚动条改变事件【滚动条滚动到底部，加载数据】
         /// </summary>
         /// <param name="sender"></param>

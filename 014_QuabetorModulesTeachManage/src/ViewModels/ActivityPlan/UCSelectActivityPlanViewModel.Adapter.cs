@@ -32,7 +32,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
         private int onePageNum = 20;
         private string searchKey = string.Empty;
 
-        private ObservableCollection<CoursewareListModel> coursewareList;
+        private ObservableCollection<CoursewareListModel> coursewareList = new ObservableCollection<CoursewareListModel>();
 
         /// <summary>
         /// 课件列表

@@ -1406,6 +1406,80 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                 });
             }
         }
+        /// <summary>
+        /// 选择活动计划命令
+        /// </summary>
+        public ICommand SelectActivityPlanCommand
+        {
+            get
+            {
+                return new RelayCommand<Object>(x =>
+                {
+                    var model = (DayPlanModel)x;
+                    AddPlanToWeekModel addModel = new AddPlanToWeekModel()
+                    {
+                        ActivityTypeId = model.TypeId,
+                        AdderId = ConfigBase.UserId,
+                        GradeId = SelectedGrade.Id,
+                        IsWholeWeek = model.IsWholeWeek,
+                        WeekId = weekInfo.Id,
+                        Id = Guid.NewGuid().ToString(),
+                        LastModifier = ConfigBase.UserId
+                    };
+
+                    if (!model.IsWholeWeek)
+                    {
+                        addModel.ActivityDate = model.Date;
+                    }
+
+                    // The view writes the chosen CoursewareId into addModel and hands back the row to show.
+                    UCSelectActivityPlan uc = new UCSelectActivityPlan(addModel);
+                    templateWindow = new TemplateWindow();
+                    templateWindow.Title = "选择活动计划";
+                    templateWindow.AddChild(uc);
+                    templateWindow.Owner = Window.GetWindow(ucPlanList);
+                    templateWindow.Show();
+                    uc.Closed += (sender, m) =>
+                    {
+                        Boolean isAdd = true;
+                        Boolean isSuccess = false;
+                        if (SourceType == 1 && WeekInfo.Status == 0)
+                        {
+                            isAdd = AddWeek();
+                        }
+
+                        addModel.ActivityName = m.ActivityName;
+                        if (isAdd)
+                        {
+                            try
+                            {
+                                var addWeekActivityHandler = new AddPlanToWeekHandler();
+                                var response = addWeekActivityHandler.PostWithJWT(addModel);
+                                if (response != null && response.ResponseStatus == 1)
+                                {
+                                    isSuccess = Convert.ToBoolean(response.Data);
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                LogHelper.Error(ex);
+                            }
+                        }
+
+                        if (isSuccess)
+                        {
+                            model.ActivityList.Add(m);
+                            IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "新增计划成功！");
+                        }
+                        else
+                        {
+                            IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "新增计划失败！");
+                        }
+                        templateWindow.Close();
+                    };
+                });
+            }
+        }
         #endregion
         #region 方法
         #region DragOver

@@ -15,8 +15,11 @@ namespace SchoolPlat.Tests
     [Collection("Api")]
     public class TeachManageTests
     {
+        readonly ApiFixture api;
+
         public TeachManageTests(ApiFixture api)
         {
+            this.api = api;
             api.Login();
             ConfigBase.SchoolId = api.Server.Store.School.Id;
         }
@@ -95,6 +98,98 @@ namespace SchoolPlat.Tests
 
             Assert.True(Ok(new DelTeachThemeHandler().PostWithJWT(new { Id = id, UserId = ConfigBase.UserId })));
             Assert.Equal(1, (int)Data(new GetTeachThemeListHandler(ConfigBase.SchoolId, ConfigBase.UserId, "", key, 1, 20).GetWithJWT())["TotalCount"]);
+        }
+
+        static string AddField(string name, int gradeLevel)
+        {
+            string id = Guid.NewGuid().ToString();
+            Assert.True(Ok(new AddAppraiseFieldHandler().PostWithJWT(new { Id = id, FieldName = name, Intro = "", IsActive = 1, OrderNum = 1, SchoolId = ConfigBase.SchoolId, GradeLevel = gradeLevel })));
+            return id;
+        }
+
+        static string AddItem(string fieldId, string name, params string[] levels)
+        {
+            string id = Guid.NewGuid().ToString();
+            var target = Data(new GetGuideTargetListForSelectHandler().GetWithJWT())[0]["TaregetList"][0];
+            Assert.True(Ok(new AddAppraiseHandler().PostWithJWT(new { Id = id, FieldId = fieldId, AppraiseName = name, AdderId = ConfigBase.UserId, OrderNum = 1,
+                LevelList = levels.Select((n, i) => new { Level = i + 1, LevelName = n }), GuideTargetList = new[] { target } })));
+            return id;
+        }
+
+        /// <summary>
+        /// AddFieldWindow / UCEvaluationListViewModel's field commands for grade level 3 (a second field of the same name
+        /// refused) and its item commands with EditLevelWindow's levels (blank rows dropped, one level deleted, one added).
+        /// </summary>
+        [Fact]
+        public void EvaluationList_FieldsAndLevels()
+        {
+            Func<JToken> fields = () => Data(new GetAppraiseFieldListHandler(ConfigBase.SchoolId, "3").GetWithJWT());
+            string name = Unique("领域"), a = AddField(name, 3), b = AddField(name + "B", 3);
+            Assert.False(Ok(new AddAppraiseFieldHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), FieldName = name, SchoolId = ConfigBase.SchoolId, GradeLevel = 3 })));
+            Assert.True(Ok(new UpdateAppraiseFieldHandler().PostWithJWT(new { Id = a, FieldName = name + "A", Intro = "改" })));
+            new UpdateAppraiseFieldOrderHandler().PostWithJWT(new { Id = b, DicName = a });
+            Assert.Equal(new[] { name + "B", name + "A" }, fields().Where(f => ((string)f["FieldName"]).StartsWith(name)).Select(f => (string)f["FieldName"]));
+
+            Assert.Equal(4, Data(new GetAppraiseForUpdateHandler(null).GetWithJWT())["LevelList"].Count(l => (string)l["LevelName"] == ""));
+            string i1 = AddItem(a, "倾听", "好", "一般"), i2 = AddItem(a, "表达", "好");
+            var edit = Data(new GetAppraiseForUpdateHandler(i1).GetWithJWT());
+            Assert.Equal(new[] { "好", "一般", "", "" }, edit["LevelList"].Select(l => (string)l["LevelName"]));
+            var kept = edit["LevelList"][0];
+            kept["LevelName"] = "很好";
+            Assert.True(Ok(new UpdateAppraiseHandler().PostWithJWT(new { Id = i1, AppraiseName = "认真倾听", LevelList = new object[] { kept, new { Level = 3, LevelName = "需努力" } } })));
+            new UpdateAppraiseOrderHandler().PostWithJWT(new { Id = i2, DicName = i1 });
+            var items = Data(new GetAppraiseListHandler(a).GetWithJWT());
+            Assert.Equal(new[] { i2, i1 }, items.Select(i => (string)i["Id"]));
+            Assert.Equal(new[] { "很好", "需努力" }, items[1]["LevelList"].Select(l => (string)l["LevelName"]));
+            Assert.Equal((string)kept["Id"], (string)items[1]["LevelList"][0]["Id"]);
+
+            // a field with items is only made inactive, then restored; an empty one is deleted
+            Assert.Equal(2, Convert.ToInt32(new GetAppraiseCountHandler(a).GetWithJWT().Data));
+            Assert.True(Ok(new DelAppraiseFieldHandler().PostWithJWT(a)));
+            Assert.Equal(0, (int)fields().Single(f => (string)f["Id"] == a)["IsActive"]);
+            Assert.True(Ok(new UpdateFieldStatusHandler().PostWithJWT(a)));
+            Assert.Equal(1, (int)fields().Single(f => (string)f["Id"] == a)["IsActive"]);
+            Assert.True(Ok(new DelAppraiseFieldHandler().PostWithJWT(b)));
+            Assert.DoesNotContain(fields(), f => (string)f["Id"] == b);
+            Assert.True(Ok(new DelAppraiseHandler().PostWithJWT(i2)));
+            Assert.Equal(new[] { i1 }, Data(new GetAppraiseListHandler(a).GetWithJWT()).Select(i => (string)i["Id"]));
+        }
+
+        /// <summary>
+        /// UCAppraiseStatisticsViewModel.LoadAppraiseStatistics: results of a grade level-4 class in another year, counted per
+        /// level and day within the dates, for all classes ("全部", classId "") and for one; an item with results can't be deleted.
+        /// </summary>
+        [Fact]
+        public void AppraiseStatistics_CountsByLevelAndDay()
+        {
+            var info = SchoolApi.Routes.BaseInfo.Of(api.Server.Store);
+            var year = new SchoolApi.Routes.SchoolYear { Id = Guid.NewGuid().ToString(), Name = "评价学年", StartDate = DateTime.Today.AddYears(-1), EndDate = DateTime.Today };
+            var grade = new SchoolApi.Routes.Grade { Id = Guid.NewGuid().ToString(), YearId = year.Id, Name = "评价年级", Level = 4 };
+            var ca = new SchoolApi.Routes.SchoolClass { Id = Guid.NewGuid().ToString(), GradeId = grade.Id, Name = "一班", OrderNum = 1 };
+            var cb = new SchoolApi.Routes.SchoolClass { Id = Guid.NewGuid().ToString(), GradeId = grade.Id, Name = "二班", OrderNum = 2 };
+            info.Years.Add(year);
+            info.Grades.Add(grade);
+            info.Classes.Add(ca);
+            info.Classes.Add(cb);
+
+            string field = AddField(Unique("统计"), 4), item = AddItem(field, "动手", "好", "差");
+            var levels = Data(new GetAppraiseListHandler(field).GetWithJWT())[0]["LevelList"].Select(l => (string)l["Id"]).ToArray();
+            DateTime day1 = DateTime.Today.AddDays(-3), day2 = DateTime.Today.AddDays(-1);
+            var results = SchoolApi.Routes.TeachAppraiseRoutes.Of(api.Server.Store).Results;
+            Action<SchoolApi.Routes.SchoolClass, string, DateTime> add = (c, level, day) => results.Add(new SchoolApi.Routes.TeachAppraiseRoutes.AppraiseResult
+                { Id = Guid.NewGuid().ToString(), StudentId = Guid.NewGuid().ToString(), ClassId = c.Id, ItemId = item, LevelId = level, AppraiseDate = day });
+            add(ca, levels[0], day1); add(ca, levels[0], day1); add(ca, levels[1], day1); add(ca, levels[0], day2);
+            add(cb, levels[0], day1); add(ca, levels[1], DateTime.Today.AddMonths(-2));
+
+            Func<string, JToken> stat = classId => Data(new GetAppraiseStatisticsListHandler(year.Id, ConfigBase.SchoolId, 4, classId, DateTime.Today.AddMonths(-1), DateTime.Today).GetWithJWT())
+                .Single(f => (string)f["FieldId"] == field)["ItemList"].Single()["LevelList"];
+            var all = stat("");
+            Assert.Equal(new[] { "好 3", "差 1", "好 1" }, all.Select(l => (string)l["LevelName"] + " " + (int)l["AppraiseCount"]));
+            Assert.Equal(day2, (DateTime)all[2]["AppraiseDate"]);
+            Assert.Equal(2, (int)stat(ca.Id).First(l => (string)l["LevelId"] == levels[0])["AppraiseCount"]);
+
+            Assert.False(Ok(new DelAppraiseHandler().PostWithJWT(item)));
+            Assert.Equal(6, (int)Data(new GetAppraiseListHandler(field).GetWithJWT())[0]["UseTimes"]);
         }
     }
 }

@@ -167,6 +167,13 @@ namespace SchoolPlat.Tests
             // ReportWinow.ShowStudentReport with the ids UCClassListViewModel passes.
             var result = new GetStudentListGroupListHandler().PostWithJWT(new List<string> { cls.Id });
             var report = new StudentListReport(JsonHelper.ToObject<List<StudentListReportModel>>(result.Data.ToString()));
+            lock (api.Server.Store)
+            {
+                // the class has no grade: other parts' lists must not see it
+                data.StudentClasses.RemoveAll(sc => sc.ClassId == cls.Id);
+                data.Students.Remove(student);
+                data.Classes.Remove(cls);
+            }
 
             Assert.Equal("学生列表", report.DisplayName);
             Assert.Equal("大二班", FirstSection(report).TableName);

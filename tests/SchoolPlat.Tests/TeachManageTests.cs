@@ -191,5 +191,231 @@ namespace SchoolPlat.Tests
             Assert.False(Ok(new DelAppraiseHandler().PostWithJWT(item)));
             Assert.Equal(6, (int)Data(new GetAppraiseListHandler(field).GetWithJWT())[0]["UseTimes"]);
         }
+
+        #region 周计划、活动统计、使用统计
+        /// <summary>
+        /// The current year's grade of the level (added as AddGradeWindow does when missing) as GetTeachPlanGrade lists it for
+        /// UCPlanList, with a new class; each test below takes its own level
+        /// </summary>
+        JToken PlanGrade(int level, out SchoolApi.Routes.SchoolClass c)
+        {
+            Func<JToken> find = () => Data(new GetTeachPlanGradeHandler(ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT()).FirstOrDefault(g => (string)g["Tag"] == level.ToString());
+            if (find() == null)
+            {
+                new AddGradeHandler().PostWithJWT(new { GradeId = Guid.NewGuid().ToString(), GradeName = Unique("计划") + "班", YearId = api.Server.Store.School.CurrentYearId, GradeLevel = level });
+            }
+            var grade = find();
+            c = new SchoolApi.Routes.SchoolClass { Id = Guid.NewGuid().ToString(), GradeId = (string)grade["Id"], Name = Unique("班"), OrderNum = 9 };
+            lock (api.Server.Store)
+            {
+                SchoolApi.Routes.BaseInfo.Of(api.Server.Store).Classes.Add(c);
+            }
+            return grade;
+        }
+
+        /// <summary>
+        /// UCPlanListViewModel.LoadWeekList's first week of the current year
+        /// </summary>
+        JToken FirstWeek()
+        {
+            return Data(new GetTeachWeekListForSelectHandler(ConfigBase.SchoolId).GetWithJWT()).First(w => (string)w["YearId"] == api.Server.Store.School.CurrentYearId);
+        }
+
+        /// <summary>
+        /// UCPlanListViewModel.LoadWeekInfo with the source 本园 (Tag 3) for the grade default (classId "") or a class
+        /// </summary>
+        JToken WeekInfo(JToken week, string gradeId, string classId)
+        {
+            var source = Data(new GetTeachPlanSourceHandler(ConfigBase.SchoolId).GetWithJWT()).Single();
+            return Data(new GetTeachWeekInfoHandler(ConfigBase.SchoolId, classId == "" ? gradeId : "", classId, (string)source["Id"], (string)source["Tag"], (DateTime)week["StartDate"], (DateTime)week["EndDate"]).GetWithJWT());
+        }
+
+        /// <summary>
+        /// AddWeek (the week not saved yet) then AddWeekActivityType, as AddMorningTypeCommand does; returns the type id
+        /// </summary>
+        string SaveWeekWithType(JToken week, JToken info, string gradeId, string startTime, params string[] fields)
+        {
+            Assert.True(Ok(new AddTeachWeekHandler().PostWithJWT(new { Id = (string)info["Id"], GradeId = gradeId, StartDate = (DateTime)info["StartDate"], EndDate = (DateTime)info["EndDate"], WeekName = (string)week["WeekName"],
+                SemesterId = (string)week["SemesterId"], OrderNum = 0, SchoolId = ConfigBase.SchoolId, ActivityTypeList = new object[0], TeacherId = ConfigBase.UserId })));
+            return AddType(info, startTime, fields);
+        }
+
+        string AddType(JToken info, string startTime, params string[] fields)
+        {
+            string id = Guid.NewGuid().ToString();
+            Assert.True(Ok(new AddWeekActivityTypeHandler().PostWithJWT(new { Id = id, WeekId = (string)info["Id"], TypeName = "集体教学", StartTime = startTime, EndTime = "15:10", IsMerge = 0, TimePeriod = 0,
+                FieldList = fields.Select(f => new { Id = f, FieldName = f }).ToArray() })));
+            return id;
+        }
+
+        /// <summary>
+        /// AddActivityCommand on a day cell of the type (ActivityDate = the cell's date)
+        /// </summary>
+        string AddActivity(JToken info, string gradeId, string typeId, string name, int day, string adderId, string coursewareId = null)
+        {
+            string id = Guid.NewGuid().ToString();
+            Assert.True(Ok(new AddPlanToWeekHandler().PostWithJWT(new { ActivityTypeId = typeId, AdderId = adderId, GradeId = gradeId, IsWholeWeek = false, WeekId = (string)info["Id"], Id = id, Intro = "",
+                ActivityName = name, LastModifier = adderId, ActivityDate = ((DateTime)info["StartDate"]).AddDays(day), CoursewareId = coursewareId })));
+            return id;
+        }
+
+        /// <summary>
+        /// UCPlanListViewModel on a grade's unsaved week (Status 0): AddWeek saves it (not twice), then a type starting 14:30, an
+        /// activity (dragged to another day), a goal and a theme; the week shows them, the type under 下午 (TimePeriod 1), and
+        /// UCActivityPlanInfo the activity's type and teacher; a type that still has activities isn't deleted.
+        /// </summary>
+        [Fact]
+        public void WeekPlan_AddTypeActivityGoalTheme()
+        {
+            SchoolApi.Routes.SchoolClass c;
+            string gradeId = (string)PlanGrade(1, out c)["Id"];
+            var week = FirstWeek();
+            var info = WeekInfo(week, gradeId, "");
+            Assert.Equal(0, (int)info["Status"]);
+            string typeId = SaveWeekWithType(week, info, gradeId, "14:30", "语言");
+            Assert.False(Ok(new AddTeachWeekHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), GradeId = gradeId, StartDate = (DateTime)info["StartDate"] })));
+            string activityId = AddActivity(info, gradeId, typeId, "认识秋天", 0, ConfigBase.UserId);
+            Assert.True(Ok(new AddWeekGoalHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), Name = "目标一", Intro = "能说出", ObjectId = (string)info["Id"], OrderNum = 1 })));
+            string themeId = Guid.NewGuid().ToString(), themeName = Unique("秋天");
+            Assert.True(Ok(new AddTeachThemeHandler().PostWithJWT(new { ThemeId = themeId, ThemeName = themeName, ThemeContent = "", AdderId = ConfigBase.UserId, UseToGradeLevels = new[] { "1" }, IsPublish = 1, SchoolId = ConfigBase.SchoolId })));
+            Assert.True(Ok(new SetWeekThemeHandler().PostWithJWT(new { WeekId = (string)info["Id"], ThemeId = themeId })));
+            DateTime wednesday = ((DateTime)info["StartDate"]).AddDays(2);
+            Assert.True(Ok(new UpdateActivityTimeHandler().PostWithJWT(new { Id = activityId, ActivityTypeId = typeId, ActivityDate = wednesday, IsWholeWeek = false })));
+            Assert.False(Ok(new DelWeekActivityTypeHandler().PostWithJWT(typeId)));
+
+            var shown = WeekInfo(week, gradeId, "");
+            Assert.Equal(3, (int)shown["Status"]);
+            Assert.Equal(themeName, (string)shown["ThemeName"]);
+            Assert.Equal("目标一", (string)shown["GoalList"].Single()["Name"]);
+            Assert.Equal(1, (int)shown["ActivityTypeList"].Single()["TimePeriod"]);
+            Assert.Equal(typeId, (string)shown["ActivityList"].Single()["TypeId"]);
+            Assert.Equal(wednesday, (DateTime)Data(new GetActivityListHandler((string)info["Id"]).GetWithJWT()).Single()["ActivityDate"]);
+            var detail = Data(new GetWeekActivityInfoHandler(activityId, ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT());
+            Assert.Equal("集体教学", (string)detail["ActivityTypeName"]);
+            Assert.Equal(api.Server.Store.FindAccount(ConfigBase.UserId).TeacherName, (string)detail["TeacherName"]);
+        }
+
+        /// <summary>
+        /// A class's week as its teacher makes it in the app (Status 2; an activity with a teaching note and a record that
+        /// appraises one child): the class view offers 审阅 (only that class week is verified), then 引用, which replaces the
+        /// grade's week; UCActivityPlanInfo scores the note once and lists the record, UCStudentAppraiseList the class's child.
+        /// </summary>
+        [Fact]
+        public void WeekPlan_VerifyUseClassWeekAndScoreNote()
+        {
+            SchoolApi.Routes.SchoolClass c;
+            string gradeId = (string)PlanGrade(2, out c)["Id"];
+            var week = FirstWeek();
+            var gradeInfo = WeekInfo(week, gradeId, "");
+            AddActivity(gradeInfo, gradeId, SaveWeekWithType(week, gradeInfo, gradeId, "09:00"), "年级活动", 1, ConfigBase.UserId);
+
+            string weekId = Guid.NewGuid().ToString(), typeId = Guid.NewGuid().ToString(), activityId = Guid.NewGuid().ToString(), noteId = Guid.NewGuid().ToString(), recordId = Guid.NewGuid().ToString();
+            var student = new SchoolApi.Routes.Student { Id = Guid.NewGuid().ToString(), Name = "小明" };
+            lock (api.Server.Store)
+            {
+                var baseInfo = SchoolApi.Routes.BaseInfo.Of(api.Server.Store);
+                baseInfo.Students.Add(student);
+                baseInfo.StudentClasses.Add(new SchoolApi.Routes.StudentClass { Id = Guid.NewGuid().ToString(), StudentId = student.Id, ClassId = c.Id, StudentNo = 1, StartDate = DateTime.Today });
+                var data = SchoolApi.Routes.TeachPlanData.Of(api.Server.Store);
+                data.Weeks.Add(new SchoolApi.Routes.TeachWeek { Id = weekId, GradeId = gradeId, ClassId = c.Id, StartDate = (DateTime)week["StartDate"], EndDate = (DateTime)week["EndDate"], Status = 2 });
+                data.Types.Add(new SchoolApi.Routes.WeekType { Id = typeId, WeekId = weekId, TypeName = "区域活动", StartTime = "10:00", EndTime = "10:40" });
+                data.Activities.Add(new SchoolApi.Routes.WeekActivity { Id = activityId, WeekId = weekId, ActivityTypeId = typeId, ActivityName = "班级活动", GradeId = gradeId, AdderId = ConfigBase.UserId, ActivityDate = (DateTime)week["StartDate"], AddDate = DateTime.Now });
+                data.Notes.Add(new SchoolApi.Routes.TeachNote { Id = noteId, WeekActivityId = activityId, TeacherId = ConfigBase.UserId, Content = "反思" });
+                data.Records.Add(new SchoolApi.Routes.TeachRecord { Id = recordId, WeekActivityId = activityId, ClassId = c.Id, SenderId = ConfigBase.UserId, Note = "记录", AddDate = DateTime.Now });
+                data.Appraisals.Add(new SchoolApi.Routes.StudentAppraise { RecordId = recordId, StudentId = student.Id, Id = Guid.NewGuid().ToString(), Level = 1, LevelName = "好" });
+            }
+
+            var classInfo = WeekInfo(week, gradeId, c.Id);
+            Assert.Equal(2, (int)classInfo["Status"]);
+            Assert.Equal(1, (int)classInfo["GradeClassWeekStatus"]);
+            Assert.False(Ok(new VerifyWeekPlanHandler().PostWithJWT(new { ClassId = c.Id, VerifierId = ConfigBase.UserId, WeekPlanId = (string)gradeInfo["Id"] })));
+            Assert.True(Ok(new VerifyWeekPlanHandler().PostWithJWT(new { ClassId = c.Id, VerifierId = ConfigBase.UserId, WeekPlanId = weekId })));
+            Assert.Equal(3, (int)WeekInfo(week, gradeId, c.Id)["Status"]);
+            Assert.True(Ok(new UseWeekPlanToGradeHandler().PostWithJWT(new { GradeId = gradeId, EndDate = (DateTime)classInfo["EndDate"], StartDate = (DateTime)classInfo["StartDate"], TeacherId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId, WeekId = weekId })));
+            var used = WeekInfo(week, gradeId, "");
+            Assert.Equal("班级活动", (string)used["ActivityList"].Single()["ActivityName"]);
+            Assert.Equal("区域活动", (string)used["ActivityTypeList"].Single()["TypeName"]);
+
+            var score = new { Id = Guid.NewGuid().ToString(), ObjectId = noteId, CommentContent = "很好", AdderId = ConfigBase.UserId, CommentImage = "", Score = 4 };
+            Assert.True(Ok(new AddTeachNoteScoreHandler().PostWithJWT(score)));
+            Assert.False(Ok(new AddTeachNoteScoreHandler().PostWithJWT(score)));
+            var detail = Data(new GetWeekActivityInfoHandler(activityId, ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT());
+            Assert.True((bool)detail["IsVerify"]);
+            Assert.Equal(4, (int)detail["NoteScore"]);
+            Assert.Equal(1, (int)Data(new GetActivityRecordListHandler(activityId, ConfigBase.UserId, 1, 21).GetWithJWT()).Single()["AppraiseStudentNum"]);
+            Assert.Equal("好", (string)Data(new GetAppraiseStudentListHandler(recordId, c.Id).GetWithJWT()).Single()["LevelList"].Single()["LevelName"]);
+        }
+
+        /// <summary>
+        /// UCActivityStatisticsViewModel: for each grade of the year, every activity counts for each field of its type (a type
+        /// for 语言 and 科学 with two activities, one for 语言 with one); the overview per grade level lists them by year.
+        /// </summary>
+        [Fact]
+        public void ActivityStatistics_CountsPerField()
+        {
+            SchoolApi.Routes.SchoolClass c;
+            string gradeId = (string)PlanGrade(4, out c)["Id"];
+            var week = FirstWeek();
+            var info = WeekInfo(week, gradeId, "");
+            string both = SaveWeekWithType(week, info, gradeId, "09:00", "语言", "科学"), language = AddType(info, "10:00", "语言");
+            AddActivity(info, gradeId, both, "儿歌", 0, ConfigBase.UserId);
+            AddActivity(info, gradeId, both, "种子", 1, ConfigBase.UserId);
+            AddActivity(info, gradeId, language, "故事", 2, ConfigBase.UserId);
+
+            var fields = Data(new GetActivityStatisticsByYearHandler(api.Server.Store.School.CurrentYearId).GetWithJWT()).Single(g => (string)g["GradeId"] == gradeId)["FieldStatistics"];
+            Assert.Equal(3, (int)fields["语言"]);
+            Assert.Equal(2, (int)fields["科学"]);
+            var level = Data(new GetAllActivityStatisticsHandler(ConfigBase.SchoolId).GetWithJWT()).Single(g => (int)g["GradeLevel"] == 4);
+            Assert.Contains(level["YearList"], y => (string)y["YearName"] == api.Server.Store.School.CurrentYearName && (string)y["FieldName"] == "科学" && (int)y["ActivityCount"] == 2);
+        }
+
+        /// <summary>
+        /// UCUseStatisticsViewModel: a teacher of a grade level-3 class, found by name, counted within the dates: two activities
+        /// added (one with courseware), a record appraising two children, two articles of a type (average score); a range
+        /// ending yesterday counts none of today's; grade level 4 leaves the teacher out.
+        /// </summary>
+        [Fact]
+        public void UseStatistics_CountsRecordedUse()
+        {
+            SchoolApi.Routes.SchoolClass c;
+            string gradeId = (string)PlanGrade(3, out c)["Id"];
+            var teacher = new SchoolApi.Account { Id = Guid.NewGuid().ToString(), LoginName = Unique("t"), TeacherName = Unique("统计老师") };
+            var type = new SchoolApi.Routes.ArchivesType { Id = Guid.NewGuid().ToString(), SchoolId = ConfigBase.SchoolId, TypeName = Unique("随笔") };
+            string recordId = Guid.NewGuid().ToString();
+            lock (api.Server.Store)
+            {
+                var baseInfo = SchoolApi.Routes.BaseInfo.Of(api.Server.Store);
+                var data = SchoolApi.Routes.TeachPlanData.Of(api.Server.Store);
+                api.Server.Store.Accounts.Add(teacher);
+                baseInfo.TeacherClasses.Add(new SchoolApi.Routes.TeacherClass { TeacherId = teacher.Id, ClassId = c.Id, PositionId = 1, StartDate = DateTime.Today });
+                data.Records.Add(new SchoolApi.Routes.TeachRecord { Id = recordId, SenderId = teacher.Id, ClassId = c.Id, AddDate = DateTime.Now });
+                foreach (var name in new[] { "小明", "小红" })
+                {
+                    var s = new SchoolApi.Routes.Student { Id = Guid.NewGuid().ToString(), Name = name };
+                    baseInfo.Students.Add(s);
+                    data.Appraisals.Add(new SchoolApi.Routes.StudentAppraise { RecordId = recordId, StudentId = s.Id, Id = Guid.NewGuid().ToString() });
+                }
+                data.ArticleTypes.Add(type);
+                data.Articles.Add(new SchoolApi.Routes.Article { Id = Guid.NewGuid().ToString(), TypeId = type.Id, TeacherId = teacher.Id, AddDate = DateTime.Now, Score = 4 });
+                data.Articles.Add(new SchoolApi.Routes.Article { Id = Guid.NewGuid().ToString(), TypeId = type.Id, TeacherId = teacher.Id, AddDate = DateTime.Now, Score = 2 });
+            }
+            var week = FirstWeek();
+            var info = WeekInfo(week, gradeId, "");
+            string typeId = SaveWeekWithType(week, info, gradeId, "09:00");
+            AddActivity(info, gradeId, typeId, "手工", 0, teacher.Id);
+            AddActivity(info, gradeId, typeId, "儿歌", 1, teacher.Id, Guid.NewGuid().ToString());
+
+            Assert.Contains(Data(new GetArchivesTypeListForFilterHandler(ConfigBase.SchoolId, false).GetWithJWT()), t => (string)t["Id"] == type.Id && (string)t["DicName"] == type.TypeName);
+            Func<int, DateTime, JToken> stat = (gradeLevel, end) => Data(new GetTeacherUseStatisticsListHandler(api.Server.Store.School.CurrentYearId, gradeLevel, teacher.TeacherName, DateTime.Today.AddDays(-7), end).GetWithJWT());
+            var row = stat(3, DateTime.Today).Single();
+            Assert.Equal(c.Name, (string)row["ClassName"]);
+            Assert.Equal(new[] { 2, 1, 1, 2 }, new[] { "AcivityPlanCount", "CoursewareCount", "RecordCount", "StudentAppraiseCount" }.Select(k => (int)row[k]));
+            var articles = row["ArticleStatisticsList"].Single(a => (string)a["TypeId"] == type.Id);
+            Assert.Equal(2, (int)articles["ArticleCount"]);
+            Assert.Equal(3.0, (double)articles["Score"]);
+            Assert.Equal(new[] { 0, 0 }, new[] { "AcivityPlanCount", "RecordCount" }.Select(k => (int)stat(3, DateTime.Today.AddDays(-1)).Single()[k]));
+            Assert.Empty(stat(4, DateTime.Today));
+        }
+        #endregion
     }
 }

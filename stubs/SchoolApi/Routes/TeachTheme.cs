@@ -21,12 +21,23 @@ namespace SchoolApi.Routes
             public DateTime AddDate;
         }
 
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Store, TeachThemeRoutes> all = new System.Runtime.CompilerServices.ConditionalWeakTable<Store, TeachThemeRoutes>();
         readonly List<Theme> themes = new List<Theme>();
         Store db;
+
+        /// <summary>
+        /// 主题名（没有该主题时为 null），供周计划显示本周主题
+        /// </summary>
+        public static string NameOf(Store db, string themeId)
+        {
+            TeachThemeRoutes routes;
+            return all.TryGetValue(db, out routes) ? routes.themes.Where(t => t.ThemeId == themeId).Select(t => t.ThemeName).FirstOrDefault() : null;
+        }
 
         public void Register(ApiServer api)
         {
             db = api.Store;
+            all.Add(db, this);
             api.Add("/api/TeachTheme/GetGradeList", GetGradeList);
             api.Add("/api/TeachTheme/GetTeachThemeList", GetTeachThemeList);
             api.Add("/api/TeachTheme/GetTeachThemeInfo", GetTeachThemeInfo);

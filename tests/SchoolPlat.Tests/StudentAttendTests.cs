@@ -197,6 +197,9 @@ namespace SchoolPlat.Tests
             var row = Data<List<ClassAttendStatisticsModel>>(new GetClassAttendStatisticsHandler(YearOf(c), string.Empty, monday, sunday).GetWithJWT()).Single();
             Assert.Equal(2, row.StudentCount);
             Assert.Equal(0.3, row.AttendRate, 3);
+            // ExportClassStatisticsCommand: ReportWinow.ShowClassEverydayAttendReport, one row per school day
+            var daily = Data<List<ClassAttendDetailModel>>(new GetClassAttendDetailHandler(c.Id, monday, sunday).GetWithJWT());
+            Assert.Equal(new[] { 2, 1, 0, 0, 0 }, daily.Select(d => d.AttendCount));
             // UCStudentStatisticsViewModel.LoadAttendList (ShowDetailCommand)
             var first = Data<List<StudentAttendStatisticsModel>>(new GetClassStudentAttendStatisticsHandler(YearOf(c), c.Id, monday, sunday).GetWithJWT())[0];
             Assert.Equal(new[] { 5, 2, 3 }, new[] { first.TotalDayCount, first.AttendDayCount, first.AbsenceDayCount });

@@ -361,7 +361,7 @@ namespace IxroVo.ShareLibrary.Views.ReportView
                     StudentEverydayDetailModel detail = new StudentEverydayDetailModel();
                     detail.Title = string.Format("{0}{1}出勤统计", item.ClassName, item.StudentName);
                     detail.SubTitle = string.Format("{0}~{1}", startDate.ToString("yyyy年MM月dd日"), endDate.ToString("yyyy年MM月dd日"));
-                    detail.ThirdTitle = string.Format("应到天数：{0}    实到天数：{1}    出勤率：{2:P2}", item.AttendDayCount, item.TotalDayCount, item.AttendRate);
+                    detail.ThirdTitle = string.Format("应到天数：{0}    实到天数：{1}    出勤率：{2:P2}", item.TotalDayCount, item.AttendDayCount, item.AttendRate);
 
                     if (result != null && result.ResponseStatus == 1)
                     {

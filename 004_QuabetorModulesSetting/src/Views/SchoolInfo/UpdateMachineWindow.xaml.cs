@@ -14,8 +14,8 @@ namespace Quabetor.Modules.Setting.Views.SchoolInfo
     {
         public UpdateMachineWindow()
         {
-            // Only the XAML is loaded; no button handlers are attached here, so close and OK do
-            // nothing yet.
+            // Only the XAML is loaded; no button handlers are attached here: close and OK run the
+            // view model's commands bound in the XAML.
             InitializeComponent();
         }
     }

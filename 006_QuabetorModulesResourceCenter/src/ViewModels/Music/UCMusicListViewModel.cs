@@ -326,7 +326,6 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
                     templateWindow.AddChild(ucMusicTypeList);
 
                     templateWindow.ShowDialog();
-                    Task.Factory.StartNew(LoadMusicTypeList).ContinueWith(t => { LoadMusicTotalNum(); LoadMusicList(); });
                 });
             }
         }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
@@ -267,6 +269,25 @@ namespace SchoolPlat.Tests
             Assert.Equal("很好", excellent.FileList.Single().CommentInfo.Content);
             Assert.Equal("画春天", studentFiles.Single().BookName);
             Assert.Equal(1, Data<List<WorkbookFileModel>>(new GetStudentExcellentFileListHandler(YearOf(c), students[0].Id).GetWithJWT()).Count);
+        }
+
+        [Fact]
+        public void Workbook_Download_FetchesEachWorkUnderTheStudentsName()
+        {
+            SchoolClass c;
+            Student[] students;
+            var book = NewWorkbook(out c, out students);
+            lock (api.Server.Store)
+            {
+                api.Server.Store.Files["/workbook/1.jpg"] = new MemoryStream(new byte[] { 1, 2, 3 });
+            }
+
+            // UCWorkbookListViewModel.DownloadCommand: a FileDownload a work, saved as the student's name and the URL's extension
+            var work = Data<WorkbookInfoModel>(new GetWorkbookInfoHandler(book.Id).GetWithJWT()).FileList[0];
+            Uri uri = new Uri(work.FilePath);
+
+            Assert.Equal("小明.jpg", work.StudentName + Path.GetExtension(uri.AbsolutePath));
+            Assert.Equal(new byte[] { 1, 2, 3 }, new WebClient().DownloadData(uri));
         }
 
         [Fact]

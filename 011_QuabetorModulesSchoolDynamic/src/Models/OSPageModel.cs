@@ -15,7 +15,17 @@ namespace Quabetor.Modules.SchoolDynamic.Models
         /// <summary>
         /// 置底
         /// </summary>
-        Bottom
+        Bottom,
+
+        /// <summary>
+        /// 左页
+        /// </summary>
+        Left,
+
+        /// <summary>
+        /// 右页
+        /// </summary>
+        Right
     }
 
     /// <summary>

@@ -173,6 +173,28 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
         }
 
         /// <summary>
+        /// 修改通知命令
+        /// </summary>
+        public ICommand EditNoticeCommand
+        {
+            get
+            {
+                return new RelayCommand<object>((x) =>
+                {
+                    NoticeListModel model = (NoticeListModel)x;
+                    UCEditNotice ucEditNotice = new UCEditNotice(model.NoticeId);
+                    ucEditNotice.Closed += new UCEditNotice.ClosedHandler(ucEditNotice_Closed);
+
+                    templateWindow = new TemplateWindow();
+                    templateWindow.Title = "修改通知";
+                    templateWindow.Owner = Window.GetWindow(ucNoticeList);
+                    templateWindow.AddChild(ucEditNotice);
+                    templateWindow.Show();
+                });
+            }
+        }
+
+        /// <summary>
         /// 删除公告的命令
         /// </summary>
         public ICommand DeleteNoticeCommand

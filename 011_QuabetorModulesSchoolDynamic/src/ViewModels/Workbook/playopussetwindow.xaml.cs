@@ -247,7 +247,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
 
                     // Even indexes go to the left page and odd ones to the right; for example
                     // pages 0,1 form sheet one and 2,3 form sheet two.
-                    page.Location = pageIndex % 2 == 0 ? Locations.Top : Locations.Bottom;//页面位置
+                    page.Location = pageIndex % 2 == 0 ? Locations.Left : Locations.Right;//页面位置
                     page.FileId = item.FileId;//作品Id
                     page.FileIntro = item.FileIntro;//作品简介
                     page.FilePath = item.FilePath;//作品路径

@@ -18,6 +18,15 @@ namespace Quabetor.Modules.SchoolDynamic.Views.Notice
         }
 
         /// <summary>
+        /// 修改通知（通知列表的修改命令打开）
+        /// </summary>
+        public UCEditNotice(string noticeId)
+        {
+            InitializeComponent();
+            ((UCEditNoticeViewModel)this.DataContext).SelectedNotice.NoticeId = noticeId;
+        }
+
+        /// <summary>
         /// 保存成功后关闭
         /// </summary>
         public delegate void ClosedHandler(object sender);

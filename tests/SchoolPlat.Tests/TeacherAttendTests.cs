@@ -80,7 +80,11 @@ namespace SchoolPlat.Tests
         {
             string teacher = NewTeacher(), other = NewTeacher(), cardNo = new Random().Next(100000000, 999999999).ToString();
             Func<string, Dictionary<string, string>> bind = id => new Dictionary<string, string> { { "teacherId", id }, { "cardNo", cardNo }, { "adderId", ConfigBase.UserId } };
+            // 发卡前读卡看卡状态（UCTeacherCardListViewModel.IsExsitCardNo）：新卡可绑，已绑定的要先重置
+            Func<int> status = () => Convert.ToInt32(new GetCardStatusHandler(cardNo, ConfigBase.SchoolId).GetWithJWT().Data);
+            Assert.Equal((int)E_Card_ExistStatus.不存在, status());
             Assert.True(Ok(new BindTeacherCardHandler().PostWithJWT(bind(teacher))));
+            Assert.Equal((int)E_Card_ExistStatus.已绑定, status());
             Assert.False(Ok(new BindTeacherCardHandler().PostWithJWT(bind(other))));
 
             var row = Data<List<TeacherCardModel>>(new GetTeacherCardListHandler(ConfigBase.SchoolId, "").GetWithJWT()).Single(x => x.TeacherId == teacher);
@@ -91,6 +95,7 @@ namespace SchoolPlat.Tests
             Assert.True(Ok(new UnBindTeacherCardHandler().PostWithJWT(cardNo)));
             row = Data<List<TeacherCardModel>>(new GetTeacherCardListHandler(ConfigBase.SchoolId, "").GetWithJWT()).Single(x => x.TeacherId == teacher);
             Assert.Equal(E_Card_Status.未发卡, row.CardStatus);
+            Assert.Equal((int)E_Card_ExistStatus.不存在, status());
         }
 
         [Fact]

@@ -15,12 +15,6 @@ namespace IxroVo.ShareLibrary.Views.Upload
         /// <summary>
         /// 转码中（视频上传前的 FFmpeg 转码）
         /// </summary>
-        Transcoding,
-
-        // 其他模块使用的名称，与上面的值相同
-        Ready = 未开始,
-        Uploading = 上传中,
-        Ing = 上传中,
-        UploadComplated = 上传完成
+        Transcoding
     }
 }

@@ -41,16 +41,16 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
                 uploadStatus = value;
                 switch (uploadStatus)
                 {
-                    case E_Upload_Status.Ready:
+                    case E_Upload_Status.未开始:
                         this.runStatus.Text = "准备中";
                         break;
                     case E_Upload_Status.Transcoding:
                         this.runStatus.Text = "转码中";
                         break;
-                    case E_Upload_Status.Uploading:
+                    case E_Upload_Status.上传中:
                         this.runStatus.Text = "上传中";
                         break;
-                    case E_Upload_Status.UploadComplated:
+                    case E_Upload_Status.上传完成:
                         this.runStatus.Text = "已完成";
                         break;
                     default:
@@ -116,7 +116,7 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
 
             this.bdUpload.Visibility = Visibility.Visible;
             this.btnPlay.Visibility = Visibility.Hidden;
-            this.UploadStatus = E_Upload_Status.Ready;
+            this.UploadStatus = E_Upload_Status.未开始;
             this.runProgress.Text = "0";
 
             localPath = ofd.FileName;
@@ -193,10 +193,10 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
                         this.UploadStatus = E_Upload_Status.Transcoding;
                         break;
                     case 1:
-                        this.UploadStatus = E_Upload_Status.Uploading;
+                        this.UploadStatus = E_Upload_Status.上传中;
                         break;
                     case 2:
-                        this.UploadStatus = E_Upload_Status.Uploading;
+                        this.UploadStatus = E_Upload_Status.上传中;
                         break;
                 }
 
@@ -218,7 +218,7 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
 
             if (!e.Cancelled)
             {
-                this.UploadStatus = E_Upload_Status.UploadComplated;
+                this.UploadStatus = E_Upload_Status.上传完成;
                 this.bdUpload.Visibility = Visibility.Hidden;
                 this.btnPlay.Visibility = Visibility.Visible;
             }
@@ -271,7 +271,7 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
         {
             // Closes without asking only before work starts or after it is finished; mid-transfer
             // it asks for confirmation first.
-            if (uploadStatus == E_Upload_Status.UploadComplated || uploadStatus == E_Upload_Status.Ready)
+            if (uploadStatus == E_Upload_Status.上传完成 || uploadStatus == E_Upload_Status.未开始)
             {
                 this.DialogResult = false;
                 return;
@@ -283,7 +283,7 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
 
         private void BtnOK_Click(object sender, RoutedEventArgs e)
         {
-            if (this.uploadStatus == E_Upload_Status.UploadComplated)
+            if (this.uploadStatus == E_Upload_Status.上传完成)
             {
                 // A blank box keeps the default name, which is the source file name without its
                 // extension.

@@ -148,7 +148,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
         {
             get
             {
-                return new RelayCommand(() =>
+                return new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() =>
                 {
                     ixrovoProgressBar.Visibility = Visibility.Visible;
 

@@ -204,7 +204,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
             get
             {
                 // Level 5 is the fallback when none of the first four radio buttons is checked.
-                return new RelayCommand(()=> {
+                return new GalaSoft.MvvmLight.CommandWpf.RelayCommand(()=> {
                     ixrovoProgressBar.Visibility = Visibility.Visible;
 
                     //add grade

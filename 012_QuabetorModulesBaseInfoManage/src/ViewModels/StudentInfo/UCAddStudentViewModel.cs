@@ -285,7 +285,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
         {
             get
             {
-                return new RelayCommand(() =>
+                return new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() =>
                 {
                     // studentId is created once per view model and is also stamped on every
                     // contact, so the student and the contacts share one id. Saving again after a

@@ -234,7 +234,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
         {
             get
             {
-                return new RelayCommand(() =>
+                return new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() =>
                 {
                     // A blank phone skips both the format check and the duplicate check, and saves
                     // straight away.

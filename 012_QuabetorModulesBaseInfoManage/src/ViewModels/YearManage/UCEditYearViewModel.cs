@@ -139,7 +139,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.YearManage
         {
             get
             {
-                return new RelayCommand(() =>
+                return new GalaSoft.MvvmLight.CommandWpf.RelayCommand(() =>
                 {
                     //暂时设为300天
                     if (yearEndDate.Subtract(yearStartDate).Days < 300)

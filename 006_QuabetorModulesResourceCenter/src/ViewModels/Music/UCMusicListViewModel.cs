@@ -3,7 +3,7 @@ using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.ShareLibrary.Views;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Music;

@@ -433,6 +433,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
                     var window = new UCCommentList(model.SenderId, model.Id);
                     this.templateWindow = new TemplateWindow();
                     this.templateWindow.Title = "评论";
+                    window.Tag = this.templateWindow;
                     this.templateWindow.AddChild(window);
                     this.templateWindow.Owner = Window.GetWindow(this.ucActivityPlanInfo);
                     this.templateWindow.Show();

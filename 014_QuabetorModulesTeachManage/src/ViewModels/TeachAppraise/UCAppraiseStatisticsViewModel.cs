@@ -14,6 +14,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 
 namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
@@ -233,6 +234,22 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
                             ixrovoProgressBar.Visibility = Visibility.Collapsed;
                         }));
                     });
+                });
+            }
+        }
+
+        /// <summary>
+        /// 打开评价项统计详情
+        /// </summary>
+        public ICommand OpenItemDetailCommand
+        {
+            get
+            {
+                return new RelayCommand<object>(x =>
+                {
+                    var model = (ItemStatisticsModel)x;
+                    var detail = new UserControl() { Content = model, ContentTemplate = (DataTemplate)ucAppraiseStatistics.Resources["ItemDetailTemplate"] };
+                    ucAppraiseStatistics.OnOpenSubWindow(detail, model.ItemName);
                 });
             }
         }

@@ -1451,19 +1451,8 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                         addModel.ActivityName = m.ActivityName;
                         if (isAdd)
                         {
-                            try
-                            {
-                                var addWeekActivityHandler = new AddPlanToWeekHandler();
-                                var response = addWeekActivityHandler.PostWithJWT(addModel);
-                                if (response != null && response.ResponseStatus == 1)
-                                {
-                                    isSuccess = Convert.ToBoolean(response.Data);
-                                }
-                            }
-                            catch (Exception ex)
-                            {
-                                LogHelper.Error(ex);
-                            }
+                            var response = new AddPlanToWeekHandler().PostWithJWT(addModel);
+                            isSuccess = response != null && response.ResponseStatus == 1 && Convert.ToBoolean(response.Data);
                         }
 
                         if (isSuccess)

@@ -4,6 +4,7 @@ using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.Models;
 using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
+using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Account;
 using SchoolApi;
 using Xunit;
@@ -50,6 +51,23 @@ namespace SchoolPlat.Tests
                 ConfigBase.JWTToken = login.Token;
             }
             return login;
+        }
+
+        /// <summary>
+        /// The answer's Data as the view models parse it, once the call has succeeded.
+        /// </summary>
+        public static T Data<T>(HttpResponseModel result)
+        {
+            Assert.Equal(1, result.ResponseStatus);
+            return JsonHelper.ToObject<T>(result.Data.ToString());
+        }
+
+        /// <summary>
+        /// A name no other test uses.
+        /// </summary>
+        public static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
         }
 
         public void Dispose()

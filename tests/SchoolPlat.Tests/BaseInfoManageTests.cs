@@ -10,6 +10,7 @@ using Quabetor.HttpRequest.Models.SchoolYear;
 using Quabetor.HttpRequest.Models.StudentInfo;
 using Quabetor.HttpRequest.Models.TeacherInfo;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -26,17 +27,6 @@ namespace SchoolPlat.Tests
             ConfigBase.SchoolId = api.Server.Store.School.Id;
             ConfigBase.SchoolName = api.Server.Store.School.Name;
             ConfigBase.CurrentYearId = api.Server.Store.School.CurrentYearId;
-        }
-
-        static T Data<T>(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JsonHelper.ToObject<T>(result.Data.ToString());
-        }
-
-        static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
         }
 
         #region 准备数据（如界面所做）

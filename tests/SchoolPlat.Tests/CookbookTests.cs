@@ -7,6 +7,7 @@ using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.CookBook;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -21,17 +22,6 @@ namespace SchoolPlat.Tests
         {
             api.Login();
             ConfigBase.SchoolId = api.Server.Store.School.Id;
-        }
-
-        static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
-        }
-
-        static T Data<T>(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JsonHelper.ToObject<T>(result.Data.ToString());
         }
 
         static bool IsTrue(HttpResponseModel result)

@@ -13,6 +13,7 @@ using Quabetor.HttpRequest.Models.Upload;
 using Newtonsoft.Json.Linq;
 using SchoolApi.Routes;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -32,12 +33,6 @@ namespace SchoolPlat.Tests
             ConfigBase.SchoolId = api.Server.Store.School.Id;
         }
 
-        static T Data<T>(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JsonHelper.ToObject<T>(result.Data.ToString());
-        }
-
         /// <summary>
         /// Data of a yes/no or count answer, read with Convert as the view models do
         /// </summary>
@@ -51,11 +46,6 @@ namespace SchoolPlat.Tests
         {
             Assert.Equal(1, result.ResponseStatus);
             return Convert.ToInt32(result.Data);
-        }
-
-        static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Music;
 using Quabetor.HttpRequest.Models.Upload;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -24,12 +25,6 @@ namespace SchoolPlat.Tests
         {
             api.Login();
             ConfigBase.SchoolId = api.Server.Store.School.Id;
-        }
-
-        static T Data<T>(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JsonHelper.ToObject<T>(result.Data.ToString());
         }
 
         /// <summary>
@@ -57,11 +52,6 @@ namespace SchoolPlat.Tests
                 uploadedSize = Data<FileResponseModel>(handler.PostFile(fileSplit.GetPieceByOffset(uploadedSize), serverPath)).StartOffset;
             }
             return serverPath;
-        }
-
-        static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
         }
 
         #region 绘本管理

@@ -14,6 +14,7 @@ using Newtonsoft.Json.Linq;
 using SchoolApi;
 using SchoolApi.Routes;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -31,17 +32,6 @@ namespace SchoolPlat.Tests
             this.api = api;
             api.Login();
             ConfigBase.SchoolId = api.Server.Store.School.Id;
-        }
-
-        static T Data<T>(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JsonHelper.ToObject<T>(result.Data.ToString());
-        }
-
-        static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
         }
 
         #region 通知动态

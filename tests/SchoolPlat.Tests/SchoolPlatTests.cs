@@ -11,6 +11,7 @@ using Quabetor.HttpRequest.Models.HomePage;
 using Quabetor.HttpRequest.Models.Role;
 using SchoolApi.Routes;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -27,12 +28,6 @@ namespace SchoolPlat.Tests
         {
             this.api = api;
             api.Login();
-        }
-
-        static T Data<T>(HttpResponseModel r)
-        {
-            Assert.Equal(1, r.ResponseStatus);
-            return JsonHelper.ToObject<T>(r.Data.ToString());
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ using Quabetor.HttpRequest.Models.Role;
 using Quabetor.HttpRequest.Models.SchoolInfo;
 using Quabetor.HttpRequest.Models.Upload;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -31,12 +32,6 @@ namespace SchoolPlat.Tests
             this.api = api;
             api.Login();
             ConfigBase.SchoolId = api.Server.Store.School.Id;
-        }
-
-        static T Data<T>(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JsonHelper.ToObject<T>(result.Data.ToString());
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using Quabetor.HttpRequest.Models.StudentAttend;
 using SchoolApi;
 using SchoolApi.Routes;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -29,12 +30,6 @@ namespace SchoolPlat.Tests
             api.Login();
             ConfigBase.SchoolId = api.Server.Store.School.Id;
             data = BaseInfo.Of(api.Server.Store);
-        }
-
-        static T Data<T>(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JsonHelper.ToObject<T>(result.Data.ToString());
         }
 
         static string NewCardNo()

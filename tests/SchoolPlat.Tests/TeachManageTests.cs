@@ -5,6 +5,7 @@ using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -36,11 +37,6 @@ namespace SchoolPlat.Tests
         static bool Ok(HttpResponseModel result)
         {
             return result != null && result.ResponseStatus == 1 && Convert.ToBoolean(result.Data);
-        }
-
-        static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using E_Card_Status = Quabetor.HttpRequest.Models.StudentAttend.E_Card_Status;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using SchoolApi;
 using Xunit;
+using static SchoolPlat.Tests.ApiFixture;
 
 namespace SchoolPlat.Tests
 {
@@ -28,12 +29,6 @@ namespace SchoolPlat.Tests
             this.api = api;
             api.Login();
             ConfigBase.SchoolId = api.Server.Store.School.Id;
-        }
-
-        static T Data<T>(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JsonHelper.ToObject<T>(result.Data.ToString());
         }
 
         static bool Ok(HttpResponseModel result)

@@ -5,6 +5,7 @@ using IxroVo.CoreLibrary.Models;
 using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
+using Quabetor.HttpRequest.Models.Upload;
 using Quabetor.HttpRequest.Models.Account;
 using SchoolApi;
 using Xunit;
@@ -60,6 +61,33 @@ namespace SchoolPlat.Tests
         {
             Assert.Equal(1, result.ResponseStatus);
             return JsonHelper.ToObject<T>(result.Data.ToString());
+        }
+
+        /// <summary>
+        /// A write's answer as the view models read it: Convert.ToBoolean(result.Data)
+        /// </summary>
+        public static bool Done(HttpResponseModel result)
+        {
+            Assert.Equal(1, result.ResponseStatus);
+            return Convert.ToBoolean(result.Data);
+        }
+
+        /// <summary>
+        /// The chunked upload loop of the screens (UploadCarveFileHandler over FileSplit); gives the server path
+        /// </summary>
+        public static string Upload(string serverDirectory, byte[] data, string extension)
+        {
+            string local = Path.GetTempFileName();
+            File.WriteAllBytes(local, data);
+            string serverPath = serverDirectory + Guid.NewGuid() + extension;
+            var fileSplit = new FileSplit(local);
+            int uploadedSize = 0;
+            while (uploadedSize < fileSplit.FileSize)
+            {
+                var handler = new UploadCarveFileHandler(serverPath, uploadedSize, uploadedSize + fileSplit.PieceSize < fileSplit.FileSize ? 0 : 1, 1);
+                uploadedSize = Data<FileResponseModel>(handler.PostFile(fileSplit.GetPieceByOffset(uploadedSize), Path.GetFileName(serverPath))).StartOffset;
+            }
+            return serverPath;
         }
 
         /// <summary>

@@ -36,12 +36,6 @@ namespace SchoolPlat.Tests
         /// <summary>
         /// Data of a yes/no or count answer, read with Convert as the view models do
         /// </summary>
-        static bool Ok(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return Convert.ToBoolean(result.Data);
-        }
-
         static int Num(HttpResponseModel result)
         {
             Assert.Equal(1, result.ResponseStatus);
@@ -61,7 +55,7 @@ namespace SchoolPlat.Tests
                 CoursewareId = Guid.NewGuid().ToString(), CoursewareName = name, GradeId = grades[gradeIndex].Id, SubjectId = subjects[0].Id,
                 SeriesId = seriesId ?? series[0].Id, TeacherId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId
             };
-            Assert.True(Ok(new AddCoursewareHandler().PostWithJWT(model)));
+            Assert.True(Done(new AddCoursewareHandler().PostWithJWT(model)));
             return model;
         }
 
@@ -132,7 +126,7 @@ namespace SchoolPlat.Tests
                 Summary = "简介", TeacherId = ConfigBase.UserId, TeachPlanContent = string.Empty, CoverImg = coverPath,
                 ResList = new[] { NewRes(resPath, "习题") }, RemoveResList = new object[0], TeachCaseList = new List<PubFileModel> { video }, RemoveTeachCaseList = new List<PubFileModel>()
             };
-            Assert.True(Ok(new UpdateCoursewareHandler().PostWithJWT(update)));
+            Assert.True(Done(new UpdateCoursewareHandler().PostWithJWT(update)));
 
             var row = Page(string.Empty, string.Empty, name, 1, 20).Single();
             Assert.Equal(added.CoursewareId, row.Id);
@@ -157,7 +151,7 @@ namespace SchoolPlat.Tests
             File.WriteAllBytes(local, new byte[] { 1, 2, 3, 4 });
             string resPath = ConfigBase.SoftConfigInfo.PathCourseware + Guid.NewGuid() + ".doc";
             UploadInPieces(local, resPath);
-            Assert.True(Ok(new UpdateCoursewareHandler().PostWithJWT(new { CoursewareId = added.CoursewareId, CoursewareName = added.CoursewareName, ResList = new[] { NewRes(resPath, "教具") } })));
+            Assert.True(Done(new UpdateCoursewareHandler().PostWithJWT(new { CoursewareId = added.CoursewareId, CoursewareName = added.CoursewareName, ResList = new[] { NewRes(resPath, "教具") } })));
 
             // DownloadResCommand: status 0 downloads, then opens the saved file
             var model = new FileModel { FilePath = (string)CourseInfo(added.CoursewareId)["ResFileList"].Single()["FilePath"] };
@@ -192,12 +186,12 @@ namespace SchoolPlat.Tests
         {
             var added = AddCourseware(Unique("课程"));
             var update = new UpdateCoursewareModel { CoursewareId = added.CoursewareId, CoursewareName = added.CoursewareName, CoverImg = "/c.jpg" };
-            Assert.True(Ok(new UpdateCoursewareHandler().PostWithJWT(update)));
+            Assert.True(Done(new UpdateCoursewareHandler().PostWithJWT(update)));
 
             // the edit screen sends saveCoverImg, which is empty when the cover wasn't changed
             update.CoverImg = string.Empty;
             update.CoursewareName = "改名" + added.CoursewareName;
-            Assert.True(Ok(new UpdateCoursewareHandler().PostWithJWT(update)));
+            Assert.True(Done(new UpdateCoursewareHandler().PostWithJWT(update)));
 
             var info = CourseInfo(added.CoursewareId);
             Assert.Equal(update.CoursewareName, (string)info["CoursewareName"]);
@@ -210,8 +204,8 @@ namespace SchoolPlat.Tests
             var added = AddCourseware(Unique("课程"));
             var copy = new CopyModel { CourseId = added.CoursewareId, AdderId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId };
 
-            Assert.True(Ok(new CopyCoursewareHandler().PostWithJWT(copy)));
-            Assert.False(Ok(new CopyCoursewareHandler().PostWithJWT(copy)));
+            Assert.True(Done(new CopyCoursewareHandler().PostWithJWT(copy)));
+            Assert.False(Done(new CopyCoursewareHandler().PostWithJWT(copy)));
             Assert.Equal(1, (int)CourseInfo(added.CoursewareId)["IsCopy"]);
 
             // the copy is listed under the copied-in source, and its detail offers “移除” (SourceType 1)
@@ -219,12 +213,12 @@ namespace SchoolPlat.Tests
             var info = CourseInfo(row.Id);
             Assert.Equal(1, (int)info["SourceType"]);
             Assert.Equal(added.CoursewareId, (string)info["OriginalId"]);
-            Assert.False(Ok(new DelCoursewareHandler().PostWithJWT(row.Id)));
-            Assert.True(Ok(new RemoveCoursewareHandler().PostWithJWT(row.Id)));
-            Assert.False(Ok(new RemoveCoursewareHandler().PostWithJWT(added.CoursewareId)));
+            Assert.False(Done(new DelCoursewareHandler().PostWithJWT(row.Id)));
+            Assert.True(Done(new RemoveCoursewareHandler().PostWithJWT(row.Id)));
+            Assert.False(Done(new RemoveCoursewareHandler().PostWithJWT(added.CoursewareId)));
 
             Assert.Equal(1, Count(string.Empty, string.Empty, added.CoursewareName));
-            Assert.True(Ok(new DelCoursewareHandler().PostWithJWT(added.CoursewareId)));
+            Assert.True(Done(new DelCoursewareHandler().PostWithJWT(added.CoursewareId)));
             Assert.Equal(0, Count(string.Empty, string.Empty, added.CoursewareName));
             Assert.Equal(2, new GetCourseInfoHandler(added.CoursewareId, ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT().ResponseStatus);
         }
@@ -246,10 +240,10 @@ namespace SchoolPlat.Tests
                 CourseTableId = Guid.NewGuid().ToString(), CoursewareId = added.CoursewareId, CourseName = added.CoursewareName,
                 TeacherId = ConfigBase.UserId, ClassId = schoolClass.Id, CourseDate = DateTime.Today, Nood = E_Nood.上午
             };
-            Assert.True(Ok(new AddCourseTableHandler().PostWithJWT(model)));
+            Assert.True(Done(new AddCourseTableHandler().PostWithJWT(model)));
             // the same class, day and half-day is taken
             model.CourseTableId = Guid.NewGuid().ToString();
-            Assert.False(Ok(new AddCourseTableHandler().PostWithJWT(model)));
+            Assert.False(Done(new AddCourseTableHandler().PostWithJWT(model)));
 
             Assert.Equal(1, (int)CourseInfo(added.CoursewareId)["UseNum"]);
             Assert.Equal(grade.Id, CourseTableRoutes.EntriesOf(api.Server.Store).Single(e => e.CoursewareId == added.CoursewareId).GradeId);
@@ -262,21 +256,21 @@ namespace SchoolPlat.Tests
             string name = Unique("系列");
             var add = new AddSeriesModel { SchoolId = ConfigBase.SchoolId, SeriesDec = "说明", SeriesId = Guid.NewGuid().ToString(), SeriesName = name, TeacherId = ConfigBase.UserId };
             int count = Num(new GetSeriesCountHandler(ConfigBase.SchoolId).GetWithJWT());
-            Assert.True(Ok(new AddSeriesHandler().PostWithJWT(add)));
-            Assert.False(Ok(new AddSeriesHandler().PostWithJWT(new AddSeriesModel { SchoolId = ConfigBase.SchoolId, SeriesId = Guid.NewGuid().ToString(), SeriesName = name })));
+            Assert.True(Done(new AddSeriesHandler().PostWithJWT(add)));
+            Assert.False(Done(new AddSeriesHandler().PostWithJWT(new AddSeriesModel { SchoolId = ConfigBase.SchoolId, SeriesId = Guid.NewGuid().ToString(), SeriesName = name })));
             Assert.Equal(count + 1, Num(new GetSeriesCountHandler(ConfigBase.SchoolId).GetWithJWT()));
 
             // UpdateCommand
             add.SeriesName = Unique("改名");
-            Assert.True(Ok(new UpdateSeriesHandler().PostWithJWT(add)));
+            Assert.True(Done(new UpdateSeriesHandler().PostWithJWT(add)));
             var row = Data<List<SerieslistModel>>(new GetSeriesListHandler(ConfigBase.SchoolId, 1, 20).GetWithJWT()).First();
             Assert.Equal(add.SeriesName, row.SeriesName);
             Assert.Equal(1, row.IsActive);
 
             // DisableCommand: no longer offered to new courseware; EnableCommand: offered again
-            Assert.True(Ok(new DelSeriesHandler().PostWithJWT(new PubDelModel { Id = add.SeriesId, UserId = ConfigBase.UserId })));
+            Assert.True(Done(new DelSeriesHandler().PostWithJWT(new PubDelModel { Id = add.SeriesId, UserId = ConfigBase.UserId })));
             Assert.DoesNotContain(Data<List<DicModel>>(new GetSchoolSeriesListHandler(ConfigBase.SchoolId, true).GetWithJWT()), s => s.Id == add.SeriesId);
-            Assert.True(Ok(new ResumeSeriesHandler().PostWithJWT(add.SeriesId)));
+            Assert.True(Done(new ResumeSeriesHandler().PostWithJWT(add.SeriesId)));
             Assert.Contains(Data<List<DicModel>>(new GetSchoolSeriesListHandler(ConfigBase.SchoolId, true).GetWithJWT()), s => s.Id == add.SeriesId);
 
             // a courseware in the series makes it a filter of the school's list

@@ -27,33 +27,6 @@ namespace SchoolPlat.Tests
             ConfigBase.SchoolId = api.Server.Store.School.Id;
         }
 
-        /// <summary>
-        /// Data read as the view models read a write's answer: Convert.ToBoolean(result.Data)
-        /// </summary>
-        static bool Done(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return Convert.ToBoolean(result.Data);
-        }
-
-        /// <summary>
-        /// The upload loop of BookPhotoModel.Upload / UCMusicListViewModel.Upload; gives the server path
-        /// </summary>
-        static string Upload(string serverDirectory, byte[] data)
-        {
-            string local = Path.GetTempFileName();
-            File.WriteAllBytes(local, data);
-            string serverPath = serverDirectory + Guid.NewGuid() + ".dat";
-            var fileSplit = new FileSplit(local);
-            int uploadedSize = 0;
-            while (uploadedSize < fileSplit.FileSize)
-            {
-                var handler = new UploadCarveFileHandler(serverPath, uploadedSize, uploadedSize + fileSplit.PieceSize < fileSplit.FileSize ? 0 : 1, 1);
-                uploadedSize = Data<FileResponseModel>(handler.PostFile(fileSplit.GetPieceByOffset(uploadedSize), serverPath)).StartOffset;
-            }
-            return serverPath;
-        }
-
         #region 绘本管理
         /// <summary>
         /// UCEditDrawbookViewModel.Save: pages uploaded, the first page is the cover
@@ -61,7 +34,7 @@ namespace SchoolPlat.Tests
         static AddDrawbookModel AddBook(string name, string gradeId, params byte[][] pages)
         {
             var model = new AddDrawbookModel { Id = Guid.NewGuid().ToString(), BookName = name, Intro = "简介", GradeId = gradeId, UploaderId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId };
-            model.ImageList = pages.Select((p, i) => new DrawbookImageModel { Id = Guid.NewGuid().ToString(), ImagePath = Upload(ConfigBase.SoftConfigInfo.PathDrawbook, p), OrderNum = i }).ToList();
+            model.ImageList = pages.Select((p, i) => new DrawbookImageModel { Id = Guid.NewGuid().ToString(), ImagePath = Upload(ConfigBase.SoftConfigInfo.PathDrawbook, p, ".dat"), OrderNum = i }).ToList();
             model.CoverImg = model.ImageList[0].ImagePath;
             Assert.True(Done(new AddDrawbookHandler().PostWithJWT(model)));
             return model;
@@ -149,7 +122,7 @@ namespace SchoolPlat.Tests
             var type = new AddMusicMenu { Id = Guid.NewGuid().ToString(), MenuName = Unique("律动"), AdderId = ConfigBase.SchoolId };
             Assert.True(Done(new AddMusicTypeHandler().PostWithJWT(type)));
             var data = new byte[] { 7, 8, 9 };
-            var music = new AddMusicModel { MusicId = Guid.NewGuid().ToString(), MusicName = Unique("小星星"), MusicPath = Upload(ConfigBase.SoftConfigInfo.PathMusic, data), MusicSize = data.Length, TotalSecond = 125, SchoolId = ConfigBase.SchoolId, MusicType = type.Id };
+            var music = new AddMusicModel { MusicId = Guid.NewGuid().ToString(), MusicName = Unique("小星星"), MusicPath = Upload(ConfigBase.SoftConfigInfo.PathMusic, data, ".dat"), MusicSize = data.Length, TotalSecond = 125, SchoolId = ConfigBase.SchoolId, MusicType = type.Id };
 
             Assert.True(Done(new AddMusicHandler().PostWithJWT(music)));
 

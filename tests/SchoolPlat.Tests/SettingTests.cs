@@ -34,33 +34,6 @@ namespace SchoolPlat.Tests
             ConfigBase.SchoolId = api.Server.Store.School.Id;
         }
 
-        /// <summary>
-        /// Data read as the view models read a write's answer: Convert.ToBoolean(result.Data)
-        /// </summary>
-        static bool Done(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return Convert.ToBoolean(result.Data);
-        }
-
-        /// <summary>
-        /// The upload loop of UCPersonalInfoViewModel.Upload / UCSchoolInfoViewModel.Upload; gives the server path
-        /// </summary>
-        static string Upload(string serverDirectory, byte[] data)
-        {
-            string local = Path.GetTempFileName();
-            File.WriteAllBytes(local, data);
-            string serverFile = serverDirectory + Guid.NewGuid() + ".png";
-            var fileSplit = new FileSplit(local);
-            int uploadedSize = 0;
-            while (uploadedSize < fileSplit.FileSize)
-            {
-                var handler = new UploadCarveFileHandler(serverFile, uploadedSize, (uploadedSize + fileSplit.PieceSize < fileSplit.FileSize) ? 0 : 1, 1);
-                uploadedSize = Data<FileResponseModel>(handler.PostFile(fileSplit.GetPieceByOffset(uploadedSize), Path.GetFileName(local))).StartOffset;
-            }
-            return serverFile;
-        }
-
         static PersonalModel PersonalInfo()
         {
             return Data<PersonalModel>(new GetPersonalInfoHandler(ConfigBase.UserId).GetWithJWT());
@@ -86,7 +59,7 @@ namespace SchoolPlat.Tests
         {
             var data = new byte[new FileSplit(Path.GetTempFileName()).PieceSize + 500];
             new Random(2).NextBytes(data);
-            string serverFile = Upload(ConfigBase.SoftConfigInfo.PathTeacherPhoto, data);
+            string serverFile = Upload(ConfigBase.SoftConfigInfo.PathTeacherPhoto, data, ".png");
 
             var model = new UpdatePersonalPhotoModel { UserId = ConfigBase.UserId, PhotoPath = serverFile };
             Assert.True(Done(new UpdatePersonalPhotoHandler().PostWithJWT(model)));
@@ -153,7 +126,7 @@ namespace SchoolPlat.Tests
         [Fact]
         public void ChangeLogo_IsShownWithSchool()
         {
-            string serverFile = Upload(ConfigBase.SoftConfigInfo.PathSchoolLogo, new byte[] { 1, 2, 3 });
+            string serverFile = Upload(ConfigBase.SoftConfigInfo.PathSchoolLogo, new byte[] { 1, 2, 3 }, ".png");
             var para = new Dictionary<string, string> { { "schoolId", ConfigBase.SchoolId }, { "logo", serverFile } };
 
             Assert.True(Done(new UpdateSchoolLogoHandler().PostWithJWT(para)));

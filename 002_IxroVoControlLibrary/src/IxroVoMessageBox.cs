@@ -22,14 +22,6 @@ namespace IxroVo.ControlLibrary
         }
 
         /// <summary>
-        /// 无所属窗口的模态框（如程序启动时）
-        /// </summary>
-        public static IxroVoMessageBoxResult Show(string cmessageBoxText, string caption, IxroVoMessageBoxButton IxroVoMessageBoxButton, IxroVoMessageBoxImage IxroVoMessageBoxImage)
-        {
-            return Show(null, cmessageBoxText, caption, IxroVoMessageBoxButton, IxroVoMessageBoxImage);
-        }
-
-        /// <summary>
         /// Modal box. It blocks until the window closes, then returns whatever the window left in
         /// Result.
         /// </summary>

@@ -235,7 +235,7 @@ namespace SchoolPlat
                     {
                         if (!CheckVCLib())
                         {
-                            var rs = IxroVoMessageBox.Show("系统缺少班级平台运行必需的组件，请先安装这些组件！", string.Empty, IxroVoMessageBoxButton.OK, IxroVoMessageBoxImage.Warning);
+                            var rs = IxroVoMessageBox.Show(null, "系统缺少班级平台运行必需的组件，请先安装这些组件！", string.Empty, IxroVoMessageBoxButton.OK, IxroVoMessageBoxImage.Warning);
                             if (rs == IxroVoMessageBoxResult.OK)
                             {
                                 InstallVCLib();
@@ -250,7 +250,7 @@ namespace SchoolPlat
                     }
                     else
                     {
-                        IxroVoMessageBox.Show(Application.Current.Resources["InternetError"].ToString(), string.Empty, IxroVoMessageBoxButton.OK,IxroVoMessageBoxImage.Error);
+                        IxroVoMessageBox.Show(null, Application.Current.Resources["InternetError"].ToString(), string.Empty, IxroVoMessageBoxButton.OK,IxroVoMessageBoxImage.Error);
                     }
                     base.OnStartup(e);
                     #endregion

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
-using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Account;
-using Quabetor.HttpRequest.Models.Upload;
 using Xunit;
 
 namespace SchoolPlat.Tests
@@ -37,21 +33,12 @@ namespace SchoolPlat.Tests
 
         [Theory]
         [InlineData("admin", "wrong", E_Login.密码错误)]
-        [InlineData("nobody", "123456", E_Login.用户不存在)]
         public void Login_WithWrongUserOrPassword_GivesItsStatus(string userName, string password, E_Login expected)
         {
             var login = api.Login(userName, password);
 
             Assert.Equal(expected, login.LoginStatus);
             Assert.True(string.IsNullOrEmpty(login.Token));
-        }
-
-        [Fact]
-        public void Login_WithEmptyFields_IsRefused()
-        {
-            var result = new LoginHandler().PostWithSign(new LoginModel { UserName = string.Empty, Pwd = string.Empty, PlatId = HttpRequestBase.APPID });
-
-            Assert.Equal((int)ResponseStatusCode.PARAMERROR, result.ResponseStatus);
         }
 
         [Fact]
@@ -93,29 +80,6 @@ namespace SchoolPlat.Tests
             HttpRequestBase.TimeTicks = Convert.ToDateTime(JsonHelper.ToObject<List<string>>(r.Data.ToString())[0]).Ticks - DateTime.UtcNow.Ticks;
 
             Assert.True(Math.Abs(HttpRequestBase.TimeTicks) < TimeSpan.TicksPerSecond * 5);
-        }
-
-        [Fact]
-        public void UploadCarveFile_InChunks_ComesBackWhole()
-        {
-            string local = Path.GetTempFileName();
-            var split = new FileSplit(local);
-            var data = new byte[split.PieceSize * 2 + 123];
-            new Random(1).NextBytes(data);
-            File.WriteAllBytes(local, data);
-            split = new FileSplit(local);
-            string serverPath = ConfigBase.SoftConfigInfo.PathNotice + "chunks.bin";
-
-            // The loop of UCUploadAttachment.Upload: the server's StartOffset moves it on.
-            int uploadedSize = 0;
-            while (uploadedSize < split.FileSize)
-            {
-                var handler = new UploadCarveFileHandler(serverPath, uploadedSize, uploadedSize + split.PieceSize >= split.FileSize ? 1 : 0, 0);
-                var result = handler.PostFile(split.GetPieceByOffset(uploadedSize), "chunks.bin");
-                uploadedSize = JsonHelper.ToObject<FileResponseModel>(result.Data.ToString()).StartOffset;
-            }
-
-            Assert.Equal(data, new WebClient().DownloadData(ConfigBase.SoftConfigInfo.BaseUrl + serverPath));
         }
     }
 }

@@ -3,7 +3,7 @@ using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using IxroVo.ControlLibrary;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using SchoolPlat.Views;
@@ -191,7 +191,7 @@ namespace SchoolPlat.ViewModels
                     var result = request.GetWithSign();
                     if (result != null && result.ResponseStatus == 1)
                     {
-                        if (string.IsNullOrEmpty(result.Data.ToString())) // GetWithSign turns a null Data into ""
+                        if (string.IsNullOrEmpty(result.Data.ToString()))
                         {
                             Step1ErrorInfo = "手机号码不存在";
                         }

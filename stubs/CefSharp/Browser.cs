@@ -5,15 +5,13 @@ using System.Threading.Tasks;
 namespace CefSharp
 {
     /// <summary>
-    /// A script's outcome. With no script engine here every script answers Success = false with a Message.
+    /// A script's outcome. With no script engine here every script answers Success = false.
     /// </summary>
     public class JavascriptResponse
     {
         public bool Success { get; set; }
 
         public object Result { get; set; }
-
-        public string Message { get; set; }
     }
 
     public interface IFrame
@@ -53,7 +51,7 @@ namespace CefSharp
 
         public Task<JavascriptResponse> EvaluateScriptAsync(string script)
         {
-            return Task.FromResult(new JavascriptResponse { Success = false, Message = "No script engine in this stand-in: " + script });
+            return Task.FromResult(new JavascriptResponse { Success = false });
         }
     }
 }

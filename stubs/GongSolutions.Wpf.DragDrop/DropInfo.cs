@@ -15,9 +15,10 @@ namespace GongSolutions.Wpf.DragDrop
     {
         public DropInfo(object sender, DragEventArgs e, DragInfo dragInfo)
         {
-            DragInfo = dragInfo;
+            // DragInfo only for a drag started from a drag source here; a drag from elsewhere (files) has none.
+            DragInfo = e.Data.GetDataPresent(DragDrop.DataFormat) ? dragInfo : null;
             VisualTarget = sender as UIElement;
-            Data = dragInfo != null && e.Data.GetDataPresent(DragDrop.DataFormat) ? dragInfo.Data : e.Data;
+            Data = DragInfo != null ? DragInfo.Data : e.Data;
             var itemsControl = sender as ItemsControl;
             if (itemsControl != null)
             {

@@ -17,13 +17,6 @@ namespace DevExpress.Xpf.Core
 
     public class Theme
     {
-        public static readonly Theme MetropolisLight = new Theme("MetropolisLight");
-
-        public Theme(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
+        public static readonly Theme MetropolisLight = new Theme();
     }
 }

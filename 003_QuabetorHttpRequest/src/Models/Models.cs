@@ -391,10 +391,6 @@ namespace Quabetor.HttpRequest.Models
         /// </summary>
         Success = 1,
         /// <summary>
-        /// 参数错误
-        /// </summary>
-        PARAMERROR = 2,
-        /// <summary>
         /// 令牌过期，需重新获取令牌
         /// </summary>
         TOKENTOOLD = 4

@@ -15,7 +15,7 @@ namespace IxroVo.CoreLibrary.PublicLib
         /// <summary>
         /// 日志目录
         /// </summary>
-        public static string LogDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
+        private static readonly string LogDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
 
         /// <summary>
         /// 开启日志
@@ -40,19 +40,11 @@ namespace IxroVo.CoreLibrary.PublicLib
         {
             if (ex != null)
             {
-                Write("ERROR", ex.ToString());
+                Write(ex.ToString());
             }
         }
 
-        /// <summary>
-        /// 记录错误信息
-        /// </summary>
-        public static void Error(string message)
-        {
-            Write("ERROR", message);
-        }
-
-        private static void Write(string level, string message)
+        private static void Write(string message)
         {
             if (!isOpen)
             {
@@ -64,7 +56,7 @@ namespace IxroVo.CoreLibrary.PublicLib
                 {
                     Directory.CreateDirectory(LogDirectory);
                     string file = Path.Combine(LogDirectory, DateTime.Now.ToString("yyyyMMdd") + ".log");
-                    File.AppendAllText(file, string.Format("{0:yyyy-MM-dd HH:mm:ss} [{1}] {2}{3}", DateTime.Now, level, message, Environment.NewLine), Encoding.UTF8);
+                    File.AppendAllText(file, string.Format("{0:yyyy-MM-dd HH:mm:ss} [ERROR] {1}{2}", DateTime.Now, message, Environment.NewLine), Encoding.UTF8);
                 }
             }
             catch

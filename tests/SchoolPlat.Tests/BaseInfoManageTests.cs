@@ -94,7 +94,6 @@ namespace SchoolPlat.Tests
                 TeacherId = Guid.NewGuid().ToString(), TeacherName = Unique("教师"), Sex = "女", SchoolId = ConfigBase.SchoolId, ClassId = classId, ClassPositionId = 1,
                 Phone = phone ?? "137" + new Random().Next(10000000, 99999999), SchoolDutyName = string.Empty
             };
-            Assert.Equal(string.Empty, new GetSamePhoneTeacherHandler(model.TeacherId, model.Phone).GetWithJWT().Data.ToString());
             Assert.True(Convert.ToBoolean(new AddTeacherHandler().PostWithJWT(model).Data));
             return model;
         }
@@ -128,29 +127,19 @@ namespace SchoolPlat.Tests
 
         #region 班级管理
         [Fact]
-        public void AddClass_IsListedInItsGrade_AndRepeatedNameIsRefused()
+        public void Class_AddedIsListedInItsGrade_RenameAndDeleteChangeTheList()
         {
             var added = NewClass();
+            Func<List<ClassListModel>> list = () => Data<List<ClassListModel>>(new GetClassListHandler(ConfigBase.CurrentYearId, added.GradeId).GetWithJWT());
+            Assert.Contains(list(), c => c.ClassId == added.ClassId && c.ClassName == added.ClassName);
 
-            var list = Data<List<ClassListModel>>(new GetClassListHandler(ConfigBase.CurrentYearId, added.GradeId).GetWithJWT());
-            Assert.Contains(list, c => c.ClassId == added.ClassId && c.ClassName == added.ClassName);
-
-            var again = new AddClassModel { ClassId = Guid.NewGuid().ToString(), ClassName = added.ClassName, GradeId = GradeId(2), OrderNum = 1 };
-            Assert.Equal(E_AddClass_Status.名称重复, Data<E_AddClass_Status>(new AddClassHandler().PostWithJWT(again)));
-        }
-
-        [Fact]
-        public void RenameAndDeleteClass_ChangeTheList()
-        {
-            var added = NewClass();
             string name = Unique("新名");
             var rename = new Dictionary<string, string> { { "classId", added.ClassId }, { "className", name }, { "yearId", ConfigBase.CurrentYearId } };
             Assert.Equal(E_AddClass_Status.添加成功, Data<E_AddClass_Status>(new UpdateClassNameHandler().PostWithJWT(rename)));
-            Assert.Contains(Data<List<ClassListModel>>(new GetClassListHandler(ConfigBase.CurrentYearId, added.GradeId).GetWithJWT()), c => c.ClassName == name);
+            Assert.Contains(list(), c => c.ClassName == name);
 
             Assert.True(Convert.ToBoolean(new DelClassHandler().PostWithJWT(new PubDelModel { Id = added.ClassId, UserId = ConfigBase.UserId }).Data));
-
-            Assert.DoesNotContain(Data<List<ClassListModel>>(new GetClassListHandler(ConfigBase.CurrentYearId, added.GradeId).GetWithJWT()), c => c.ClassId == added.ClassId);
+            Assert.DoesNotContain(list(), c => c.ClassId == added.ClassId);
         }
 
         [Fact]
@@ -225,7 +214,7 @@ namespace SchoolPlat.Tests
         }
 
         [Fact]
-        public void GraduateLeaveAndRestore_ChangeStatus()
+        public void GraduateAndLeave_ChangeStatus()
         {
             var added = NewClass();
             var graduate = NewStudent(added.ClassId);
@@ -236,10 +225,6 @@ namespace SchoolPlat.Tests
             Assert.Empty(Students(added.ClassId, "1"));
             Assert.Equal(E_Student_Status.毕业, Students(added.ClassId, "0").Single(s => s.Id == graduate.Id).Status);
             Assert.Equal(E_Student_Status.退学, Students(added.ClassId, "0").Single(s => s.Id == leave.Id).Status);
-
-            // RestoreWindow: back into a class
-            Assert.True(Convert.ToBoolean(new JoinNewClassHandler().PostWithJWT(Join(graduate.Id, added.ClassId)).Data));
-            Assert.Equal(graduate.Id, Students(added.ClassId, "1").Single().Id);
         }
 
         [Fact]

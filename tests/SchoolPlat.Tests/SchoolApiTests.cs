@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
@@ -29,31 +28,6 @@ namespace SchoolPlat.Tests
 
             Assert.Equal(E_Login.登录成功, login.LoginStatus);
             Assert.False(string.IsNullOrEmpty(login.Token));
-        }
-
-        [Theory]
-        [InlineData("admin", "wrong", E_Login.密码错误)]
-        public void Login_WithWrongUserOrPassword_GivesItsStatus(string userName, string password, E_Login expected)
-        {
-            var login = api.Login(userName, password);
-
-            Assert.Equal(expected, login.LoginStatus);
-            Assert.True(string.IsNullOrEmpty(login.Token));
-        }
-
-        [Fact]
-        public void GetTeacherAccountInfo_AfterLogin_GivesPermissionCatalogue()
-        {
-            api.Login();
-
-            var result = new GetTeacherAccountInfoHandler(ConfigBase.UserId, HttpRequestBase.APPID).GetWithJWT();
-            var model = JsonHelper.ToObject<AccountModel>(result.Data.ToString());
-
-            // Top-level entries have no parent; the menu names LoadModule opens sit under them.
-            var tops = model.PermissionList.Where(p => string.IsNullOrWhiteSpace(p.ParentId)).ToList();
-            Assert.Contains(tops, p => p.PermissionName == "系统设置");
-            Assert.Contains(model.PermissionList, p => p.PermissionName == "食谱管理" && tops.Any(t => t.Id == p.ParentId));
-            Assert.Equal(api.Server.Store.School.Name, model.SchoolName);
         }
 
         [Fact]

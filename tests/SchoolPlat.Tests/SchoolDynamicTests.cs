@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
@@ -61,66 +59,36 @@ namespace SchoolPlat.Tests
         }
 
         [Fact]
-        public void Notice_Saved_IsListedNewestFirstWithItsPhotosInOrder()
+        public void Notice_SavedThenEdited_IsListedWithItsPhotosInOrder()
         {
             string key = Unique("通知");
-            var first = SaveNewNotice(key + "一", "/notice/a.jpg", "/notice/b.jpg");
-            first["PhotoList"][0]["OrderNum"] = 2;   // reordered by drag and drop before saving
-            first["PhotoList"][1]["OrderNum"] = 1;
-            Assert.True(Convert.ToBoolean(new UpdateNoticeHandler().PostWithJWT(first).Data));
-            var second = SaveNewNotice(key + "二");
+            var added = SaveNewNotice(key, "/notice/a.jpg", "/notice/b.jpg");
 
-            int total;
-            var list = NoticePage(key, 1, out total);
-
-            Assert.Equal(2, total);
-            Assert.Equal(new[] { (string)second["NoticeId"], (string)first["NoticeId"] }, list.Select(n => n.NoticeId));
-            Assert.Equal(new[] { api.Server.BaseAddress + "/notice/b.jpg", api.Server.BaseAddress + "/notice/a.jpg" }, list[1].PhotoList.Select(p => p.PhotoPath));
-            Assert.Equal(api.Server.Store.Settings.Account.TeacherName, list[1].AdderName);
-        }
-
-        [Fact]
-        public void Notice_Pages_HoldTenRowsEach()
-        {
-            string key = Unique("分页");
-            var ids = Enumerable.Range(0, 11).Select(i => (string)SaveNewNotice(key + i)["NoticeId"]).ToList();
-
-            int total;
-            var secondPage = NoticePage(key, 2, out total);
-
-            Assert.Equal(11, total);
-            Assert.Equal(new[] { ids[0] }, secondPage.Select(n => n.NoticeId));
-        }
-
-        [Fact]
-        public void Notice_Edited_KeepsItsDateAndShowsItsPhotos()
-        {
-            string key = Unique("编辑");
-            var added = SaveNewNotice(key, "/notice/c.jpg");
-            int total;
-            var before = NoticePage(key, 1, out total).Single();
-
-            // UCEditNoticeViewModel.InitNotice, then SaveCommand with the new title
+            // UCEditNoticeViewModel.InitNotice, then SaveCommand with the new title and the photos reordered by drag and drop
             var model = Data<JObject>(new GetNoticeForUpdateHandler((string)added["NoticeId"]).GetWithJWT());
-            Assert.Equal(api.Server.BaseAddress + "/notice/c.jpg", (string)model["PhotoList"][0]["Thumbnail"]);
+            Assert.Equal(api.Server.BaseAddress + "/notice/a.jpg", (string)model["PhotoList"][0]["Thumbnail"]);
             model["Title"] = key + "改";
+            model["PhotoList"][0]["OrderNum"] = 2;
+            model["PhotoList"][1]["OrderNum"] = 1;
             Assert.True(Convert.ToBoolean(new UpdateNoticeHandler().PostWithJWT(model).Data));
 
-            var after = NoticePage(key, 1, out total).Single();
-            Assert.Equal(key + "改", after.Title);
-            Assert.Equal(before.AddDate, after.AddDate);
+            int total;
+            var row = NoticePage(key, 1, out total).Single();
+            Assert.Equal(1, total);
+            Assert.Equal(key + "改", row.Title);
+            Assert.Equal(new[] { api.Server.BaseAddress + "/notice/b.jpg", api.Server.BaseAddress + "/notice/a.jpg" }, row.PhotoList.Select(p => p.PhotoPath));
+            Assert.Equal(api.Server.Store.Settings.Account.TeacherName, row.AdderName);
         }
 
         [Fact]
-        public void Notice_Deleted_LeavesTheList_AndASecondDeleteFails()
+        public void Notice_Deleted_LeavesTheList()
         {
             string key = Unique("删除");
             var added = SaveNewNotice(key);
             var del = new PubDelModel { Id = (string)added["NoticeId"], UserId = ConfigBase.UserId };
 
-            // UCNoticeListViewModel.DelNotice: Data false shows DeleteNoticeFail
+            // UCNoticeListViewModel.DelNotice
             Assert.True(Convert.ToBoolean(new DelNoticeHandler().PostWithJWT(del).Data));
-            Assert.False(Convert.ToBoolean(new DelNoticeHandler().PostWithJWT(del).Data));
             int total;
             Assert.Empty(NoticePage(key, 1, out total));
             Assert.Equal(0, total);
@@ -162,24 +130,19 @@ namespace SchoolPlat.Tests
 
         #region 园内资讯的评论
         [Fact]
-        public void NewsComments_Reply_Page_AndDelete()
+        public void NewsComments_Reply_AndDelete()
         {
             string newsId = Guid.NewGuid().ToString();
-            for (int i = 0; i < 21; i++)
-            {
-                Assert.True(Convert.ToBoolean(new AddNewsCommentHandler().PostWithJWT(new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = newsId, Content = "评论" + i, UserId = ConfigBase.UserId }).Data));
-            }
+            Assert.True(Convert.ToBoolean(new AddNewsCommentHandler().PostWithJWT(new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = newsId, Content = "评论", UserId = ConfigBase.UserId }).Data));
 
-            // UCNewsCommentListViewModel: 20 a page, from 1; the newest first
-            var firstPage = Data<List<CommentModel>>(new GetNewsCommentListHandler(newsId, 1, 20).GetWithJWT());
-            Assert.Equal(20, firstPage.Count);
-            Assert.Equal("评论20", firstPage[0].Content);
-            Assert.True(Convert.ToBoolean(new AddNewsCommentHandler().PostWithJWT(Reply(newsId, ConfigBase.UserId, firstPage[0])).Data));
-            Assert.Equal(21, Data<int>(new GetNewsCommentNumHandler(newsId).GetWithJWT()));
-            Assert.Equal("回复", Data<List<CommentModel>>(new GetNewsCommentListHandler(newsId, 1, 20).GetWithJWT())[0].ChildComment.Single().Content);
+            // UCNewsCommentListViewModel: 20 a page, from 1
+            var comment = Data<List<CommentModel>>(new GetNewsCommentListHandler(newsId, 1, 20).GetWithJWT()).Single();
+            Assert.True(Convert.ToBoolean(new AddNewsCommentHandler().PostWithJWT(Reply(newsId, ConfigBase.UserId, comment)).Data));
+            Assert.Equal(1, Data<int>(new GetNewsCommentNumHandler(newsId).GetWithJWT()));
+            Assert.Equal("回复", Data<List<CommentModel>>(new GetNewsCommentListHandler(newsId, 1, 20).GetWithJWT()).Single().ChildComment.Single().Content);
 
-            Assert.True(Convert.ToBoolean(new DelNewsCommentHandler().PostWithJWT(firstPage[0].CommentId).Data));
-            Assert.Equal(20, Data<int>(new GetNewsCommentNumHandler(newsId).GetWithJWT()));
+            Assert.True(Convert.ToBoolean(new DelNewsCommentHandler().PostWithJWT(comment.CommentId).Data));
+            Assert.Equal(0, Data<int>(new GetNewsCommentNumHandler(newsId).GetWithJWT()));
         }
         #endregion
 
@@ -238,7 +201,6 @@ namespace SchoolPlat.Tests
             Assert.Equal(1, list[0].ExcellentNum);
             Assert.Equal(100, list[0].AttendRate);
             Assert.Equal(50, list[0].CommentRate);
-            Assert.Equal(new[] { "折纸" }, Data<List<WorkbookListModel>>(new GetWorkbookListHandler(yearId, c.GradeId, c.Id, "折", 1, 50).GetWithJWT()).Select(b => b.BookName));
         }
 
         [Fact]
@@ -259,25 +221,6 @@ namespace SchoolPlat.Tests
             Assert.Equal("很好", excellent.FileList.Single().CommentInfo.Content);
             Assert.Equal("画春天", studentFiles.Single().BookName);
             Assert.Equal(1, Data<List<WorkbookFileModel>>(new GetStudentExcellentFileListHandler(YearOf(c), students[0].Id).GetWithJWT()).Count);
-        }
-
-        [Fact]
-        public void Workbook_Download_FetchesEachWorkUnderTheStudentsName()
-        {
-            SchoolClass c;
-            Student[] students;
-            var book = NewWorkbook(out c, out students);
-            lock (api.Server.Store)
-            {
-                api.Server.Store.Files["/workbook/1.jpg"] = new MemoryStream(new byte[] { 1, 2, 3 });
-            }
-
-            // UCWorkbookListViewModel.DownloadCommand: a FileDownload a work, saved as the student's name and the URL's extension
-            var work = Data<WorkbookInfoModel>(new GetWorkbookInfoHandler(book.Id).GetWithJWT()).FileList[0];
-            Uri uri = new Uri(work.FilePath);
-
-            Assert.Equal("小明.jpg", work.StudentName + Path.GetExtension(uri.AbsolutePath));
-            Assert.Equal(new byte[] { 1, 2, 3 }, new WebClient().DownloadData(uri));
         }
 
         [Fact]

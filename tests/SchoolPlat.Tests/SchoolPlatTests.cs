@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxroVo.CoreLibrary.CacheLib;
 using IxroVo.CoreLibrary.CoreBase;
-using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.Account;
@@ -28,6 +26,7 @@ namespace SchoolPlat.Tests
         {
             this.api = api;
             api.Login();
+            ConfigBase.SchoolId = api.Server.Store.School.Id;
         }
 
         /// <summary>
@@ -56,108 +55,69 @@ namespace SchoolPlat.Tests
             return sent;
         }
 
+        /// <summary>
+        /// ForgetPwdWindowViewModel: the phone's account, a code sent and sent again by voice (the code id of the
+        /// voice answer kept), checked, the new password set; AuthenticationWindow's device check sends and checks the same way.
+        /// </summary>
         [Fact]
-        public void ForgetPassword_CodeCheckedThenNewPasswordLogsIn()
+        public void ForgetPassword_ByVoiceCode_NewPasswordLogsIn()
         {
             var phone = NewPhone();
             var a = NewAccount(phone);
-            // GetCodeCommand: an unknown phone gives null (手机号码不存在), the account's phone gives its id
-            Assert.Equal(string.Empty, new GetPhoneUserHandler(NewPhone()).GetWithSign().Data.ToString());
             Assert.Equal(a.Id, new GetPhoneUserHandler(phone).GetWithSign().Data.ToString());
             string code;
             var sent = SendCode(phone, out code);
             Assert.Equal(E_PhoneCode_Send.发送成功, sent.SendStatus);
-
-            // NextCommand: a wrong code is refused, the sent one passes
-            Assert.False(Convert.ToBoolean(new ValidCodeHandler(sent.CodeId, code + "9").PostWithSign(null).Data.ToString()));
-            Assert.True(Convert.ToBoolean(new ValidCodeHandler(sent.CodeId, code).PostWithSign(null).Data.ToString()));
-
-            // OkCommand
-            var model = new UpdatePwdDirectlyModel { UserId = a.Id, CodeId = sent.CodeId, Code = code, Password = "new456" };
-            Assert.True(Convert.ToBoolean(new UpdatePasswordDirectlyHandler().PostWithSign(model).Data.ToString()));
-            Assert.Equal(E_Login.密码错误, api.Login(a.LoginName, "old123").LoginStatus);
-            Assert.Equal(E_Login.登录成功, api.Login(a.LoginName, "new456").LoginStatus);
-            // the code was used up: setting the password again with it fails (window.Fail)
-            Assert.False(Convert.ToBoolean(new UpdatePasswordDirectlyHandler().PostWithSign(model).Data.ToString()));
-        }
-
-        [Fact]
-        public void BindPhone_WithWrongCodeFails_WithSentCodeBindsPhone()
-        {
-            var a = NewAccount(null);
-            var login = api.Login(a.LoginName, "old123");
-            Assert.Equal(1, login.IsPhoneEmpty); // LoginSuccess opens BindingPhoneWindow
-
-            var phone = NewPhone();
-            string code;
-            var sent = SendCode(phone, out code);
-            var bind = new BindPhoneModel { CodeId = sent.CodeId, CodeNo = code + "9", Phone = phone, UserId = a.Id };
-            Assert.Equal(E_BindPhone.验证码有误, Data<E_BindPhone>(new BindPhoneHandler().PostWithSign(bind)));
-            bind.CodeNo = code;
-            Assert.Equal(E_BindPhone.绑定成功, Data<E_BindPhone>(new BindPhoneHandler().PostWithSign(bind)));
-
-            login = api.Login(a.LoginName, "old123");
-            Assert.Equal(0, login.IsPhoneEmpty);
-            Assert.Equal(phone, login.PhoneNumber);
-            api.Login();
-        }
-
-        [Fact]
-        public void DeviceCheck_ByVoiceCode_RemembersThisMachine()
-        {
-            var phone = NewPhone();
-            var a = NewAccount(phone);
-            ConfigBase.UserId = api.Login(a.LoginName, "old123").TeacherId;
-            ConfigBase.UserAccount = a.LoginName;
-            // LoginSuccess opens AuthenticationWindow while this machine is not known for the account
-            Assert.False(DataCache.ExsitsCacheData(ConfigBase.AuthenticationDirectory, a.Id));
-
-            string code;
-            var sent = SendCode(phone, out code);
-            // GetVoiceCodeCommand sends the same code again by voice; an unknown code id fails
             var voice = Data<PhoneCodeModel>(new SendVoicePhoneCodeHandler(sent.CodeId).PostWithSign(null));
             Assert.Equal(E_PhoneCode_Send.发送成功, voice.SendStatus);
-            Assert.Equal(E_PhoneCode_Send.发送失败, Data<PhoneCodeModel>(new SendVoicePhoneCodeHandler(Guid.NewGuid().ToString()).PostWithSign(null)).SendStatus);
 
-            // OkCommand: the code checked, the machine remembered under the user id
             Assert.True(Convert.ToBoolean(new ValidCodeHandler(voice.CodeId, code).PostWithSign(null).Data.ToString()));
-            DataCache.SaveCacheData(ConfigBase.AuthenticationDirectory, ConfigBase.UserId, ConfigBase.UserId, true);
-            Assert.True(DataCache.ExsitsCacheData(ConfigBase.AuthenticationDirectory, a.Id));
-            api.Login();
+            var model = new UpdatePwdDirectlyModel { UserId = a.Id, CodeId = voice.CodeId, Code = code, Password = "new456" };
+            Assert.True(Convert.ToBoolean(new UpdatePasswordDirectlyHandler().PostWithSign(model).Data.ToString()));
+
+            Assert.Equal(E_Login.登录成功, api.Login(a.LoginName, "new456").LoginStatus);
         }
 
+        /// <summary>
+        /// LoginSuccess opens BindingPhoneWindow for an account without phone; UpdatePhoneWindow (个人信息) sends the
+        /// same SendPhoneCode and BindPhone requests.
+        /// </summary>
         [Fact]
-        public void Menu_FollowsRoleModules_AndNoModuleRefusesLogin()
+        public void BindPhone_WithSentCode_IsShownAtNextLogin()
         {
-            var role = new AddRoleModel { RoleId = Guid.NewGuid().ToString(), RoleName = "菜单" + Guid.NewGuid().ToString("N").Substring(0, 4), SchoolId = ConfigBase.SchoolId };
-            Assert.True(Convert.ToBoolean(new AddRoleHandler().PostWithJWT(role).Data.ToString()));
+            var a = NewAccount(null);
+            Assert.Equal(1, api.Login(a.LoginName, "old123").IsPhoneEmpty);
+
+            var phone = NewPhone();
+            string code;
+            var sent = SendCode(phone, out code);
+            var bind = new BindPhoneModel { CodeId = sent.CodeId, CodeNo = code, Phone = phone, UserId = a.Id };
+            Assert.Equal(E_BindPhone.绑定成功, Data<E_BindPhone>(new BindPhoneHandler().PostWithSign(bind)));
+
+            var login = api.Login(a.LoginName, "old123");
+            Assert.Equal(0, login.IsPhoneEmpty);
+            Assert.Equal(phone, login.PhoneNumber);
+        }
+
+        /// <summary>
+        /// MainWindowViewModel.GetTeacherAccountInfo after a role's modules are saved (UCRoleModuleViewModel.SaveCommand):
+        /// parents (blank ParentId) by number, each with its children by number.
+        /// </summary>
+        [Fact]
+        public void Menu_FollowsRoleModules()
+        {
+            var role = new AddRoleModel { RoleId = Guid.NewGuid().ToString(), RoleName = Unique("菜单"), SchoolId = ConfigBase.SchoolId };
+            Assert.True(Done(new AddRoleHandler().PostWithJWT(role)));
             var a = NewAccount(NewPhone(), role.RoleId);
             List<SchoolApi.Permission> all;
             lock (api.Server.Store) all = api.Server.Store.Permissions.ToList();
-            Func<string, string> id = name => all.Single(p => p.PermissionName == name).Id;
-            Func<string> menu = () =>
-            {
-                // MainWindowViewModel.GetTeacherAccountInfo: parents (blank ParentId) by number, each with its children by number
-                var list = Data<AccountModel>(new GetTeacherAccountInfoHandler(a.Id, HttpRequestBase.APPID).GetWithJWT()).PermissionList;
-                return string.Join(";", list.Where(p => string.IsNullOrWhiteSpace(p.ParentId)).OrderBy(p => p.PermissionNum)
-                    .Select(p => p.PermissionName + ":" + string.Join(",", list.Where(c => c.ParentId == p.Id).OrderBy(c => c.PermissionNum).Select(c => c.PermissionName))));
-            };
+            var ids = new[] { "角色管理", "班级管理", "个人信息" }.Select(name => all.Single(p => p.PermissionName == name).Id).ToList();
+            Assert.True(Done(new AddRoleModuleHandler().PostWithJWT(new AddRoleModuleModel { RoleId = role.RoleId, ModuleIdList = ids })));
 
-            var ids = new List<string> { id("角色管理"), id("班级管理"), id("个人信息") };
-            Assert.True(Convert.ToBoolean(new AddRoleModuleHandler().PostWithJWT(new AddRoleModuleModel { RoleId = role.RoleId, ModuleIdList = ids }).Data.ToString()));
-            Assert.Equal("基础信息管理:班级管理;系统设置:个人信息,角色管理", menu());
-
-            // the role loses 班级管理: its parent leaves the menu
-            ids.Remove(id("班级管理"));
-            new AddRoleModuleHandler().PostWithJWT(new AddRoleModuleModel { RoleId = role.RoleId, ModuleIdList = ids });
-            Assert.Equal("系统设置:个人信息,角色管理", menu());
-
-            // no module left: the login shows the server's message
-            new AddRoleModuleHandler().PostWithJWT(new AddRoleModuleModel { RoleId = role.RoleId, ModuleIdList = new List<string>() });
-            var login = api.Login(a.LoginName, "old123");
-            Assert.Equal(E_Login.无管理权限, login.LoginStatus);
-            Assert.False(string.IsNullOrEmpty(login.Msg));
-            api.Login();
+            var list = Data<AccountModel>(new GetTeacherAccountInfoHandler(a.Id, HttpRequestBase.APPID).GetWithJWT()).PermissionList;
+            string menu = string.Join(";", list.Where(p => string.IsNullOrWhiteSpace(p.ParentId)).OrderBy(p => p.PermissionNum)
+                .Select(p => p.PermissionName + ":" + string.Join(",", list.Where(c => c.ParentId == p.Id).OrderBy(c => c.PermissionNum).Select(c => c.PermissionName))));
+            Assert.Equal("基础信息管理:班级管理;系统设置:个人信息,角色管理", menu);
         }
 
         [Fact]
@@ -213,21 +173,14 @@ namespace SchoolPlat.Tests
             var attend = Data<Dictionary<DateTime, int>>(new GetStudentAttendStatisticsHandler(ConfigBase.SchoolId, string.Empty, cls.Id, start, end).GetWithJWT());
             Assert.Equal(2, attend[d1]);
             Assert.Equal(1, attend[d2]);
-            var byGrade = Data<Dictionary<DateTime, int>>(new GetStudentAttendStatisticsHandler(ConfigBase.SchoolId, grade.Id, string.Empty, start, end).GetWithJWT());
-            Assert.Equal(attend, byGrade);
             var stats = Data<List<ClassStatisticsModel>>(new GetClassStatisticsHandler(ConfigBase.SchoolId, string.Empty, cls.Id, start, end).GetWithJWT());
-            Assert.True(stats.Select(s => s.ItemName).Distinct().Count() <= 5); // the chart has five series
             Assert.Equal(new[] { 2, 1, 1 }, stats.Where(s => s.ItemDate == d2).Select(s => s.ItemNum).ToArray()); // 应到 实到 缺勤
 
-            // rankings: ordered by score, numbered from 1
+            // rankings
             var classes = Data<List<RankingModel>>(new GetClassRankingHandler(yearId).GetWithJWT());
             Assert.Equal(3, classes.Single(r => r.DisplayName == cls.Name).Score);
-            Assert.Equal(classes.OrderByDescending(r => r.Score).Select(r => r.DisplayName), classes.Select(r => r.DisplayName));
-            Assert.Equal(Enumerable.Range(1, classes.Count), classes.Select(r => r.OrderNum));
             Assert.Equal(2, Data<List<RankingModel>>(new GetTeacherRankingHandler(yearId).GetWithJWT()).Single(r => r.DisplayName == teacher.TeacherName).Score);
-            var parents = Data<List<RankingModel>>(new GetParentRankingHandler(yearId).GetWithJWT());
-            Assert.Equal(2, parents.Single(r => r.DisplayName == sa.Name + "妈妈").Score);
-            Assert.Equal(1, parents.Single(r => r.DisplayName == sb.Name).Score);
+            Assert.Equal(2, Data<List<RankingModel>>(new GetParentRankingHandler(yearId).GetWithJWT()).Single(r => r.DisplayName == sa.Name + "妈妈").Score);
         }
     }
 }

@@ -11,21 +11,18 @@ using IxroVo.ShareLibrary.Report;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.ClassInfo;
-using Quabetor.HttpRequest.Models.Comment;
 using Quabetor.HttpRequest.Models.StudentAttend;
 using Quabetor.HttpRequest.Models.TeacherAttend;
 using Quabetor.HttpRequest.Models.TeacherInfo;
 using Quabetor.HttpRequest.Models.Upload;
 using Quabetor.HttpRequest.Models.Workbook;
-using SchoolApi;
-using SchoolApi.Routes;
 using Xunit;
 
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// IxroVo.ShareLibrary: comments (AddCommentWindow's callers), the video upload of UCUploadVideo, and the reports
-    /// ReportWinow builds (XtraReport is a plain class in the DevExpress stand-in).
+    /// IxroVo.ShareLibrary: the video upload of UCUploadVideo and the reports ReportWinow builds (XtraReport is a plain
+    /// class in the DevExpress stand-in). The comments its AddCommentWindow's callers send are tested with their screens.
     /// </summary>
     [Collection("Api")]
     public class ShareLibraryTests
@@ -35,31 +32,6 @@ namespace SchoolPlat.Tests
         public ShareLibraryTests(ApiFixture api)
         {
             this.api = api;
-        }
-
-        private static AddCommentModel Comment(string objectId, string content, string parentId)
-        {
-            return new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = objectId, Content = content, UserId = ConfigBase.UserId, ParentId = parentId };
-        }
-
-        [Fact]
-        public void Comment_AddReplyListDelete_RoundTrip()
-        {
-            api.Login();
-            string objectId = Guid.NewGuid().ToString();
-            var first = Comment(objectId, "做得很好", string.Empty);
-            Assert.True(Convert.ToBoolean(new AddCommentHandler().PostWithJWT(first).Data));
-            Assert.True(Convert.ToBoolean(new AddCommentHandler().PostWithJWT(Comment(objectId, "谢谢", first.CommentId)).Data));
-
-            // As UCCommentListViewModel loads it: the count, then the page of first-level comments with their replies.
-            Assert.Equal(1, Convert.ToInt32(new GetCommentNumHandler(objectId).GetWithJWT().Data));
-            var list = JsonHelper.ToObject<List<CommentModel>>(new GetCommentListByPageHandler(objectId, ConfigBase.UserId, 0, 20).GetWithJWT().Data.ToString());
-            Assert.Equal("做得很好", Assert.Single(list).Content);
-            Assert.Equal(api.Server.Store.Settings.Account.TeacherName, list[0].SenderName);
-            Assert.Equal("谢谢", Assert.Single(list[0].ChildComment).Content);
-
-            Assert.True(Convert.ToBoolean(new DelCommentHandler().PostWithJWT(new PubDelModel { Id = first.CommentId, UserId = ConfigBase.UserId }).Data));
-            Assert.Empty(JsonHelper.ToObject<List<CommentModel>>(new GetCommentListHandler(objectId, ConfigBase.UserId).GetWithJWT().Data.ToString()));
         }
 
         [Fact]
@@ -103,6 +75,8 @@ namespace SchoolPlat.Tests
                 "2024学年 各班级作品集统计", "2024年01月05日-2024年02月05日", "年级|班级|作品数|参与率|点评率|优秀作品数", "大班|大一班|3|90%|50%|1");
             yield return Case(new ClassReport("2024学年", new List<ClassListModel> { new ClassListModel { GradeName = "大班", ClassName = "大一班", TeacherNum = 2, StudentNum = 30 } }),
                 "2024学年班级列表", string.Empty, "年级|班级|教师数|学生数", "大班|大一班|2|30");
+            yield return Case(new StudentListReport(new List<StudentListReportModel> { new StudentListReportModel { ClassName = "大二班", StudentList = new List<StudentReportModel> { new StudentReportModel { StudentNo = "1", StudentName = "小红", Sex = "女", Birthday = "2019-05-01", Phone = "13900000000", RelationName = "妈妈", Note = "" } } } }),
+                "学生列表", "大二班", "学号|姓名|性别|出生日期|联系电话|关系|备注", "1|小红|女|2019-05-01|13900000000|妈妈|");
             yield return Case(new TeacherListReport("教师列表", new List<TeacherListModel> { new TeacherListModel { TeacherName = "王老师", Sex = "女", Phone = "13900000000", DepartmentName = "教学部", ClassName = "大一班", RoleName = "教师" } }),
                 "教师列表", string.Empty, "姓名|性别|电话|部门|班级|角色", "王老师|女|13900000000|教学部|大一班|教师");
             yield return Case(new ClassTeacherListReport("教师列表", new List<TeacherListReportModel> { new TeacherListReportModel { ClassName = "大一班", TeacherName = "王老师", Sex = "女", Phone = "13900000000", Department = "教学部", ClassPosition = "班主任", Note = "" } }),
@@ -148,37 +122,6 @@ namespace SchoolPlat.Tests
             Assert.Equal(heading, table.TableName);
             Assert.Equal(header, Header(table));
             Assert.Equal(firstRow, string.Join("|", table.Rows[0].ItemArray));
-        }
-
-        [Fact]
-        public void StudentReport_OfSelectedClasses_HasASectionAClassWithItsStudents()
-        {
-            api.Login();
-            var data = BaseInfo.Of(api.Server.Store);
-            var cls = new SchoolClass { Id = Store.NewId(), Name = "大二班" };
-            var student = new Student { Id = Store.NewId(), Name = "小红", Sex = "女", Birthday = new DateTime(2019, 5, 1) };
-            lock (api.Server.Store)
-            {
-                data.Classes.Add(cls);
-                data.Students.Add(student);
-                data.StudentClasses.Add(new StudentClass { Id = Store.NewId(), StudentId = student.Id, ClassId = cls.Id, StudentNo = 1, StartDate = DateTime.Today });
-            }
-
-            // ReportWinow.ShowStudentReport with the ids UCClassListViewModel passes.
-            var result = new GetStudentListGroupListHandler().PostWithJWT(new List<string> { cls.Id });
-            var report = new StudentListReport(JsonHelper.ToObject<List<StudentListReportModel>>(result.Data.ToString()));
-            lock (api.Server.Store)
-            {
-                // the class has no grade: other parts' lists must not see it
-                data.StudentClasses.RemoveAll(sc => sc.ClassId == cls.Id);
-                data.Students.Remove(student);
-                data.Classes.Remove(cls);
-            }
-
-            Assert.Equal("学生列表", report.DisplayName);
-            Assert.Equal("大二班", FirstSection(report).TableName);
-            Assert.Equal("学号|姓名|性别|出生日期|联系电话|关系|备注", Header(FirstSection(report)));
-            Assert.Equal("1|小红|女|2019-05-01|||", string.Join("|", FirstSection(report).Rows[0].ItemArray));
         }
 
         [Fact]

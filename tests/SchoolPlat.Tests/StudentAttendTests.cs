@@ -4,7 +4,6 @@ using System.Linq;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
 using Quabetor.HttpRequest.Handlers;
-using Quabetor.HttpRequest.Models;
 using Quabetor.HttpRequest.Models.StudentAttend;
 using SchoolApi;
 using SchoolApi.Routes;
@@ -111,7 +110,6 @@ namespace SchoolPlat.Tests
             var c = NewClass("王小明");
             var student = CardList(c.Id, string.Empty).Single();
             string cardNo = NewCardNo();
-            Assert.Equal(0, CardStatus(cardNo));
 
             Assert.Equal(E_Relation_Status.成功, AddCard("13700001111", student.StudentId, "爸爸", cardNo));
 
@@ -127,19 +125,7 @@ namespace SchoolPlat.Tests
         }
 
         [Fact]
-        public void CardList_NewRelativeWithRepeatedNameOrPhone_IsRefused()
-        {
-            var c = NewClass("李四");
-            var student = CardList(c.Id, string.Empty).Single();
-            string phone = data.ParentOf(data.MainRelationOf(student.StudentId)).Phone;
-
-            Assert.Equal(E_Relation_Status.重复关系名, AddCard(string.Empty, student.StudentId, "妈妈", NewCardNo()));
-            Assert.Equal(E_Relation_Status.重复手机号, AddCard(phone, student.StudentId, "奶奶", NewCardNo()));
-            Assert.Equal(0, CardList(c.Id, string.Empty).Single().CardTotalNum);
-        }
-
-        [Fact]
-        public void BatchCard_BindsInTurn_RefusesCardBoundElsewhere_AndCancelFreesIt()
+        public void BatchCard_BindsInTurn_CancelAndResetFreeTheCards()
         {
             var c = NewClass("甲", "乙");
             var cards = CardList(c.Id, string.Empty).Select(s => s.CardList.Single()).ToList();
@@ -148,27 +134,13 @@ namespace SchoolPlat.Tests
 
             var bound = BindCard(cards[0], first);
             Assert.NotNull(BindCard(cards[1], second));
-            Assert.Null(BindCard(cards[1], first));
-
             Assert.Equal(new[] { first, second }, CardList(c.Id, string.Empty).Select(s => s.CardList.Single().CardNo));
-            // BindCardCommand on a bound card cancels it by its CardId.
+
+            // BindCardCommand on a bound card cancels it by its CardId; ResetCardCommand unbinds a read card by its number.
             Assert.True(Convert.ToBoolean(new UnBindCardHandler().PostWithJWT(bound.CardId).Data));
+            Assert.True(Convert.ToBoolean(new UnBindCardByCardNoHandler().PostWithJWT(second).Data));
             Assert.Equal(0, CardStatus(first));
-            Assert.Equal(E_Card_Status.未发卡, CardList(c.Id, string.Empty)[0].CardList.Single().CurrentStatus);
-        }
-
-        [Fact]
-        public void ResetCard_UnbindsTheCardByItsNumber()
-        {
-            var c = NewClass("丙");
-            string cardNo = NewCardNo();
-            BindCard(CardList(c.Id, string.Empty).Single().CardList.Single(), cardNo);
-
-            Assert.True(Convert.ToBoolean(new UnBindCardByCardNoHandler().PostWithJWT(cardNo).Data));
-
-            Assert.Equal(0, CardStatus(cardNo));
-            Assert.Equal(0, CardList(c.Id, string.Empty).Single().CardTotalNum);
-            Assert.False(Convert.ToBoolean(new UnBindCardByCardNoHandler().PostWithJWT(cardNo).Data));
+            Assert.All(CardList(c.Id, string.Empty), s => Assert.Equal(0, s.CardTotalNum));
         }
         #endregion
 

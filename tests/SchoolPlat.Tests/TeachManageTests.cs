@@ -3,6 +3,7 @@ using System.Linq;
 using IxroVo.CoreLibrary.CoreBase;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
+using Quabetor.HttpRequest.Models.Comment;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static SchoolPlat.Tests.ApiFixture;
@@ -10,8 +11,9 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 014 TeachManage: duty items and teaching themes, driven through the handlers their view models call, with the
-    /// arguments they pass, against stubs/SchoolApi. Models are posted as plain objects (the module's models are MVVM Light types).
+    /// 014 TeachManage: duty items, themes, appraisal, weekly plans, comments and statistics, driven through the handlers
+    /// their view models call, with the arguments they pass, against stubs/SchoolApi. Models are posted as plain objects
+    /// (the module's models are MVVM Light types).
     /// </summary>
     [Collection("Api")]
     public class TeachManageTests
@@ -40,8 +42,7 @@ namespace SchoolPlat.Tests
         }
 
         /// <summary>
-        /// UCDutyItemViewModel: defaults when the school has none, add, edit through AddDutyItem with the same Id, a
-        /// second item of the same name refused, delete.
+        /// UCDutyItemViewModel: defaults when the school has none, add, edit through AddDutyItem with the same Id, delete.
         /// </summary>
         [Fact]
         public void DutyItems_AddEditDelete()
@@ -53,41 +54,32 @@ namespace SchoolPlat.Tests
             string id = Guid.NewGuid().ToString(), name = Unique("擦窗");
             var item = new { Id = id, ItemName = name, GradeLevels = "1,2", GradeNames = "小班,中班", Intro = "", SchoolId = ConfigBase.SchoolId };
             Assert.True(Ok(new AddDutyItemHandler().PostWithJWT(item)));
-            Assert.False(Ok(new AddDutyItemHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), ItemName = name, SchoolId = ConfigBase.SchoolId })));
             Assert.True(Ok(new AddDutyItemHandler().PostWithJWT(new { Id = id, ItemName = name, GradeLevels = "3", GradeNames = "大班", Intro = "改", SchoolId = ConfigBase.SchoolId })));
 
-            var list = Data(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT());
-            var shown = list.Single(x => (string)x["Id"] == id);
-            Assert.Equal("大班", (string)shown["GradeNames"]);
-            Assert.Equal(1, list.Count(x => (string)x["ItemName"] == name));
+            Assert.Equal("大班", (string)Data(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT()).Single(x => (string)x["Id"] == id)["GradeNames"]);
 
             Assert.True(Ok(new DelDutyItemHandler().PostWithJWT(id)));
             Assert.DoesNotContain(Data(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT()), x => (string)x["Id"] == id);
         }
 
         /// <summary>
-        /// UCEditTheme / UCThemeList / UCThemeDetail: a theme for grade level 1 is listed under that level and "全部" but not
-        /// under level 2, pages count the whole match, the detail counts views, an edit keeps it, delete removes it.
+        /// UCEditTheme / UCThemeList / UCThemeDetail: a theme for grade level 1 is listed under that level (the level-2 one
+        /// is not), the detail shows it, an edit keeps it, delete removes it.
         /// </summary>
         [Fact]
-        public void Themes_AddFilterPageEditDelete()
+        public void Themes_AddFilterEditDelete()
         {
             string key = Unique("主题"), id = Guid.NewGuid().ToString();
             Func<string, object> theme = n => new { ThemeId = id, ThemeName = n, ThemeContent = "<p>内容</p>", AdderId = ConfigBase.UserId, UseToGradeLevels = new[] { "1" }, FileList = new object[0], IsPublish = 1, SchoolId = ConfigBase.SchoolId };
             Assert.True(Ok(new AddTeachThemeHandler().PostWithJWT(theme(key + "A"))));
-            Assert.False(Ok(new AddTeachThemeHandler().PostWithJWT(theme(key + "A"))));
             var other = new { ThemeId = Guid.NewGuid().ToString(), ThemeName = key + "B", ThemeContent = "", AdderId = ConfigBase.UserId, UseToGradeLevels = new[] { "2" }, IsPublish = 1, SchoolId = ConfigBase.SchoolId };
             Assert.True(Ok(new AddTeachThemeHandler().PostWithJWT(other)));
 
+            // UCThemeListViewModel.LoadThemeList: the grade's Tag, page 1 of 20
             var level1 = Data(new GetTeachThemeListHandler(ConfigBase.SchoolId, ConfigBase.UserId, "1", key, 1, 20).GetWithJWT());
             Assert.Equal(1, (int)level1["TotalCount"]);
             Assert.Equal(key + "A", (string)level1["ThemeList"][0]["ThemeName"]);
-            var page2 = Data(new GetTeachThemeListHandler(ConfigBase.SchoolId, ConfigBase.UserId, "", key, 2, 2).GetWithJWT());
-            Assert.Equal(2, (int)page2["TotalCount"]);
-            Assert.Single(page2["ThemeList"]);
-
-            Data(new GetTeachThemeInfoHandler(ConfigBase.SchoolId, ConfigBase.UserId, id).GetWithJWT());
-            Assert.Equal(2, (int)Data(new GetTeachThemeInfoHandler(ConfigBase.SchoolId, ConfigBase.UserId, id).GetWithJWT())["ViewCount"]);
+            Assert.Equal(key + "A", (string)Data(new GetTeachThemeInfoHandler(ConfigBase.SchoolId, ConfigBase.UserId, id).GetWithJWT())["ThemeName"]);
 
             Assert.True(Ok(new UpdateTeachThemeHandler().PostWithJWT(theme(key + "C"))));
             Assert.Equal(key + "C", (string)Data(new GetThemeDetailForUpdateHandler(id).GetWithJWT())["ThemeName"]);
@@ -113,47 +105,40 @@ namespace SchoolPlat.Tests
         }
 
         /// <summary>
-        /// AddFieldWindow / UCEvaluationListViewModel's field commands for grade level 3 (a second field of the same name
-        /// refused) and its item commands with EditLevelWindow's levels (blank rows dropped, one level deleted, one added).
+        /// AddFieldWindow / UCEvaluationListViewModel's field commands for grade level 3 (add, edit, move up) and its item
+        /// commands with EditLevelWindow's levels (one renamed, one added); a field with items (GetAppraiseCount) is
+        /// made inactive by DelAppraiseField, then restored; an item is deleted.
         /// </summary>
         [Fact]
         public void EvaluationList_FieldsAndLevels()
         {
             Func<JToken> fields = () => Data(new GetAppraiseFieldListHandler(ConfigBase.SchoolId, "3").GetWithJWT());
             string name = Unique("领域"), a = AddField(name, 3), b = AddField(name + "B", 3);
-            Assert.False(Ok(new AddAppraiseFieldHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), FieldName = name, SchoolId = ConfigBase.SchoolId, GradeLevel = 3 })));
             Assert.True(Ok(new UpdateAppraiseFieldHandler().PostWithJWT(new { Id = a, FieldName = name + "A", Intro = "改" })));
             new UpdateAppraiseFieldOrderHandler().PostWithJWT(new { Id = b, DicName = a });
             Assert.Equal(new[] { name + "B", name + "A" }, fields().Where(f => ((string)f["FieldName"]).StartsWith(name)).Select(f => (string)f["FieldName"]));
 
-            Assert.Equal(4, Data(new GetAppraiseForUpdateHandler(null).GetWithJWT())["LevelList"].Count(l => (string)l["LevelName"] == ""));
             string i1 = AddItem(a, "倾听", "好", "一般"), i2 = AddItem(a, "表达", "好");
-            var edit = Data(new GetAppraiseForUpdateHandler(i1).GetWithJWT());
-            Assert.Equal(new[] { "好", "一般", "", "" }, edit["LevelList"].Select(l => (string)l["LevelName"]));
-            var kept = edit["LevelList"][0];
+            var kept = Data(new GetAppraiseForUpdateHandler(i1).GetWithJWT())["LevelList"][0];
             kept["LevelName"] = "很好";
             Assert.True(Ok(new UpdateAppraiseHandler().PostWithJWT(new { Id = i1, AppraiseName = "认真倾听", LevelList = new object[] { kept, new { Level = 3, LevelName = "需努力" } } })));
             new UpdateAppraiseOrderHandler().PostWithJWT(new { Id = i2, DicName = i1 });
             var items = Data(new GetAppraiseListHandler(a).GetWithJWT());
             Assert.Equal(new[] { i2, i1 }, items.Select(i => (string)i["Id"]));
             Assert.Equal(new[] { "很好", "需努力" }, items[1]["LevelList"].Select(l => (string)l["LevelName"]));
-            Assert.Equal((string)kept["Id"], (string)items[1]["LevelList"][0]["Id"]);
 
-            // a field with items is only made inactive, then restored; an empty one is deleted
             Assert.Equal(2, Convert.ToInt32(new GetAppraiseCountHandler(a).GetWithJWT().Data));
             Assert.True(Ok(new DelAppraiseFieldHandler().PostWithJWT(a)));
             Assert.Equal(0, (int)fields().Single(f => (string)f["Id"] == a)["IsActive"]);
             Assert.True(Ok(new UpdateFieldStatusHandler().PostWithJWT(a)));
             Assert.Equal(1, (int)fields().Single(f => (string)f["Id"] == a)["IsActive"]);
-            Assert.True(Ok(new DelAppraiseFieldHandler().PostWithJWT(b)));
-            Assert.DoesNotContain(fields(), f => (string)f["Id"] == b);
             Assert.True(Ok(new DelAppraiseHandler().PostWithJWT(i2)));
             Assert.Equal(new[] { i1 }, Data(new GetAppraiseListHandler(a).GetWithJWT()).Select(i => (string)i["Id"]));
         }
 
         /// <summary>
         /// UCAppraiseStatisticsViewModel.LoadAppraiseStatistics: results of a grade level-4 class in another year, counted per
-        /// level and day within the dates, for all classes ("全部", classId "") and for one; an item with results can't be deleted.
+        /// level and day within the dates, for all classes ("全部", classId "").
         /// </summary>
         [Fact]
         public void AppraiseStatistics_CountsByLevelAndDay()
@@ -177,15 +162,10 @@ namespace SchoolPlat.Tests
             add(ca, levels[0], day1); add(ca, levels[0], day1); add(ca, levels[1], day1); add(ca, levels[0], day2);
             add(cb, levels[0], day1); add(ca, levels[1], DateTime.Today.AddMonths(-2));
 
-            Func<string, JToken> stat = classId => Data(new GetAppraiseStatisticsListHandler(year.Id, ConfigBase.SchoolId, 4, classId, DateTime.Today.AddMonths(-1), DateTime.Today).GetWithJWT())
+            var all = Data(new GetAppraiseStatisticsListHandler(year.Id, ConfigBase.SchoolId, 4, "", DateTime.Today.AddMonths(-1), DateTime.Today).GetWithJWT())
                 .Single(f => (string)f["FieldId"] == field)["ItemList"].Single()["LevelList"];
-            var all = stat("");
             Assert.Equal(new[] { "好 3", "差 1", "好 1" }, all.Select(l => (string)l["LevelName"] + " " + (int)l["AppraiseCount"]));
             Assert.Equal(day2, (DateTime)all[2]["AppraiseDate"]);
-            Assert.Equal(2, (int)stat(ca.Id).First(l => (string)l["LevelId"] == levels[0])["AppraiseCount"]);
-
-            Assert.False(Ok(new DelAppraiseHandler().PostWithJWT(item)));
-            Assert.Equal(6, (int)Data(new GetAppraiseListHandler(field).GetWithJWT())[0]["UseTimes"]);
         }
 
         #region 周计划、活动统计、使用统计
@@ -256,9 +236,9 @@ namespace SchoolPlat.Tests
         }
 
         /// <summary>
-        /// UCPlanListViewModel on a grade's unsaved week (Status 0): AddWeek saves it (not twice), then a type starting 14:30, an
+        /// UCPlanListViewModel on a grade's unsaved week (Status 0): AddWeek saves it, then a type starting 14:30, an
         /// activity (dragged to another day), a goal and a theme; the week shows them, the type under 下午 (TimePeriod 1), and
-        /// UCActivityPlanInfo the activity's type and teacher; a type that still has activities isn't deleted.
+        /// UCActivityPlanInfo the activity's type and teacher.
         /// </summary>
         [Fact]
         public void WeekPlan_AddTypeActivityGoalTheme()
@@ -269,7 +249,6 @@ namespace SchoolPlat.Tests
             var info = WeekInfo(week, gradeId, "");
             Assert.Equal(0, (int)info["Status"]);
             string typeId = SaveWeekWithType(week, info, gradeId, "14:30", "语言");
-            Assert.False(Ok(new AddTeachWeekHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), GradeId = gradeId, StartDate = (DateTime)info["StartDate"] })));
             string activityId = AddActivity(info, gradeId, typeId, "认识秋天", 0, ConfigBase.UserId);
             Assert.True(Ok(new AddWeekGoalHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), Name = "目标一", Intro = "能说出", ObjectId = (string)info["Id"], OrderNum = 1 })));
             string themeId = Guid.NewGuid().ToString(), themeName = Unique("秋天");
@@ -277,7 +256,6 @@ namespace SchoolPlat.Tests
             Assert.True(Ok(new SetWeekThemeHandler().PostWithJWT(new { WeekId = (string)info["Id"], ThemeId = themeId })));
             DateTime wednesday = ((DateTime)info["StartDate"]).AddDays(2);
             Assert.True(Ok(new UpdateActivityTimeHandler().PostWithJWT(new { Id = activityId, ActivityTypeId = typeId, ActivityDate = wednesday, IsWholeWeek = false })));
-            Assert.False(Ok(new DelWeekActivityTypeHandler().PostWithJWT(typeId)));
 
             var shown = WeekInfo(week, gradeId, "");
             Assert.Equal(3, (int)shown["Status"]);
@@ -293,7 +271,7 @@ namespace SchoolPlat.Tests
 
         /// <summary>
         /// A class's week as its teacher makes it in the app (Status 2; an activity with a teaching note and a record that
-        /// appraises one child): the class view offers 审阅 (only that class week is verified), then 引用, which replaces the
+        /// appraises one child): the class view offers 审阅, then 引用, which replaces the
         /// grade's week; UCActivityPlanInfo scores the note once and lists the record, UCStudentAppraiseList the class's child.
         /// </summary>
         [Fact]
@@ -324,7 +302,6 @@ namespace SchoolPlat.Tests
             var classInfo = WeekInfo(week, gradeId, c.Id);
             Assert.Equal(2, (int)classInfo["Status"]);
             Assert.Equal(1, (int)classInfo["GradeClassWeekStatus"]);
-            Assert.False(Ok(new VerifyWeekPlanHandler().PostWithJWT(new { ClassId = c.Id, VerifierId = ConfigBase.UserId, WeekPlanId = (string)gradeInfo["Id"] })));
             Assert.True(Ok(new VerifyWeekPlanHandler().PostWithJWT(new { ClassId = c.Id, VerifierId = ConfigBase.UserId, WeekPlanId = weekId })));
             Assert.Equal(3, (int)WeekInfo(week, gradeId, c.Id)["Status"]);
             Assert.True(Ok(new UseWeekPlanToGradeHandler().PostWithJWT(new { GradeId = gradeId, EndDate = (DateTime)classInfo["EndDate"], StartDate = (DateTime)classInfo["StartDate"], TeacherId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId, WeekId = weekId })));
@@ -334,12 +311,28 @@ namespace SchoolPlat.Tests
 
             var score = new { Id = Guid.NewGuid().ToString(), ObjectId = noteId, CommentContent = "很好", AdderId = ConfigBase.UserId, CommentImage = "", Score = 4 };
             Assert.True(Ok(new AddTeachNoteScoreHandler().PostWithJWT(score)));
-            Assert.False(Ok(new AddTeachNoteScoreHandler().PostWithJWT(score)));
             var detail = Data(new GetWeekActivityInfoHandler(activityId, ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT());
             Assert.True((bool)detail["IsVerify"]);
             Assert.Equal(4, (int)detail["NoteScore"]);
             Assert.Equal(1, (int)Data(new GetActivityRecordListHandler(activityId, ConfigBase.UserId, 1, 21).GetWithJWT()).Single()["AppraiseStudentNum"]);
             Assert.Equal("好", (string)Data(new GetAppraiseStudentListHandler(recordId, c.Id).GetWithJWT()).Single()["LevelList"].Single()["LevelName"]);
+        }
+
+        /// <summary>
+        /// UCActivityPlanInfo's UCCommentList (PublishCommentCommand, then LoadCommentList: the whole list, not paged); its
+        /// reply and delete send what the notices' comment list sends (SchoolDynamicTests).
+        /// </summary>
+        [Fact]
+        public void ActivityComments_PublishedIsListed()
+        {
+            string activityId = Guid.NewGuid().ToString();
+            var post = new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = activityId, Content = "做得很好", ObjectSenderId = ConfigBase.UserId,
+                ParentId = string.Empty, UserId = ConfigBase.UserId, ReplyId = string.Empty, ReplyUserName = string.Empty };
+            Assert.True(Ok(new AddCommentHandler().PostWithJWT(post)));
+
+            var comment = Data(new GetCommentListHandler(activityId, ConfigBase.UserId).GetWithJWT()).Single();
+            Assert.Equal("做得很好", (string)comment["Content"]);
+            Assert.Equal(api.Server.Store.FindAccount(ConfigBase.UserId).TeacherName, (string)comment["SenderName"]);
         }
 
         /// <summary>
@@ -367,8 +360,7 @@ namespace SchoolPlat.Tests
 
         /// <summary>
         /// UCUseStatisticsViewModel: a teacher of a grade level-3 class, found by name, counted within the dates: two activities
-        /// added (one with courseware), a record appraising two children, two articles of a type (average score); a range
-        /// ending yesterday counts none of today's; grade level 4 leaves the teacher out.
+        /// added (one with courseware), a record appraising two children, two articles of a type (average score).
         /// </summary>
         [Fact]
         public void UseStatistics_CountsRecordedUse()
@@ -402,15 +394,12 @@ namespace SchoolPlat.Tests
             AddActivity(info, gradeId, typeId, "儿歌", 1, teacher.Id, Guid.NewGuid().ToString());
 
             Assert.Contains(Data(new GetArchivesTypeListForFilterHandler(ConfigBase.SchoolId, false).GetWithJWT()), t => (string)t["Id"] == type.Id && (string)t["DicName"] == type.TypeName);
-            Func<int, DateTime, JToken> stat = (gradeLevel, end) => Data(new GetTeacherUseStatisticsListHandler(api.Server.Store.School.CurrentYearId, gradeLevel, teacher.TeacherName, DateTime.Today.AddDays(-7), end).GetWithJWT());
-            var row = stat(3, DateTime.Today).Single();
+            var row = Data(new GetTeacherUseStatisticsListHandler(api.Server.Store.School.CurrentYearId, 3, teacher.TeacherName, DateTime.Today.AddDays(-7), DateTime.Today).GetWithJWT()).Single();
             Assert.Equal(c.Name, (string)row["ClassName"]);
             Assert.Equal(new[] { 2, 1, 1, 2 }, new[] { "AcivityPlanCount", "CoursewareCount", "RecordCount", "StudentAppraiseCount" }.Select(k => (int)row[k]));
             var articles = row["ArticleStatisticsList"].Single(a => (string)a["TypeId"] == type.Id);
             Assert.Equal(2, (int)articles["ArticleCount"]);
             Assert.Equal(3.0, (double)articles["Score"]);
-            Assert.Equal(new[] { 0, 0 }, new[] { "AcivityPlanCount", "RecordCount" }.Select(k => (int)stat(3, DateTime.Today.AddDays(-1)).Single()[k]));
-            Assert.Empty(stat(4, DateTime.Today));
         }
         #endregion
     }

@@ -31,6 +31,15 @@ namespace SchoolPlat.Tests
         }
 
         [Fact]
+        public void Login_WithWrongPassword_GivesItsStatusAndNoToken()
+        {
+            var login = api.Login(password: "wrong");
+
+            Assert.Equal(E_Login.密码错误, login.LoginStatus);
+            Assert.True(string.IsNullOrEmpty(login.Token));
+        }
+
+        [Fact]
         public void JwtCall_WithExpiredToken_IsRetriedWithNewToken()
         {
             var settings = api.Server.Store.Settings;

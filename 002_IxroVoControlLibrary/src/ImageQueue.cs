@@ -36,10 +36,6 @@ namespace IxroVo.ControlLibrary
         /// </summary>
         public static void Queue(ImageQueueInfo info)
         {
-            if (info == null || info.image == null)
-            {
-                return;
-            }
             if (string.IsNullOrEmpty(info.url))
             {
                 info.image.Source = null;

@@ -11,7 +11,7 @@ namespace IxroVo.ShareLibrary.Views
     public partial class UCFileDownload : UserControl
     {
         /// <summary>
-        /// The view has an empty layout; the constructor only loads the XAML.
+        /// The constructor only loads the XAML.
         /// </summary>
         public UCFileDownload()
         {

@@ -48,7 +48,7 @@ namespace Quabetor.Modules.TeacherAttend.Views.ArrangeWorkTime
             this.SearchKey = searchKey;
             this.SwitchMode = switchMode;
             // 日期列：表头与可见性随所选日期段
-            for (int j = 0; this.SelectedDateRange != null && j < 31; j++)
+            for (int j = 0; j < 31; j++)
             {
                 this.dg.Columns[j + 1].Header = this.SelectedDateRange.Dates[j].WeekName;
                 this.dg.Columns[j + 1].Visibility = this.SelectedDateRange.Dates[j].Visible;

@@ -246,8 +246,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
 
                 this.ucSelectActivityPlan.Dispatcher.Invoke(new Action(() =>
                 {
-                    // CoursewareList has no lazy create; it must be set before the first load or
-                    // Clear throws. Each page replaces the list rather than appending.
+                    // Each page replaces the list rather than appending.
                     this.CoursewareList.Clear();
                     // A null result from the JSON conversion would throw here, since the list is
                     // not checked.

@@ -75,6 +75,8 @@ namespace Quabetor.Modules.Cookbook.ViewModels
                 RaisePropertyChanged("SearchStr");
                 // Every change to the search text starts a new count and page query on a worker
                 // task; the view must already be loaded, since the progress bar is used.
+                // A new search always starts again from the first page.
+                currentPageIndex = 1;
                 LoadData();
             }
         }

@@ -276,6 +276,7 @@ namespace SchoolPlat.ViewModels
                 // button. The text code cannot be requested again from this window.
                 CodeVisibility = Visibility.Collapsed;
                 VoiceCodeVisibility = Visibility.Visible;
+                IsVoiceCodeEnabled = true;
                 ResetCode();
             }
             else

@@ -232,6 +232,7 @@ namespace SchoolPlat.ViewModels
             {
                 CodeVisibility = Visibility.Collapsed;
                 VoiceCodeVisibility = Visibility.Visible;
+                IsVoiceCodeEnabled = true;
                 ResetCode();
             }
             else

@@ -373,6 +373,7 @@ namespace SchoolPlat.ViewModels
             {
                 CodeVisibility = Visibility.Collapsed;
                 VoiceCodeVisibility = Visibility.Visible;
+                IsVoiceCodeEnabled = true;
                 ResetCode();
             }
             else

@@ -135,6 +135,8 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
             {
                 searchKey = value;
                 RaisePropertyChanged("SearchKey");
+                // 新的搜索从第一页开始
+                currentPageIndex = 1;
                 //如果是清空操作，自动搜索
                 if (string.IsNullOrWhiteSpace(searchKey))
                 {
@@ -338,6 +340,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
             // actually changed. This throws if no age was ever selected.
             if (!selectedAge.Equals(age))
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 System.Threading.Tasks.Task.Factory.StartNew(LoadDrawbookTotalNum).
                     ContinueWith(t => { LoadDrawbookList(); }).

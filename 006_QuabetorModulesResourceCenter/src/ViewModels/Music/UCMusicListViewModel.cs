@@ -113,6 +113,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
                 // until SearchCommand runs.
                 if (string.IsNullOrWhiteSpace(searchKey))
                 {
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = Visibility.Visible;
                     Task.Factory.StartNew(() =>
                     {
@@ -270,6 +271,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
             {
                 return new RelayCommand(() =>
                 {
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = Visibility.Visible;
                     Task.Factory.StartNew(() =>
                     {
@@ -353,8 +355,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
         }
 
         /// <summary>
-        /// The page index is not reset here, so a new category is shown from whatever page was
-        /// current.
+        /// A new category is always shown from the first page.
         /// </summary>
         void CBoxClassify_DropDownClosed(object sender, EventArgs e)
         {
@@ -363,6 +364,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
             // with no previous selection (menu null) nothing reloads.
             if (selectedMusicTypeModel != null && menu != null && !selectedMusicTypeModel.Equals(menu))
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 Task.Factory.StartNew(() =>
                 {

@@ -189,6 +189,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
                     // This setter touches the progress bar, so it must not run before the Loaded
                     // command has looked up ixrovoProgressBar. If the binding pushes a blank value
                     // earlier than that, it hits a null control.
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = Visibility.Visible;
                     // Clearing the search box reloads the count and then the page straight away.
                     // Typing a non-blank key does nothing here; another trigger has to run the
@@ -561,8 +562,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
             if (!Equals(selectedSource, this.source))
             {
                 ixrovoProgressBar.Visibility = Visibility.Visible;
-                // The page index is not reset here, so after a filter change the list keeps asking
-                // for the current page of the new result set.
+                currentPageIndex = 1;
                 Task.Factory.StartNew(LoadSeriesList)
                     .ContinueWith(t => LoadCoursewareTotalNum())
                     .ContinueWith(t => LoadCoursewareList())
@@ -581,6 +581,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
         {
             if (!Equals(selectedSeries, this.series))
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 Task.Factory.StartNew(LoadCoursewareTotalNum)
                     .ContinueWith(t => LoadCoursewareList())
@@ -604,6 +605,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
         {
             if (!Equals(selectedSubject, this.subject))
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 Task.Factory.StartNew(LoadCoursewareTotalNum)
                     .ContinueWith(t => LoadCoursewareList())
@@ -627,6 +629,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
         {
             if (!Equals(selectedGrade, this.grade))
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 Task.Factory.StartNew(LoadCoursewareTotalNum)
                     .ContinueWith(t => LoadCoursewareList())

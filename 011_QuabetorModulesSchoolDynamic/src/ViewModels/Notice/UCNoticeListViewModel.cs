@@ -94,6 +94,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                 RaisePropertyChanged("SearchContent");
                 if (string.IsNullOrWhiteSpace(searchContent))
                 {
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = System.Windows.Visibility.Visible;
                     // Clearing the search reloads the count first and then the page, so the
                     // pager's total matches the unfiltered list. A non-blank search does not
@@ -142,6 +143,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
             {
                 return new RelayCommand(() =>
                 {
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = System.Windows.Visibility.Visible;
                     Task.Factory.StartNew(LoadNoticeCount).ContinueWith(t => LoadNoticeList()).ContinueWith(t => ucNoticeList.Dispatcher.Invoke(new Action(() =>
                     {

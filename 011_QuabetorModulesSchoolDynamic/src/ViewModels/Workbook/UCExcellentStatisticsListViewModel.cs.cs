@@ -94,6 +94,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                 // hit the progress bar while it is still null.
                 if (string.IsNullOrWhiteSpace(searchKey))
                 {
+                    this.currentPageIndex = 1;
                     this.ixrovoProgressBar.Visibility = Visibility.Visible;
 
                     Task.Factory.StartNew(LoadWorkbookNum)
@@ -248,8 +249,9 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                     this.ixrovoProgressBar.Visibility = Visibility.Visible;
 
                     // The count and the page are both reloaded, because a new keyword changes the
-                    // total as well as the rows. currentPageIndex is not reset here, so the
-                    // current page number is kept.
+                    // total as well as the rows. A new search always starts again from the first
+                    // page.
+                    this.currentPageIndex = 1;
                     Task.Factory.StartNew(LoadWorkbookNum)
                     .ContinueWith((t) => LoadWorkbookList())
                     .ContinueWith((t) =>
@@ -349,6 +351,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
             // Closing it on the same item sends no request.
             if (this.selectedClass != oldClass)
             {
+                this.currentPageIndex = 1;
                 this.ixrovoProgressBar.Visibility = Visibility.Visible;
 
                 Task.Factory.StartNew(LoadWorkbookNum).ContinueWith((t) =>
@@ -381,6 +384,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         {
             if (this.selectedGrade != grade)
             {
+                this.currentPageIndex = 1;
                 this.ixrovoProgressBar.Visibility = Visibility.Visible;
 
                 // Changing the grade reloads classes first, so the count and list are queried with
@@ -419,6 +423,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         {
             if (this.selectedYear != year)
             {
+                this.currentPageIndex = 1;
                 this.ixrovoProgressBar.Visibility = Visibility.Visible;
 
                 // Changing the year reloads grades, then classes, then the count and page. The

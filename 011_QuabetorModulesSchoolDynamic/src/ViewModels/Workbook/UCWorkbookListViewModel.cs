@@ -147,6 +147,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                 // SearchCommand.
                 if (string.IsNullOrWhiteSpace(searchKey))
                 {
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = Visibility.Visible;
                     // The count is loaded before the list, so the pager total and the page
                     // contents come from the same filter.
@@ -314,6 +315,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
             {
                 return new RelayCommand(() =>
                 {
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = Visibility.Visible;
                     Task.Factory.StartNew(LoadWorkbookNum).ContinueWith(t => LoadWorkbookList())
                         .ContinueWith(t => ucWorkbookList.Dispatcher.Invoke(new Action(() => ixrovoProgressBar.Visibility = Visibility.Collapsed)));
@@ -586,6 +588,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
             // keeping the same item does not refetch.
             if (selectedClass != oldClass)
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 Task.Factory.StartNew(LoadWorkbookNum).ContinueWith(t => LoadWorkbookList())
                     .ContinueWith(t => ucWorkbookList.Dispatcher.Invoke(new Action(() => ixrovoProgressBar.Visibility = Visibility.Collapsed)));
@@ -616,6 +619,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         {
             if (selectedGrade != grade)
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 // Changing the grade invalidates the class selection, so the class list is
                 // refreshed before the count and list are reloaded.
@@ -649,6 +653,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         {
             if (selectedYear != year)
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 // Changing the year cascades through grade, then class, then count, then list,
                 // because each of these lists depends on the selection above it.

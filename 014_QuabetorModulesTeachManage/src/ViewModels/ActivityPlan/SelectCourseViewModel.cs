@@ -353,6 +353,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
             // opened. Opening and closing without a change does nothing.
             if (selectedSource != null && !selectedSource.Equals(source))
             {
+                currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
                 //加记录总数
                 Task.Factory.StartNew(() => LoadSeriesList()).

@@ -1624,6 +1624,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                         if (SourceList.Count > 0)
                         {
                             SelectedSource = SourceList[0];
+                            ucPlanList.gridClass.Visibility = SelectedSource.Tag == "3" ? Visibility.Visible : Visibility.Collapsed;
 
                             // The source selector is shown only when there is more than one source
                             // to choose from.

@@ -135,6 +135,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
                 RaisePropertyChanged("SearchKey");
                 if (string.IsNullOrWhiteSpace(searchKey))
                 {
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = System.Windows.Visibility.Visible;
                     var task = Task.Factory.StartNew(() =>
                     {
@@ -182,6 +183,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
                 {
                     var grade = (DicModel)x;
                     SelectedGrade = grade;
+                    currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = System.Windows.Visibility.Visible;
                     var task = Task.Factory.StartNew(() =>
                     {

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 namespace SchoolApi
 {
     /// <summary>
-    /// settings.json：地址、端口、令牌有效期、学校、首个账号（超级管理员）、软件信息、权限目录
+    /// settings.json：地址、端口、令牌有效期、学校、首个账号（超级管理员）、软件信息、音乐类型、页面地址、权限目录
     /// </summary>
     public class Settings
     {
@@ -21,6 +21,8 @@ namespace SchoolApi
         public string Role { get; set; }
         public string Department { get; set; }
         public SoftSettings Soft { get; set; }
+        public List<string> MusicTypes { get; set; }
+        public PageSettings Pages { get; set; }
         public List<PermissionEntry> Permissions { get; set; }
 
         public static Settings Load(string path)
@@ -36,6 +38,17 @@ namespace SchoolApi
     {
         public int VersionNum { get; set; }
         public string Installer { get; set; }
+    }
+
+    /// <summary>
+    /// 账号信息里班级动态、园内资讯、调查问卷、编辑器页面的地址；相对路径指本服务下的页面（本服务不提供页面内容）
+    /// </summary>
+    public class PageSettings
+    {
+        public string ClassDynamicUrl { get; set; }
+        public string SchoolNewUrl { get; set; }
+        public string QuestionnaireUrl { get; set; }
+        public string QuabetorEditorUrl { get; set; }
     }
 
     public class PermissionEntry

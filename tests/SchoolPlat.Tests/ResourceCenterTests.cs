@@ -19,8 +19,11 @@ namespace SchoolPlat.Tests
     [Collection("Api")]
     public class ResourceCenterTests
     {
+        readonly ApiFixture api;
+
         public ResourceCenterTests(ApiFixture api)
         {
+            this.api = api;
             api.Login();
             ConfigBase.SchoolId = api.Server.Store.School.Id;
         }
@@ -110,23 +113,25 @@ namespace SchoolPlat.Tests
         }
 
         [Fact]
-        public void AddMusic_Uploaded_IsListedByTypeWithDuration_DeleteRemovesIt()
+        public void AddMusic_ToFirstTypeOfFreshStart_IsListedByTypeWithDuration_DeleteRemovesIt()
         {
-            var type = new AddMusicMenu { Id = Guid.NewGuid().ToString(), MenuName = Unique("律动"), AdderId = ConfigBase.SchoolId };
-            Assert.True(Done(new AddMusicTypeHandler().PostWithJWT(type)));
+            // UCMusicListViewModel selects the first type; on a fresh start the types are the settings' music types
+            var names = api.Server.Store.Settings.MusicTypes;
+            Assert.Equal(names, Types().Select(t => t.MenuName).Take(names.Count));
+            var type = Types().First();
             var data = new byte[] { 7, 8, 9 };
-            var music = new AddMusicModel { MusicId = Guid.NewGuid().ToString(), MusicName = Unique("小星星"), MusicPath = Upload(ConfigBase.SoftConfigInfo.PathMusic, data, ".dat"), MusicSize = data.Length, TotalSecond = 125, SchoolId = ConfigBase.SchoolId, MusicType = type.Id };
+            var music = new AddMusicModel { MusicId = Guid.NewGuid().ToString(), MusicName = Unique("小星星"), MusicPath = Upload(ConfigBase.SoftConfigInfo.PathMusic, data, ".dat"), MusicSize = data.Length, TotalSecond = 125, SchoolId = ConfigBase.SchoolId, MusicType = type.MenuId };
 
             Assert.True(Done(new AddMusicHandler().PostWithJWT(music)));
 
-            Assert.Equal(1, Convert.ToInt32(new GetMusicListNumberHandler(type.Id, ConfigBase.SchoolId, string.Empty).GetWithJWT().Data));
-            var listed = Data<List<MusicModel>>(new GetMusicListHandler(type.Id, ConfigBase.SchoolId, string.Empty, 1, 20).GetWithJWT()).Single();
+            Assert.Equal(1, Convert.ToInt32(new GetMusicListNumberHandler(type.MenuId, ConfigBase.SchoolId, string.Empty).GetWithJWT().Data));
+            var listed = Data<List<MusicModel>>(new GetMusicListHandler(type.MenuId, ConfigBase.SchoolId, string.Empty, 1, 20).GetWithJWT()).Single();
             Assert.Equal(music.MusicName, listed.MusicName);
             Assert.Equal("02:05", listed.TotalTime);
             Assert.Equal(data, new WebClient().DownloadData(listed.MusicPath));
 
             Assert.True(Done(new DelMusicHandler().PostWithJWT(music.MusicId)));
-            Assert.Equal(0, Convert.ToInt32(new GetMusicListNumberHandler(type.Id, ConfigBase.SchoolId, string.Empty).GetWithJWT().Data));
+            Assert.Equal(0, Convert.ToInt32(new GetMusicListNumberHandler(type.MenuId, ConfigBase.SchoolId, string.Empty).GetWithJWT().Data));
         }
         #endregion
     }

@@ -163,7 +163,7 @@ namespace SchoolApi.Routes
 
         #region 账号与个人信息
         /// <summary>
-        /// AccountModel：学校、当前学年学期、角色的权限目录
+        /// AccountModel：学校、当前学年学期、角色的权限目录、设置文件所给页面的完整地址
         /// </summary>
         ApiReply GetTeacherAccountInfo(ApiRequest r)
         {
@@ -172,6 +172,7 @@ namespace SchoolApi.Routes
             var s = db.School;
             var role = db.Roles.FirstOrDefault(x => x.Id == a.RoleId);
             var department = db.Departments.FirstOrDefault(x => x.Id == a.DepartmentId);
+            var pages = db.Settings.Pages ?? new PageSettings();
             return ApiReply.Ok(new
             {
                 TeacherId = a.Id,
@@ -197,7 +198,11 @@ namespace SchoolApi.Routes
                 CurrentSemesterStartDate = s.CurrentSemesterStartDate,
                 CurrentSemesterEndDate = s.CurrentSemesterEndDate,
                 UseTenBitCardNo = s.UseTenBitCardNo,
-                UseIdentityCard = s.UseIdentityCard
+                UseIdentityCard = s.UseIdentityCard,
+                ClassDynamicUrl = db.Url(pages.ClassDynamicUrl),
+                SchoolNewUrl = db.Url(pages.SchoolNewUrl),
+                QuestionnaireUrl = db.Url(pages.QuestionnaireUrl),
+                QuabetorEditorUrl = db.Url(pages.QuabetorEditorUrl)
             });
         }
 

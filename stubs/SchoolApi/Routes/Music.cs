@@ -33,6 +33,10 @@ namespace SchoolApi.Routes
         public void Register(ApiServer api)
         {
             db = api.Store;
+            foreach (string name in db.Settings.MusicTypes ?? new List<string>())
+            {
+                types.Add(new MusicType { Id = Store.NewId(), MenuName = name, AdderId = db.School.Id, SchoolId = db.School.Id });
+            }
             api.Add("/api/Music/GetAllMusicType", r => ApiReply.Ok(types.Where(t => t.SchoolId == r["schoolId"])
                 .Select(t => new { MenuId = t.Id, t.MenuName, t.Des, t.AdderId }).ToList()));
             api.Add("/api/Music/AddMusicType", AddMusicType);

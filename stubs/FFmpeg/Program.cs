@@ -1,7 +1,7 @@
 // Stand-in for FFmpeg (FFmpeg\ffmpeg.exe beside the program), which UCUploadVideo and AddTeachCaseWindow run to convert
 // an uploaded video and to take its thumbnail; not served here: a plain stand-in (renderer) that decodes nothing.
 // "-i <input> ... <output>" copies the input file to the output file; with "-f image2 -vframes 1" (the thumbnail) it
-// writes a blank placeholder image to the output file instead (JPEG for .jpg, PNG otherwise).
+// writes a blank placeholder JPEG (the callers name it .jpg) to the output file instead.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -12,15 +12,9 @@ namespace FFmpeg
 {
     public static class Program
     {
-        public static int Main(string[] args)
+        public static void Main(string[] args)
         {
-            int i = Array.IndexOf(args, "-i");
-            if (i < 0 || i + 2 >= args.Length)
-            {
-                Console.Error.WriteLine("usage: ffmpeg [options] -i <input> [options] <output>");
-                return 1;
-            }
-            string input = args[i + 1], output = args[args.Length - 1];
+            string input = args[Array.IndexOf(args, "-i") + 1], output = args[args.Length - 1];
             if (args.Contains("image2") && args.Contains("-vframes"))
             {
                 using (var image = new Bitmap(320, 240))
@@ -29,15 +23,13 @@ namespace FFmpeg
                     {
                         graphics.Clear(Color.White);
                     }
-                    string extension = Path.GetExtension(output).ToLowerInvariant();
-                    image.Save(output, extension == ".jpg" || extension == ".jpeg" ? ImageFormat.Jpeg : ImageFormat.Png);
+                    image.Save(output, ImageFormat.Jpeg);
                 }
             }
             else
             {
                 File.Copy(input, output, true);
             }
-            return 0;
         }
     }
 }

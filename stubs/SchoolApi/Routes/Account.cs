@@ -172,7 +172,7 @@ namespace SchoolApi.Routes
             var s = db.School;
             var role = db.Roles.FirstOrDefault(x => x.Id == a.RoleId);
             var department = db.Departments.FirstOrDefault(x => x.Id == a.DepartmentId);
-            var pages = db.Settings.Pages ?? new PageSettings();
+            var pages = db.Settings.Pages;
             return ApiReply.Ok(new
             {
                 TeacherId = a.Id,

@@ -33,7 +33,7 @@ namespace SchoolApi.Routes
         public void Register(ApiServer api)
         {
             db = api.Store;
-            foreach (string name in db.Settings.MusicTypes ?? new List<string>())
+            foreach (string name in db.Settings.MusicTypes)
             {
                 types.Add(new MusicType { Id = Store.NewId(), MenuName = name, AdderId = db.School.Id, SchoolId = db.School.Id });
             }

@@ -161,8 +161,8 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
             {
                 return new RelayCommand(() =>
                 {
-                    // Search reuses the current startNum, so after scrolling a search starts from
-                    // the scrolled page, not the first.
+                    // 搜索从第一条开始，不沿用滚动后的startNum
+                    startNum = 1;
                     LoadCoursewareListAsync();
                 });
             }

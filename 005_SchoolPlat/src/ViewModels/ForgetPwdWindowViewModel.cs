@@ -191,7 +191,7 @@ namespace SchoolPlat.ViewModels
                     var result = request.GetWithSign();
                     if (result != null && result.ResponseStatus == 1)
                     {
-                        if (string.IsNullOrEmpty(result.Data.ToString()))
+                        if (result.Data == null)
                         {
                             Step1ErrorInfo = "手机号码不存在";
                         }

@@ -404,8 +404,8 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
             Task.Factory.StartNew(LoadNoticeList).ContinueWith(t => ucNoticeList.Dispatcher.Invoke(new Action(() =>
             {
                 ixrovoProgressBar.Visibility = System.Windows.Visibility.Collapsed;
-                // Closes the window opened by AddNoticeCommand. templateWindow is shared with
-                // ShowCommentCommand, so this closes whichever of the two was assigned last.
+                // Closes the window opened by AddNoticeCommand or EditNoticeCommand. templateWindow is
+                // shared with ShowCommentCommand, so this closes whichever was assigned last.
                 templateWindow.Close();
                 IxroVoMessageBox.Show(Window.GetWindow(ucNoticeList), Application.Current.Resources["SaveNoticeSuccess"].ToString());
             })));

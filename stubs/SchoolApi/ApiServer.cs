@@ -72,6 +72,14 @@ namespace SchoolApi
             return v;
         }
 
+        /// <summary>
+        /// startNum、endNum（从 1 起的闭区间）所指的一页
+        /// </summary>
+        public IEnumerable<T> Page<T>(IEnumerable<T> list)
+        {
+            return list.Skip(Int("startNum") - 1).Take(Int("endNum") - Int("startNum") + 1);
+        }
+
         public JObject Json()
         {
             return string.IsNullOrWhiteSpace(Body) ? new JObject() : JObject.Parse(Body);

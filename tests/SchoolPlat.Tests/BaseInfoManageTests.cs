@@ -94,7 +94,7 @@ namespace SchoolPlat.Tests
                 TeacherId = Guid.NewGuid().ToString(), TeacherName = Unique("教师"), Sex = "女", SchoolId = ConfigBase.SchoolId, ClassId = classId, ClassPositionId = 1,
                 Phone = phone ?? "137" + new Random().Next(10000000, 99999999), SchoolDutyName = string.Empty
             };
-            Assert.True(Convert.ToBoolean(new AddTeacherHandler().PostWithJWT(model).Data));
+            Assert.True(Done(new AddTeacherHandler().PostWithJWT(model)));
             return model;
         }
 
@@ -117,7 +117,7 @@ namespace SchoolPlat.Tests
                 YearId = year.YearId, YearName = year.YearName, StartDate = year.StartDate, EndDate = year.EndDate.AddDays(1), UserId = ConfigBase.UserId,
                 SemesterList = year.SemesterList.Select(s => new SemesterModel { SemesterId = s.SemesterId, SemesterName = s.SemesterName, StartDate = s.StartDate, EndDate = s.EndDate.AddDays(1) }).ToList()
             };
-            Assert.True(Convert.ToBoolean(new UpdateSchoolYearInfoHandler().PostWithJWT(model).Data));
+            Assert.True(Done(new UpdateSchoolYearInfoHandler().PostWithJWT(model)));
 
             var saved = Data<List<SchoolYearListModel>>(new GetSchoolYearListHandler(ConfigBase.SchoolId).GetWithJWT()).First(y => y.YearId == year.YearId);
             Assert.Equal(model.EndDate, saved.EndDate);
@@ -138,7 +138,7 @@ namespace SchoolPlat.Tests
             Assert.Equal(E_AddClass_Status.添加成功, Data<E_AddClass_Status>(new UpdateClassNameHandler().PostWithJWT(rename)));
             Assert.Contains(list(), c => c.ClassName == name);
 
-            Assert.True(Convert.ToBoolean(new DelClassHandler().PostWithJWT(new PubDelModel { Id = added.ClassId, UserId = ConfigBase.UserId }).Data));
+            Assert.True(Done(new DelClassHandler().PostWithJWT(new PubDelModel { Id = added.ClassId, UserId = ConfigBase.UserId })));
             Assert.DoesNotContain(list(), c => c.ClassId == added.ClassId);
         }
 
@@ -179,17 +179,17 @@ namespace SchoolPlat.Tests
         {
             var student = NewStudent(string.Empty);
             var add = new AddRelationModel { StudentId = student.Id, RelationName = "爸爸", Phone = "13600000001", IsMain = 0 };
-            Assert.True(Convert.ToBoolean(new AddRelationHandler().PostWithJWT(add).Data));
+            Assert.True(Done(new AddRelationHandler().PostWithJWT(add)));
             Func<List<RelationUserListModel>> relations = () => Data<StudentInfoModel>(new GetStudentInfoHandler(student.Id).GetWithJWT()).RelationList;
             var mother = relations().Single(x => x.RelationName == "妈妈");
             var father = relations().Single(x => x.RelationName == "爸爸");
 
-            Assert.True(Convert.ToBoolean(new SetMainRelationHandler().PostWithJWT(father.RelationId).Data));
-            Assert.True(Convert.ToBoolean(new RelieveRelationHandler().PostWithJWT(mother.RelationId).Data));
+            Assert.True(Done(new SetMainRelationHandler().PostWithJWT(father.RelationId)));
+            Assert.True(Done(new RelieveRelationHandler().PostWithJWT(mother.RelationId)));
             var phone = new Dictionary<string, string> { { "userId", father.UserId }, { "phone", "13600000002" } };
-            Assert.True(Convert.ToBoolean(new UpdatePhoneHandler().PostWithJWT(phone).Data));
+            Assert.True(Done(new UpdatePhoneHandler().PostWithJWT(phone)));
             var edit = new UpdateStudentModel { StudentId = student.Id, StudentName = "改名", Sex = "女", Birthday = student.Birthday };
-            Assert.True(Convert.ToBoolean(new UpdateStudentInfoHandler().PostWithJWT(edit).Data));
+            Assert.True(Done(new UpdateStudentInfoHandler().PostWithJWT(edit)));
 
             var detail = Data<StudentInfoModel>(new GetStudentInfoHandler(student.Id).GetWithJWT());
             Assert.Equal("改名", detail.StudentName);
@@ -205,7 +205,7 @@ namespace SchoolPlat.Tests
             var to = NewClass();
             var student = NewStudent(from.ClassId);
 
-            Assert.True(Convert.ToBoolean(new JoinNewClassHandler().PostWithJWT(Join(student.Id, to.ClassId)).Data));
+            Assert.True(Done(new JoinNewClassHandler().PostWithJWT(Join(student.Id, to.ClassId))));
 
             Assert.Empty(Students(from.ClassId, "1"));
             Assert.Equal(E_Student_Status.调班, Students(from.ClassId, "0").Single().Status);
@@ -220,8 +220,8 @@ namespace SchoolPlat.Tests
             var graduate = NewStudent(added.ClassId);
             var leave = NewStudent(added.ClassId);
 
-            Assert.True(Convert.ToBoolean(new GraduationHandler().PostWithJWT(LeaveModel(graduate.Id)).Data));
-            Assert.True(Convert.ToBoolean(new LeaveSchoolHandler().PostWithJWT(LeaveModel(leave.Id)).Data));
+            Assert.True(Done(new GraduationHandler().PostWithJWT(LeaveModel(graduate.Id))));
+            Assert.True(Done(new LeaveSchoolHandler().PostWithJWT(LeaveModel(leave.Id))));
             Assert.Empty(Students(added.ClassId, "1"));
             Assert.Equal(E_Student_Status.毕业, Students(added.ClassId, "0").Single(s => s.Id == graduate.Id).Status);
             Assert.Equal(E_Student_Status.退学, Students(added.ClassId, "0").Single(s => s.Id == leave.Id).Status);
@@ -234,10 +234,10 @@ namespace SchoolPlat.Tests
             var to = NewClass();
             var ids = new[] { NewStudent(from.ClassId).Id, NewStudent(from.ClassId).Id };
 
-            Assert.True(Convert.ToBoolean(new BatchJoinNewClassHandler().PostWithJWT(ids.Select(id => Join(id, to.ClassId)).ToList()).Data));
+            Assert.True(Done(new BatchJoinNewClassHandler().PostWithJWT(ids.Select(id => Join(id, to.ClassId)).ToList())));
             Assert.Equal(2, Students(to.ClassId, "1").Count);
 
-            Assert.True(Convert.ToBoolean(new BatchGraduationHandler().PostWithJWT(ids.Select(LeaveModel).ToList()).Data));
+            Assert.True(Done(new BatchGraduationHandler().PostWithJWT(ids.Select(LeaveModel).ToList())));
             Assert.Empty(Students(to.ClassId, "1"));
         }
         #endregion
@@ -273,7 +273,7 @@ namespace SchoolPlat.Tests
             model.TeacherName = Unique("改名");
             model.SchoolDutyName = "园长";
 
-            Assert.True(Convert.ToBoolean(new UpdateTeacherInfoHandler().PostWithJWT(model).Data));
+            Assert.True(Done(new UpdateTeacherInfoHandler().PostWithJWT(model)));
 
             var info = Data<TeacherInfoModel>(new GetTeacherInfoHandler(teacher.TeacherId).GetWithJWT());
             Assert.Equal(model.TeacherName, info.TeacherName);
@@ -288,12 +288,12 @@ namespace SchoolPlat.Tests
             var teacher = NewTeacher(from.ClassId);
 
             var change = new AddTeacherClassModel { ChangeDate = DateTime.Today, NewClassId = to.ClassId, PositionId = 2, TeacherId = teacher.TeacherId };
-            Assert.True(Convert.ToBoolean(new ChangeTeacherClassHandler().PostWithJWT(change).Data));
+            Assert.True(Done(new ChangeTeacherClassHandler().PostWithJWT(change)));
             Assert.Equal(E_Teacher_Status.离班, Teachers(from.ClassId, 2).Single().CurrentStatus);
             Assert.Single(Teachers(to.ClassId, 1));
 
             var leave = new LeaveTeacherModel { LeaveDate = DateTime.Today, TeacherId = teacher.TeacherId, UserId = ConfigBase.UserId };
-            Assert.True(Convert.ToBoolean(new LeaveTeacherHandler().PostWithJWT(leave).Data));
+            Assert.True(Done(new LeaveTeacherHandler().PostWithJWT(leave)));
             Assert.Equal(E_Teacher_Status.离职, Teachers(string.Empty, 2).Single(t => t.TeacherId == teacher.TeacherId).CurrentStatus);
             Assert.Empty(Teachers(to.ClassId, 1));
 
@@ -305,7 +305,7 @@ namespace SchoolPlat.Tests
         [Fact]
         public void ResetTeacherPassword_Succeeds()
         {
-            Assert.True(Convert.ToBoolean(new ResetTeacherPasswordHandler().PostWithJWT(NewTeacher(string.Empty).TeacherId).Data));
+            Assert.True(Done(new ResetTeacherPasswordHandler().PostWithJWT(NewTeacher(string.Empty).TeacherId)));
         }
 
         [Fact]
@@ -314,17 +314,17 @@ namespace SchoolPlat.Tests
             Func<List<SchoolDepartmentListModel>> list = () => Data<List<SchoolDepartmentListModel>>(new GetDepartmentListHandler(ConfigBase.SchoolId).GetWithJWT());
             int orderNum = list().Max(d => d.OrderNum) + 1;
             var add = new AddSchoolDepartmentModel { DepartmentName = Unique("部门"), Id = Guid.NewGuid().ToString(), OrderNum = orderNum, SchoolId = ConfigBase.SchoolId };
-            Assert.True(Convert.ToBoolean(new AddSchoolDepartmentHandler().PostWithJWT(add).Data));
+            Assert.True(Done(new AddSchoolDepartmentHandler().PostWithJWT(add)));
 
             string name = Unique("改名");
-            Assert.True(Convert.ToBoolean(new UpdateDepartmentNameHandler().PostWithJWT(new Dictionary<string, string> { { "departmentId", add.Id }, { "departmentName", name } }).Data));
+            Assert.True(Done(new UpdateDepartmentNameHandler().PostWithJWT(new Dictionary<string, string> { { "departmentId", add.Id }, { "departmentName", name } })));
             // MoveUpCommand
             var up = new Dictionary<string, string> { { "departmentId", add.Id }, { "orderNum", (orderNum - 1).ToString() } };
-            Assert.True(Convert.ToBoolean(new UpdateDepartmentSortHandler().PostWithJWT(up).Data));
+            Assert.True(Done(new UpdateDepartmentSortHandler().PostWithJWT(up)));
             Assert.Equal(name, list().Single(d => d.OrderNum == orderNum - 1).DepartmentName);
 
             var del = new Dictionary<string, string> { { "departmentId", add.Id }, { "changeDepartmentId", list().Last().Id }, { "userId", ConfigBase.UserId } };
-            Assert.True(Convert.ToBoolean(new DelDepartmentHandler().PostWithJWT(del).Data));
+            Assert.True(Done(new DelDepartmentHandler().PostWithJWT(del)));
             Assert.DoesNotContain(list(), d => d.Id == add.Id);
         }
         #endregion

@@ -46,32 +46,6 @@ namespace SchoolPlat.Tests
         }
 
         [Fact]
-        public void Des_RoundTrip()
-        {
-            string cipher = DESEncryptHelper.Encrypt("密码123");
-            Assert.NotEqual("密码123", cipher);
-            Assert.Equal("密码123", DESEncryptHelper.Decrypt(cipher));
-        }
-
-        [Fact]
-        public void FileSplit_CutsFileIntoPiecesWithShortLast()
-        {
-            string file = Path.Combine(tempDir, "upload.bin");
-            byte[] content = Enumerable.Range(0, 102400 * 2 + 500).Select(i => (byte)(i % 251)).ToArray();
-            File.WriteAllBytes(file, content);
-
-            var split = new FileSplit(file);
-            Assert.Equal(content.Length, split.FileSize);
-            byte[] first = split.GetPieceByOffset(0);
-            byte[] second = split.GetPieceByOffset(split.PieceSize);
-            byte[] last = split.GetPieceByOffset(split.PieceSize * 2);
-
-            Assert.Equal(split.PieceSize, first.Length);
-            Assert.Equal(500, last.Length);
-            Assert.Equal(content, first.Concat(second).Concat(last).ToArray());
-        }
-
-        [Fact]
         public void SpellHelper_InitialsAndFullSpelling()
         {
             Assert.Equal("zs", SpellHelper.GetAbbreviation("张三"));

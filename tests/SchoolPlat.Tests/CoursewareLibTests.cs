@@ -33,15 +33,6 @@ namespace SchoolPlat.Tests
         }
 
         /// <summary>
-        /// Data of a yes/no or count answer, read with Convert as the view models do
-        /// </summary>
-        static int Num(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return Convert.ToInt32(result.Data);
-        }
-
-        /// <summary>
         /// UCEditCoursewareViewModel: CoursewareInfoWindow's first series (“无”), grade and subject, then AddCourseware
         /// </summary>
         static AddCoursewareModel AddCourseware(string name, int gradeIndex = 0, string seriesId = null)
@@ -80,7 +71,7 @@ namespace SchoolPlat.Tests
         /// </summary>
         static int Count(string sourceId, string gradeId, string search)
         {
-            return Num(new GetSchoolCoursewareNumHandler(ConfigBase.SchoolId, sourceId, string.Empty, gradeId, string.Empty, search).GetWithJWT());
+            return Data<int>(new GetSchoolCoursewareNumHandler(ConfigBase.SchoolId, sourceId, string.Empty, gradeId, string.Empty, search).GetWithJWT());
         }
 
         static List<CoursewareListModel> Page(string sourceId, string gradeId, string search, int page, int pageSize)
@@ -194,9 +185,9 @@ namespace SchoolPlat.Tests
             // AddSeriesCommand
             string name = Unique("系列");
             var add = new AddSeriesModel { SchoolId = ConfigBase.SchoolId, SeriesDec = "说明", SeriesId = Guid.NewGuid().ToString(), SeriesName = name, TeacherId = ConfigBase.UserId };
-            int count = Num(new GetSeriesCountHandler(ConfigBase.SchoolId).GetWithJWT());
+            int count = Data<int>(new GetSeriesCountHandler(ConfigBase.SchoolId).GetWithJWT());
             Assert.True(Done(new AddSeriesHandler().PostWithJWT(add)));
-            Assert.Equal(count + 1, Num(new GetSeriesCountHandler(ConfigBase.SchoolId).GetWithJWT()));
+            Assert.Equal(count + 1, Data<int>(new GetSeriesCountHandler(ConfigBase.SchoolId).GetWithJWT()));
 
             // UpdateCommand
             add.SeriesName = Unique("改名");
@@ -214,7 +205,7 @@ namespace SchoolPlat.Tests
             // a courseware in the series makes it a filter of the school's list
             AddCourseware(Unique("课程"), 0, add.SeriesId);
             Assert.Contains(Data<List<DicModel>>(new GetSchoolSeriesHandler(ConfigBase.SchoolId, ConfigBase.SchoolId).GetWithJWT()), s => s.Id == add.SeriesId);
-            Assert.Equal(1, Num(new GetSchoolCoursewareNumHandler(ConfigBase.SchoolId, string.Empty, add.SeriesId, string.Empty, string.Empty, string.Empty).GetWithJWT()));
+            Assert.Equal(1, Data<int>(new GetSchoolCoursewareNumHandler(ConfigBase.SchoolId, string.Empty, add.SeriesId, string.Empty, string.Empty, string.Empty).GetWithJWT()));
         }
     }
 }

@@ -45,7 +45,7 @@ namespace SchoolPlat.Tests
                 LimitGradeIdList = new List<string> { "g1" }, LimitUser = 0, IsAllowComment = 1,
                 PhotoList = photoPaths.Select((p, i) => new { Id = Guid.NewGuid().ToString(), FileName = p, FilePath = p, OrderNum = i + 1 }).ToList()
             });
-            Assert.True(Convert.ToBoolean(new AddNoticeHandler().PostWithJWT(model).Data));
+            Assert.True(Done(new AddNoticeHandler().PostWithJWT(model)));
             return model;
         }
 
@@ -70,7 +70,7 @@ namespace SchoolPlat.Tests
             model["Title"] = key + "改";
             model["PhotoList"][0]["OrderNum"] = 2;
             model["PhotoList"][1]["OrderNum"] = 1;
-            Assert.True(Convert.ToBoolean(new UpdateNoticeHandler().PostWithJWT(model).Data));
+            Assert.True(Done(new UpdateNoticeHandler().PostWithJWT(model)));
 
             int total;
             var row = NoticePage(key, 1, out total).Single();
@@ -88,7 +88,7 @@ namespace SchoolPlat.Tests
             var del = new PubDelModel { Id = (string)added["NoticeId"], UserId = ConfigBase.UserId };
 
             // UCNoticeListViewModel.DelNotice
-            Assert.True(Convert.ToBoolean(new DelNoticeHandler().PostWithJWT(del).Data));
+            Assert.True(Done(new DelNoticeHandler().PostWithJWT(del)));
             int total;
             Assert.Empty(NoticePage(key, 1, out total));
             Assert.Equal(0, total);
@@ -114,16 +114,16 @@ namespace SchoolPlat.Tests
             var notice = SaveNewNotice(key);
             string noticeId = (string)notice["NoticeId"];
             // a first-level comment, as the parents' app adds it
-            Assert.True(Convert.ToBoolean(new AddCommentHandler().PostWithJWT(new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = noticeId, Content = "收到", UserId = ConfigBase.UserId }).Data));
+            Assert.True(Done(new AddCommentHandler().PostWithJWT(new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = noticeId, Content = "收到", UserId = ConfigBase.UserId })));
             var comment = Data<List<CommentModel>>(new GetCommentListByPageHandler(noticeId, ConfigBase.UserId, 0, 20).GetWithJWT()).Single();
 
-            Assert.True(Convert.ToBoolean(new AddCommentHandler().PostWithJWT(Reply(noticeId, (string)notice["AdderId"], comment)).Data));
+            Assert.True(Done(new AddCommentHandler().PostWithJWT(Reply(noticeId, (string)notice["AdderId"], comment))));
             Assert.Equal(1, Data<int>(new GetCommentNumHandler(noticeId).GetWithJWT()));
             int total;
             Assert.Equal(1, NoticePage(key, 1, out total).Single().CommentNum);
             Assert.Equal("回复", Data<List<CommentModel>>(new GetCommentListByPageHandler(noticeId, ConfigBase.UserId, 0, 20).GetWithJWT()).Single().ChildComment.Single().Content);
 
-            Assert.True(Convert.ToBoolean(new DelCommentHandler().PostWithJWT(new PubDelModel { Id = comment.CommentId, UserId = ConfigBase.UserId }).Data));
+            Assert.True(Done(new DelCommentHandler().PostWithJWT(new PubDelModel { Id = comment.CommentId, UserId = ConfigBase.UserId })));
             Assert.Equal(0, Data<int>(new GetCommentNumHandler(noticeId).GetWithJWT()));
         }
         #endregion
@@ -133,15 +133,15 @@ namespace SchoolPlat.Tests
         public void NewsComments_Reply_AndDelete()
         {
             string newsId = Guid.NewGuid().ToString();
-            Assert.True(Convert.ToBoolean(new AddNewsCommentHandler().PostWithJWT(new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = newsId, Content = "评论", UserId = ConfigBase.UserId }).Data));
+            Assert.True(Done(new AddNewsCommentHandler().PostWithJWT(new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = newsId, Content = "评论", UserId = ConfigBase.UserId })));
 
             // UCNewsCommentListViewModel: 20 a page, from 1
             var comment = Data<List<CommentModel>>(new GetNewsCommentListHandler(newsId, 1, 20).GetWithJWT()).Single();
-            Assert.True(Convert.ToBoolean(new AddNewsCommentHandler().PostWithJWT(Reply(newsId, ConfigBase.UserId, comment)).Data));
+            Assert.True(Done(new AddNewsCommentHandler().PostWithJWT(Reply(newsId, ConfigBase.UserId, comment))));
             Assert.Equal(1, Data<int>(new GetNewsCommentNumHandler(newsId).GetWithJWT()));
             Assert.Equal("回复", Data<List<CommentModel>>(new GetNewsCommentListHandler(newsId, 1, 20).GetWithJWT()).Single().ChildComment.Single().Content);
 
-            Assert.True(Convert.ToBoolean(new DelNewsCommentHandler().PostWithJWT(comment.CommentId).Data));
+            Assert.True(Done(new DelNewsCommentHandler().PostWithJWT(comment.CommentId)));
             Assert.Equal(0, Data<int>(new GetNewsCommentNumHandler(newsId).GetWithJWT()));
         }
         #endregion

@@ -71,9 +71,9 @@ namespace SchoolPlat.Tests
             var voice = Data<PhoneCodeModel>(new SendVoicePhoneCodeHandler(sent.CodeId).PostWithSign(null));
             Assert.Equal(E_PhoneCode_Send.发送成功, voice.SendStatus);
 
-            Assert.True(Convert.ToBoolean(new ValidCodeHandler(voice.CodeId, code).PostWithSign(null).Data.ToString()));
+            Assert.True(Done(new ValidCodeHandler(voice.CodeId, code).PostWithSign(null)));
             var model = new UpdatePwdDirectlyModel { UserId = a.Id, CodeId = voice.CodeId, Code = code, Password = "new456" };
-            Assert.True(Convert.ToBoolean(new UpdatePasswordDirectlyHandler().PostWithSign(model).Data.ToString()));
+            Assert.True(Done(new UpdatePasswordDirectlyHandler().PostWithSign(model)));
 
             Assert.Equal(E_Login.登录成功, api.Login(a.LoginName, "new456").LoginStatus);
         }

@@ -37,22 +37,13 @@ namespace SchoolPlat.Tests
         [Fact]
         public void VideoUpload_ChunksThenThumbnail_BothComeBack()
         {
-            string fileId = Guid.NewGuid().ToString();
-            string videoPath = ConfigBase.SoftConfigInfo.PathNotice + fileId + ".mp4";
-            string thumbPath = ConfigBase.SoftConfigInfo.PathNotice + "img/" + fileId + ".jpg";
-            string local = Path.GetTempFileName();
             var video = new byte[250000];
             new Random(2).NextBytes(video);
-            File.WriteAllBytes(local, video);
 
             // UCUploadVideo.UploadVideo, then UploadThumbnail.
-            var split = new FileSplit(local);
-            int startOffset = 0;
-            while (startOffset < split.FileSize)
-            {
-                var msg = new UploadCarveFileHandler(videoPath, startOffset, startOffset + split.PieceSize < split.FileSize ? 0 : 1, 0).PostFile(split.GetPieceByOffset(startOffset), fileId + ".mp4");
-                startOffset = JsonHelper.ToObject<FileResponseModel>(msg.Data.ToString()).StartOffset;
-            }
+            string videoPath = ApiFixture.Upload(ConfigBase.SoftConfigInfo.PathNotice, video, ".mp4");
+            string fileId = Path.GetFileNameWithoutExtension(videoPath);
+            string thumbPath = ConfigBase.SoftConfigInfo.PathNotice + "img/" + fileId + ".jpg";
             var thumb = new byte[] { 1, 2, 3 };
             Assert.Equal(1, new UploadFileHandler(thumbPath, 0).PostFile(thumb, fileId + ".jpg").ResponseStatus);
 

@@ -137,8 +137,8 @@ namespace SchoolPlat.Tests
             Assert.Equal(new[] { first, second }, CardList(c.Id, string.Empty).Select(s => s.CardList.Single().CardNo));
 
             // BindCardCommand on a bound card cancels it by its CardId; ResetCardCommand unbinds a read card by its number.
-            Assert.True(Convert.ToBoolean(new UnBindCardHandler().PostWithJWT(bound.CardId).Data));
-            Assert.True(Convert.ToBoolean(new UnBindCardByCardNoHandler().PostWithJWT(second).Data));
+            Assert.True(Done(new UnBindCardHandler().PostWithJWT(bound.CardId)));
+            Assert.True(Done(new UnBindCardByCardNoHandler().PostWithJWT(second)));
             Assert.Equal(0, CardStatus(first));
             Assert.All(CardList(c.Id, string.Empty), s => Assert.Equal(0, s.CardTotalNum));
         }

@@ -27,39 +27,25 @@ namespace SchoolPlat.Tests
             ConfigBase.SchoolId = api.Server.Store.School.Id;
         }
 
-        static JToken Data(HttpResponseModel result)
-        {
-            Assert.Equal(1, result.ResponseStatus);
-            return JToken.Parse(result.Data.ToString());
-        }
-
-        /// <summary>
-        /// What the view models test: ResponseStatus 1 and Convert.ToBoolean(Data)
-        /// </summary>
-        static bool Ok(HttpResponseModel result)
-        {
-            return result != null && result.ResponseStatus == 1 && Convert.ToBoolean(result.Data);
-        }
-
         /// <summary>
         /// UCDutyItemViewModel: defaults when the school has none, add, edit through AddDutyItem with the same Id, delete.
         /// </summary>
         [Fact]
         public void DutyItems_AddEditDelete()
         {
-            if (!Data(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT()).Any())
+            if (!Data<JToken>(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT()).Any())
             {
-                Assert.NotEmpty(Data(new UseDefaultDutyItemHandler().PostWithJWT(ConfigBase.SchoolId)));
+                Assert.NotEmpty(Data<JToken>(new UseDefaultDutyItemHandler().PostWithJWT(ConfigBase.SchoolId)));
             }
             string id = Guid.NewGuid().ToString(), name = Unique("擦窗");
             var item = new { Id = id, ItemName = name, GradeLevels = "1,2", GradeNames = "小班,中班", Intro = "", SchoolId = ConfigBase.SchoolId };
-            Assert.True(Ok(new AddDutyItemHandler().PostWithJWT(item)));
-            Assert.True(Ok(new AddDutyItemHandler().PostWithJWT(new { Id = id, ItemName = name, GradeLevels = "3", GradeNames = "大班", Intro = "改", SchoolId = ConfigBase.SchoolId })));
+            Assert.True(Done(new AddDutyItemHandler().PostWithJWT(item)));
+            Assert.True(Done(new AddDutyItemHandler().PostWithJWT(new { Id = id, ItemName = name, GradeLevels = "3", GradeNames = "大班", Intro = "改", SchoolId = ConfigBase.SchoolId })));
 
-            Assert.Equal("大班", (string)Data(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT()).Single(x => (string)x["Id"] == id)["GradeNames"]);
+            Assert.Equal("大班", (string)Data<JToken>(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT()).Single(x => (string)x["Id"] == id)["GradeNames"]);
 
-            Assert.True(Ok(new DelDutyItemHandler().PostWithJWT(id)));
-            Assert.DoesNotContain(Data(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT()), x => (string)x["Id"] == id);
+            Assert.True(Done(new DelDutyItemHandler().PostWithJWT(id)));
+            Assert.DoesNotContain(Data<JToken>(new GetDutyItemListHandler(ConfigBase.SchoolId).GetWithJWT()), x => (string)x["Id"] == id);
         }
 
         /// <summary>
@@ -71,35 +57,35 @@ namespace SchoolPlat.Tests
         {
             string key = Unique("主题"), id = Guid.NewGuid().ToString();
             Func<string, object> theme = n => new { ThemeId = id, ThemeName = n, ThemeContent = "<p>内容</p>", AdderId = ConfigBase.UserId, UseToGradeLevels = new[] { "1" }, FileList = new object[0], IsPublish = 1, SchoolId = ConfigBase.SchoolId };
-            Assert.True(Ok(new AddTeachThemeHandler().PostWithJWT(theme(key + "A"))));
+            Assert.True(Done(new AddTeachThemeHandler().PostWithJWT(theme(key + "A"))));
             var other = new { ThemeId = Guid.NewGuid().ToString(), ThemeName = key + "B", ThemeContent = "", AdderId = ConfigBase.UserId, UseToGradeLevels = new[] { "2" }, IsPublish = 1, SchoolId = ConfigBase.SchoolId };
-            Assert.True(Ok(new AddTeachThemeHandler().PostWithJWT(other)));
+            Assert.True(Done(new AddTeachThemeHandler().PostWithJWT(other)));
 
             // UCThemeListViewModel.LoadThemeList: the grade's Tag, page 1 of 20
-            var level1 = Data(new GetTeachThemeListHandler(ConfigBase.SchoolId, ConfigBase.UserId, "1", key, 1, 20).GetWithJWT());
+            var level1 = Data<JToken>(new GetTeachThemeListHandler(ConfigBase.SchoolId, ConfigBase.UserId, "1", key, 1, 20).GetWithJWT());
             Assert.Equal(1, (int)level1["TotalCount"]);
             Assert.Equal(key + "A", (string)level1["ThemeList"][0]["ThemeName"]);
-            Assert.Equal(key + "A", (string)Data(new GetTeachThemeInfoHandler(ConfigBase.SchoolId, ConfigBase.UserId, id).GetWithJWT())["ThemeName"]);
+            Assert.Equal(key + "A", (string)Data<JToken>(new GetTeachThemeInfoHandler(ConfigBase.SchoolId, ConfigBase.UserId, id).GetWithJWT())["ThemeName"]);
 
-            Assert.True(Ok(new UpdateTeachThemeHandler().PostWithJWT(theme(key + "C"))));
-            Assert.Equal(key + "C", (string)Data(new GetThemeDetailForUpdateHandler(id).GetWithJWT())["ThemeName"]);
+            Assert.True(Done(new UpdateTeachThemeHandler().PostWithJWT(theme(key + "C"))));
+            Assert.Equal(key + "C", (string)Data<JToken>(new GetThemeDetailForUpdateHandler(id).GetWithJWT())["ThemeName"]);
 
-            Assert.True(Ok(new DelTeachThemeHandler().PostWithJWT(new { Id = id, UserId = ConfigBase.UserId })));
-            Assert.Equal(1, (int)Data(new GetTeachThemeListHandler(ConfigBase.SchoolId, ConfigBase.UserId, "", key, 1, 20).GetWithJWT())["TotalCount"]);
+            Assert.True(Done(new DelTeachThemeHandler().PostWithJWT(new { Id = id, UserId = ConfigBase.UserId })));
+            Assert.Equal(1, (int)Data<JToken>(new GetTeachThemeListHandler(ConfigBase.SchoolId, ConfigBase.UserId, "", key, 1, 20).GetWithJWT())["TotalCount"]);
         }
 
         static string AddField(string name, int gradeLevel)
         {
             string id = Guid.NewGuid().ToString();
-            Assert.True(Ok(new AddAppraiseFieldHandler().PostWithJWT(new { Id = id, FieldName = name, Intro = "", IsActive = 1, OrderNum = 1, SchoolId = ConfigBase.SchoolId, GradeLevel = gradeLevel })));
+            Assert.True(Done(new AddAppraiseFieldHandler().PostWithJWT(new { Id = id, FieldName = name, Intro = "", IsActive = 1, OrderNum = 1, SchoolId = ConfigBase.SchoolId, GradeLevel = gradeLevel })));
             return id;
         }
 
         static string AddItem(string fieldId, string name, params string[] levels)
         {
             string id = Guid.NewGuid().ToString();
-            var target = Data(new GetGuideTargetListForSelectHandler().GetWithJWT())[0]["TaregetList"][0];
-            Assert.True(Ok(new AddAppraiseHandler().PostWithJWT(new { Id = id, FieldId = fieldId, AppraiseName = name, AdderId = ConfigBase.UserId, OrderNum = 1,
+            var target = Data<JToken>(new GetGuideTargetListForSelectHandler().GetWithJWT())[0]["TaregetList"][0];
+            Assert.True(Done(new AddAppraiseHandler().PostWithJWT(new { Id = id, FieldId = fieldId, AppraiseName = name, AdderId = ConfigBase.UserId, OrderNum = 1,
                 LevelList = levels.Select((n, i) => new { Level = i + 1, LevelName = n }), GuideTargetList = new[] { target } })));
             return id;
         }
@@ -112,28 +98,28 @@ namespace SchoolPlat.Tests
         [Fact]
         public void EvaluationList_FieldsAndLevels()
         {
-            Func<JToken> fields = () => Data(new GetAppraiseFieldListHandler(ConfigBase.SchoolId, "3").GetWithJWT());
+            Func<JToken> fields = () => Data<JToken>(new GetAppraiseFieldListHandler(ConfigBase.SchoolId, "3").GetWithJWT());
             string name = Unique("领域"), a = AddField(name, 3), b = AddField(name + "B", 3);
-            Assert.True(Ok(new UpdateAppraiseFieldHandler().PostWithJWT(new { Id = a, FieldName = name + "A", Intro = "改" })));
+            Assert.True(Done(new UpdateAppraiseFieldHandler().PostWithJWT(new { Id = a, FieldName = name + "A", Intro = "改" })));
             new UpdateAppraiseFieldOrderHandler().PostWithJWT(new { Id = b, DicName = a });
             Assert.Equal(new[] { name + "B", name + "A" }, fields().Where(f => ((string)f["FieldName"]).StartsWith(name)).Select(f => (string)f["FieldName"]));
 
             string i1 = AddItem(a, "倾听", "好", "一般"), i2 = AddItem(a, "表达", "好");
-            var kept = Data(new GetAppraiseForUpdateHandler(i1).GetWithJWT())["LevelList"][0];
+            var kept = Data<JToken>(new GetAppraiseForUpdateHandler(i1).GetWithJWT())["LevelList"][0];
             kept["LevelName"] = "很好";
-            Assert.True(Ok(new UpdateAppraiseHandler().PostWithJWT(new { Id = i1, AppraiseName = "认真倾听", LevelList = new object[] { kept, new { Level = 3, LevelName = "需努力" } } })));
+            Assert.True(Done(new UpdateAppraiseHandler().PostWithJWT(new { Id = i1, AppraiseName = "认真倾听", LevelList = new object[] { kept, new { Level = 3, LevelName = "需努力" } } })));
             new UpdateAppraiseOrderHandler().PostWithJWT(new { Id = i2, DicName = i1 });
-            var items = Data(new GetAppraiseListHandler(a).GetWithJWT());
+            var items = Data<JToken>(new GetAppraiseListHandler(a).GetWithJWT());
             Assert.Equal(new[] { i2, i1 }, items.Select(i => (string)i["Id"]));
             Assert.Equal(new[] { "很好", "需努力" }, items[1]["LevelList"].Select(l => (string)l["LevelName"]));
 
             Assert.Equal(2, Convert.ToInt32(new GetAppraiseCountHandler(a).GetWithJWT().Data));
-            Assert.True(Ok(new DelAppraiseFieldHandler().PostWithJWT(a)));
+            Assert.True(Done(new DelAppraiseFieldHandler().PostWithJWT(a)));
             Assert.Equal(0, (int)fields().Single(f => (string)f["Id"] == a)["IsActive"]);
-            Assert.True(Ok(new UpdateFieldStatusHandler().PostWithJWT(a)));
+            Assert.True(Done(new UpdateFieldStatusHandler().PostWithJWT(a)));
             Assert.Equal(1, (int)fields().Single(f => (string)f["Id"] == a)["IsActive"]);
-            Assert.True(Ok(new DelAppraiseHandler().PostWithJWT(i2)));
-            Assert.Equal(new[] { i1 }, Data(new GetAppraiseListHandler(a).GetWithJWT()).Select(i => (string)i["Id"]));
+            Assert.True(Done(new DelAppraiseHandler().PostWithJWT(i2)));
+            Assert.Equal(new[] { i1 }, Data<JToken>(new GetAppraiseListHandler(a).GetWithJWT()).Select(i => (string)i["Id"]));
         }
 
         /// <summary>
@@ -154,15 +140,19 @@ namespace SchoolPlat.Tests
             info.Classes.Add(cb);
 
             string field = AddField(Unique("统计"), 4), item = AddItem(field, "动手", "好", "差");
-            var levels = Data(new GetAppraiseListHandler(field).GetWithJWT())[0]["LevelList"].Select(l => (string)l["Id"]).ToArray();
+            var levels = Data<JToken>(new GetAppraiseListHandler(field).GetWithJWT())[0]["LevelList"].Select(l => (string)l["Id"]).ToArray();
             DateTime day1 = DateTime.Today.AddDays(-3), day2 = DateTime.Today.AddDays(-1);
-            var results = SchoolApi.Routes.TeachAppraiseRoutes.Of(api.Server.Store).Results;
-            Action<SchoolApi.Routes.SchoolClass, string, DateTime> add = (c, level, day) => results.Add(new SchoolApi.Routes.TeachAppraiseRoutes.AppraiseResult
-                { Id = Guid.NewGuid().ToString(), StudentId = Guid.NewGuid().ToString(), ClassId = c.Id, ItemId = item, LevelId = level, AppraiseDate = day });
+            var plan = SchoolApi.Routes.TeachPlanData.Of(api.Server.Store);
+            Action<SchoolApi.Routes.SchoolClass, string, DateTime> add = (c, level, day) =>
+            {
+                var record = new SchoolApi.Routes.TeachRecord { Id = Guid.NewGuid().ToString(), ClassId = c.Id, AddDate = day };
+                plan.Records.Add(record);
+                plan.Appraisals.Add(new SchoolApi.Routes.StudentAppraise { RecordId = record.Id, StudentId = Guid.NewGuid().ToString(), AppraiseItemId = item, Id = level });
+            };
             add(ca, levels[0], day1); add(ca, levels[0], day1); add(ca, levels[1], day1); add(ca, levels[0], day2);
             add(cb, levels[0], day1); add(ca, levels[1], DateTime.Today.AddMonths(-2));
 
-            var all = Data(new GetAppraiseStatisticsListHandler(year.Id, ConfigBase.SchoolId, 4, "", DateTime.Today.AddMonths(-1), DateTime.Today).GetWithJWT())
+            var all = Data<JToken>(new GetAppraiseStatisticsListHandler(year.Id, ConfigBase.SchoolId, 4, "", DateTime.Today.AddMonths(-1), DateTime.Today).GetWithJWT())
                 .Single(f => (string)f["FieldId"] == field)["ItemList"].Single()["LevelList"];
             Assert.Equal(new[] { "好 3", "差 1", "好 1" }, all.Select(l => (string)l["LevelName"] + " " + (int)l["AppraiseCount"]));
             Assert.Equal(day2, (DateTime)all[2]["AppraiseDate"]);
@@ -175,7 +165,7 @@ namespace SchoolPlat.Tests
         /// </summary>
         JToken PlanGrade(int level, out SchoolApi.Routes.SchoolClass c)
         {
-            Func<JToken> find = () => Data(new GetTeachPlanGradeHandler(ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT()).FirstOrDefault(g => (string)g["Tag"] == level.ToString());
+            Func<JToken> find = () => Data<JToken>(new GetTeachPlanGradeHandler(ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT()).FirstOrDefault(g => (string)g["Tag"] == level.ToString());
             if (find() == null)
             {
                 new AddGradeHandler().PostWithJWT(new { GradeId = Guid.NewGuid().ToString(), GradeName = Unique("计划") + "班", YearId = api.Server.Store.School.CurrentYearId, GradeLevel = level });
@@ -194,7 +184,7 @@ namespace SchoolPlat.Tests
         /// </summary>
         JToken FirstWeek()
         {
-            return Data(new GetTeachWeekListForSelectHandler(ConfigBase.SchoolId).GetWithJWT()).First(w => (string)w["YearId"] == api.Server.Store.School.CurrentYearId);
+            return Data<JToken>(new GetTeachWeekListForSelectHandler(ConfigBase.SchoolId).GetWithJWT()).First(w => (string)w["YearId"] == api.Server.Store.School.CurrentYearId);
         }
 
         /// <summary>
@@ -202,8 +192,8 @@ namespace SchoolPlat.Tests
         /// </summary>
         JToken WeekInfo(JToken week, string gradeId, string classId)
         {
-            var source = Data(new GetTeachPlanSourceHandler(ConfigBase.SchoolId).GetWithJWT()).Single();
-            return Data(new GetTeachWeekInfoHandler(ConfigBase.SchoolId, classId == "" ? gradeId : "", classId, (string)source["Id"], (string)source["Tag"], (DateTime)week["StartDate"], (DateTime)week["EndDate"]).GetWithJWT());
+            var source = Data<JToken>(new GetTeachPlanSourceHandler(ConfigBase.SchoolId).GetWithJWT()).Single();
+            return Data<JToken>(new GetTeachWeekInfoHandler(ConfigBase.SchoolId, classId == "" ? gradeId : "", classId, (string)source["Id"], (string)source["Tag"], (DateTime)week["StartDate"], (DateTime)week["EndDate"]).GetWithJWT());
         }
 
         /// <summary>
@@ -211,7 +201,7 @@ namespace SchoolPlat.Tests
         /// </summary>
         string SaveWeekWithType(JToken week, JToken info, string gradeId, string startTime, params string[] fields)
         {
-            Assert.True(Ok(new AddTeachWeekHandler().PostWithJWT(new { Id = (string)info["Id"], GradeId = gradeId, StartDate = (DateTime)info["StartDate"], EndDate = (DateTime)info["EndDate"], WeekName = (string)week["WeekName"],
+            Assert.True(Done(new AddTeachWeekHandler().PostWithJWT(new { Id = (string)info["Id"], GradeId = gradeId, StartDate = (DateTime)info["StartDate"], EndDate = (DateTime)info["EndDate"], WeekName = (string)week["WeekName"],
                 SemesterId = (string)week["SemesterId"], OrderNum = 0, SchoolId = ConfigBase.SchoolId, ActivityTypeList = new object[0], TeacherId = ConfigBase.UserId })));
             return AddType(info, startTime, fields);
         }
@@ -219,7 +209,7 @@ namespace SchoolPlat.Tests
         string AddType(JToken info, string startTime, params string[] fields)
         {
             string id = Guid.NewGuid().ToString();
-            Assert.True(Ok(new AddWeekActivityTypeHandler().PostWithJWT(new { Id = id, WeekId = (string)info["Id"], TypeName = "集体教学", StartTime = startTime, EndTime = "15:10", IsMerge = 0, TimePeriod = 0,
+            Assert.True(Done(new AddWeekActivityTypeHandler().PostWithJWT(new { Id = id, WeekId = (string)info["Id"], TypeName = "集体教学", StartTime = startTime, EndTime = "15:10", IsMerge = 0, TimePeriod = 0,
                 FieldList = fields.Select(f => new { Id = f, FieldName = f }).ToArray() })));
             return id;
         }
@@ -230,7 +220,7 @@ namespace SchoolPlat.Tests
         string AddActivity(JToken info, string gradeId, string typeId, string name, int day, string adderId, string coursewareId = null)
         {
             string id = Guid.NewGuid().ToString();
-            Assert.True(Ok(new AddPlanToWeekHandler().PostWithJWT(new { ActivityTypeId = typeId, AdderId = adderId, GradeId = gradeId, IsWholeWeek = false, WeekId = (string)info["Id"], Id = id, Intro = "",
+            Assert.True(Done(new AddPlanToWeekHandler().PostWithJWT(new { ActivityTypeId = typeId, AdderId = adderId, GradeId = gradeId, IsWholeWeek = false, WeekId = (string)info["Id"], Id = id, Intro = "",
                 ActivityName = name, LastModifier = adderId, ActivityDate = ((DateTime)info["StartDate"]).AddDays(day), CoursewareId = coursewareId })));
             return id;
         }
@@ -250,12 +240,12 @@ namespace SchoolPlat.Tests
             Assert.Equal(0, (int)info["Status"]);
             string typeId = SaveWeekWithType(week, info, gradeId, "14:30", "语言");
             string activityId = AddActivity(info, gradeId, typeId, "认识秋天", 0, ConfigBase.UserId);
-            Assert.True(Ok(new AddWeekGoalHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), Name = "目标一", Intro = "能说出", ObjectId = (string)info["Id"], OrderNum = 1 })));
+            Assert.True(Done(new AddWeekGoalHandler().PostWithJWT(new { Id = Guid.NewGuid().ToString(), Name = "目标一", Intro = "能说出", ObjectId = (string)info["Id"], OrderNum = 1 })));
             string themeId = Guid.NewGuid().ToString(), themeName = Unique("秋天");
-            Assert.True(Ok(new AddTeachThemeHandler().PostWithJWT(new { ThemeId = themeId, ThemeName = themeName, ThemeContent = "", AdderId = ConfigBase.UserId, UseToGradeLevels = new[] { "1" }, IsPublish = 1, SchoolId = ConfigBase.SchoolId })));
-            Assert.True(Ok(new SetWeekThemeHandler().PostWithJWT(new { WeekId = (string)info["Id"], ThemeId = themeId })));
+            Assert.True(Done(new AddTeachThemeHandler().PostWithJWT(new { ThemeId = themeId, ThemeName = themeName, ThemeContent = "", AdderId = ConfigBase.UserId, UseToGradeLevels = new[] { "1" }, IsPublish = 1, SchoolId = ConfigBase.SchoolId })));
+            Assert.True(Done(new SetWeekThemeHandler().PostWithJWT(new { WeekId = (string)info["Id"], ThemeId = themeId })));
             DateTime wednesday = ((DateTime)info["StartDate"]).AddDays(2);
-            Assert.True(Ok(new UpdateActivityTimeHandler().PostWithJWT(new { Id = activityId, ActivityTypeId = typeId, ActivityDate = wednesday, IsWholeWeek = false })));
+            Assert.True(Done(new UpdateActivityTimeHandler().PostWithJWT(new { Id = activityId, ActivityTypeId = typeId, ActivityDate = wednesday, IsWholeWeek = false })));
 
             var shown = WeekInfo(week, gradeId, "");
             Assert.Equal(3, (int)shown["Status"]);
@@ -263,8 +253,8 @@ namespace SchoolPlat.Tests
             Assert.Equal("目标一", (string)shown["GoalList"].Single()["Name"]);
             Assert.Equal(1, (int)shown["ActivityTypeList"].Single()["TimePeriod"]);
             Assert.Equal(typeId, (string)shown["ActivityList"].Single()["TypeId"]);
-            Assert.Equal(wednesday, (DateTime)Data(new GetActivityListHandler((string)info["Id"]).GetWithJWT()).Single()["ActivityDate"]);
-            var detail = Data(new GetWeekActivityInfoHandler(activityId, ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT());
+            Assert.Equal(wednesday, (DateTime)Data<JToken>(new GetActivityListHandler((string)info["Id"]).GetWithJWT()).Single()["ActivityDate"]);
+            var detail = Data<JToken>(new GetWeekActivityInfoHandler(activityId, ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT());
             Assert.Equal("集体教学", (string)detail["ActivityTypeName"]);
             Assert.Equal(api.Server.Store.FindAccount(ConfigBase.UserId).TeacherName, (string)detail["TeacherName"]);
         }
@@ -302,20 +292,20 @@ namespace SchoolPlat.Tests
             var classInfo = WeekInfo(week, gradeId, c.Id);
             Assert.Equal(2, (int)classInfo["Status"]);
             Assert.Equal(1, (int)classInfo["GradeClassWeekStatus"]);
-            Assert.True(Ok(new VerifyWeekPlanHandler().PostWithJWT(new { ClassId = c.Id, VerifierId = ConfigBase.UserId, WeekPlanId = weekId })));
+            Assert.True(Done(new VerifyWeekPlanHandler().PostWithJWT(new { ClassId = c.Id, VerifierId = ConfigBase.UserId, WeekPlanId = weekId })));
             Assert.Equal(3, (int)WeekInfo(week, gradeId, c.Id)["Status"]);
-            Assert.True(Ok(new UseWeekPlanToGradeHandler().PostWithJWT(new { GradeId = gradeId, EndDate = (DateTime)classInfo["EndDate"], StartDate = (DateTime)classInfo["StartDate"], TeacherId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId, WeekId = weekId })));
+            Assert.True(Done(new UseWeekPlanToGradeHandler().PostWithJWT(new { GradeId = gradeId, EndDate = (DateTime)classInfo["EndDate"], StartDate = (DateTime)classInfo["StartDate"], TeacherId = ConfigBase.UserId, SchoolId = ConfigBase.SchoolId, WeekId = weekId })));
             var used = WeekInfo(week, gradeId, "");
             Assert.Equal("班级活动", (string)used["ActivityList"].Single()["ActivityName"]);
             Assert.Equal("区域活动", (string)used["ActivityTypeList"].Single()["TypeName"]);
 
             var score = new { Id = Guid.NewGuid().ToString(), ObjectId = noteId, CommentContent = "很好", AdderId = ConfigBase.UserId, CommentImage = "", Score = 4 };
-            Assert.True(Ok(new AddTeachNoteScoreHandler().PostWithJWT(score)));
-            var detail = Data(new GetWeekActivityInfoHandler(activityId, ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT());
+            Assert.True(Done(new AddTeachNoteScoreHandler().PostWithJWT(score)));
+            var detail = Data<JToken>(new GetWeekActivityInfoHandler(activityId, ConfigBase.SchoolId, ConfigBase.UserId).GetWithJWT());
             Assert.True((bool)detail["IsVerify"]);
             Assert.Equal(4, (int)detail["NoteScore"]);
-            Assert.Equal(1, (int)Data(new GetActivityRecordListHandler(activityId, ConfigBase.UserId, 1, 21).GetWithJWT()).Single()["AppraiseStudentNum"]);
-            Assert.Equal("好", (string)Data(new GetAppraiseStudentListHandler(recordId, c.Id).GetWithJWT()).Single()["LevelList"].Single()["LevelName"]);
+            Assert.Equal(1, (int)Data<JToken>(new GetActivityRecordListHandler(activityId, ConfigBase.UserId, 1, 21).GetWithJWT()).Single()["AppraiseStudentNum"]);
+            Assert.Equal("好", (string)Data<JToken>(new GetAppraiseStudentListHandler(recordId, c.Id).GetWithJWT()).Single()["LevelList"].Single()["LevelName"]);
         }
 
         /// <summary>
@@ -328,9 +318,9 @@ namespace SchoolPlat.Tests
             string activityId = Guid.NewGuid().ToString();
             var post = new AddCommentModel { CommentId = Guid.NewGuid().ToString(), ObjectId = activityId, Content = "做得很好", ObjectSenderId = ConfigBase.UserId,
                 ParentId = string.Empty, UserId = ConfigBase.UserId, ReplyId = string.Empty, ReplyUserName = string.Empty };
-            Assert.True(Ok(new AddCommentHandler().PostWithJWT(post)));
+            Assert.True(Done(new AddCommentHandler().PostWithJWT(post)));
 
-            var comment = Data(new GetCommentListHandler(activityId, ConfigBase.UserId).GetWithJWT()).Single();
+            var comment = Data<JToken>(new GetCommentListHandler(activityId, ConfigBase.UserId).GetWithJWT()).Single();
             Assert.Equal("做得很好", (string)comment["Content"]);
             Assert.Equal(api.Server.Store.FindAccount(ConfigBase.UserId).TeacherName, (string)comment["SenderName"]);
         }
@@ -351,10 +341,10 @@ namespace SchoolPlat.Tests
             AddActivity(info, gradeId, both, "种子", 1, ConfigBase.UserId);
             AddActivity(info, gradeId, language, "故事", 2, ConfigBase.UserId);
 
-            var fields = Data(new GetActivityStatisticsByYearHandler(api.Server.Store.School.CurrentYearId).GetWithJWT()).Single(g => (string)g["GradeId"] == gradeId)["FieldStatistics"];
+            var fields = Data<JToken>(new GetActivityStatisticsByYearHandler(api.Server.Store.School.CurrentYearId).GetWithJWT()).Single(g => (string)g["GradeId"] == gradeId)["FieldStatistics"];
             Assert.Equal(3, (int)fields["语言"]);
             Assert.Equal(2, (int)fields["科学"]);
-            var level = Data(new GetAllActivityStatisticsHandler(ConfigBase.SchoolId).GetWithJWT()).Single(g => (int)g["GradeLevel"] == 4);
+            var level = Data<JToken>(new GetAllActivityStatisticsHandler(ConfigBase.SchoolId).GetWithJWT()).Single(g => (int)g["GradeLevel"] == 4);
             Assert.Contains(level["YearList"], y => (string)y["YearName"] == api.Server.Store.School.CurrentYearName && (string)y["FieldName"] == "科学" && (int)y["ActivityCount"] == 2);
         }
 
@@ -393,8 +383,8 @@ namespace SchoolPlat.Tests
             AddActivity(info, gradeId, typeId, "手工", 0, teacher.Id);
             AddActivity(info, gradeId, typeId, "儿歌", 1, teacher.Id, Guid.NewGuid().ToString());
 
-            Assert.Contains(Data(new GetArchivesTypeListForFilterHandler(ConfigBase.SchoolId, false).GetWithJWT()), t => (string)t["Id"] == type.Id && (string)t["DicName"] == type.TypeName);
-            var row = Data(new GetTeacherUseStatisticsListHandler(api.Server.Store.School.CurrentYearId, 3, teacher.TeacherName, DateTime.Today.AddDays(-7), DateTime.Today).GetWithJWT()).Single();
+            Assert.Contains(Data<JToken>(new GetArchivesTypeListForFilterHandler(ConfigBase.SchoolId, false).GetWithJWT()), t => (string)t["Id"] == type.Id && (string)t["DicName"] == type.TypeName);
+            var row = Data<JToken>(new GetTeacherUseStatisticsListHandler(api.Server.Store.School.CurrentYearId, 3, teacher.TeacherName, DateTime.Today.AddDays(-7), DateTime.Today).GetWithJWT()).Single();
             Assert.Equal(c.Name, (string)row["ClassName"]);
             Assert.Equal(new[] { 2, 1, 1, 2 }, new[] { "AcivityPlanCount", "CoursewareCount", "RecordCount", "StudentAppraiseCount" }.Select(k => (int)row[k]));
             var articles = row["ArticleStatisticsList"].Single(a => (string)a["TypeId"] == type.Id);

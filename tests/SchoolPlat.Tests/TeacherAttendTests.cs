@@ -31,11 +31,6 @@ namespace SchoolPlat.Tests
             ConfigBase.SchoolId = api.Server.Store.School.Id;
         }
 
-        static bool Ok(HttpResponseModel result)
-        {
-            return result.ResponseStatus == 1 && Convert.ToBoolean(result.Data);
-        }
-
         /// <summary>
         /// A teacher as 教师管理 adds one (an account of the school).
         /// </summary>
@@ -52,22 +47,22 @@ namespace SchoolPlat.Tests
         string NewGroupWithShift(string teacherId, out WorkTimeModel shift)
         {
             shift = new WorkTimeModel { Id = Guid.NewGuid().ToString(), SchoolId = ConfigBase.SchoolId, WorkTimeName = "白班", FirstStartWorkTime = "08:00", FirstEndWorkTime = "17:00", SignCount = 2, IsValid = 1 };
-            Assert.True(Ok(new AddWorkTimeHandler().PostWithJWT(shift)));
+            Assert.True(Done(new AddWorkTimeHandler().PostWithJWT(shift)));
             var group = new AddAttendGroupModel
             {
                 Id = Guid.NewGuid().ToString(), AttendGroupName = "组" + Store.NewId().Substring(0, 4), LoopRule = E_LoopRule.按天循环, IsWorkInHoliday = false,
                 WorkTimeLoop = new List<DicModel> { new DicModel { Id = shift.Id, DicName = shift.WorkTimeName } }, GroupLeader = new List<DicModel>(), SchoolId = ConfigBase.SchoolId
             };
-            Assert.True(Ok(new AddAttendGroupHandler().PostWithJWT(group)));
-            Assert.True(Ok(new UpdateTeacherAttendGroupHandler().PostWithJWT(new JoinAttendGroupModel { AttendGroupId = group.Id, SchoolId = ConfigBase.SchoolId, TeacherIds = new List<string> { teacherId } })));
+            Assert.True(Done(new AddAttendGroupHandler().PostWithJWT(group)));
+            Assert.True(Done(new UpdateTeacherAttendGroupHandler().PostWithJWT(new JoinAttendGroupModel { AttendGroupId = group.Id, SchoolId = ConfigBase.SchoolId, TeacherIds = new List<string> { teacherId } })));
             return group.Id;
         }
 
         void AutoArrangeWeek(string groupId)
         {
             var model = new AutoArrangeWorkTimeModel { AttendGroupId = groupId, StartDate = Monday, EndDate = Monday.AddDays(6) };
-            Assert.True(Ok(new AutoArrangeWorkTimeHandler().PostWithJWT(model)));
-            Assert.True(Ok(new UpdateTeacherAttendHandler().PostWithJWT(model)));
+            Assert.True(Done(new AutoArrangeWorkTimeHandler().PostWithJWT(model)));
+            Assert.True(Done(new UpdateTeacherAttendHandler().PostWithJWT(model)));
         }
 
         [Fact]
@@ -75,7 +70,7 @@ namespace SchoolPlat.Tests
         {
             string teacher = NewTeacher(), cardNo = new Random().Next(100000000, 999999999).ToString();
             var bind = new Dictionary<string, string> { { "teacherId", teacher }, { "cardNo", cardNo }, { "adderId", ConfigBase.UserId } };
-            Assert.True(Ok(new BindTeacherCardHandler().PostWithJWT(bind)));
+            Assert.True(Done(new BindTeacherCardHandler().PostWithJWT(bind)));
             // 发卡前读卡看卡状态（UCTeacherCardListViewModel.IsExsitCardNo）：已绑定的卡不再发
             Assert.Equal((int)E_Card_ExistStatus.已绑定, Convert.ToInt32(new GetCardStatusHandler(cardNo, ConfigBase.SchoolId).GetWithJWT().Data));
 
@@ -84,7 +79,7 @@ namespace SchoolPlat.Tests
             Assert.Equal(cardNo, row.CardNo);
             Assert.Equal(row.TeacherName, Data<TeacherCardModel>(new GetTeacherCardByCardNoHandler(cardNo).GetWithJWT()).TeacherName);
 
-            Assert.True(Ok(new UnBindTeacherCardHandler().PostWithJWT(cardNo)));
+            Assert.True(Done(new UnBindTeacherCardHandler().PostWithJWT(cardNo)));
             row = Data<List<TeacherCardModel>>(new GetTeacherCardListHandler(ConfigBase.SchoolId, "").GetWithJWT()).Single(x => x.TeacherId == teacher);
             Assert.Equal(E_Card_Status.未发卡, row.CardStatus);
         }
@@ -100,13 +95,13 @@ namespace SchoolPlat.Tests
 
             // 失效的班次不再供选择
             shift.IsValid = 0;
-            Assert.True(Ok(new UpdateWorkTimeStatusHandler().PostWithJWT(new List<WorkTimeModel> { shift })));
+            Assert.True(Done(new UpdateWorkTimeStatusHandler().PostWithJWT(new List<WorkTimeModel> { shift })));
             Assert.DoesNotContain(Data<List<DicModel>>(new GetWorkTimeListForFilterHandler(ConfigBase.SchoolId, false).GetWithJWT()), x => x.Id == shift.Id);
 
             var leaveType = new LeaveTypeModel { Id = Guid.NewGuid().ToString(), LeaveTypeName = "病假", IsPublic = 1, IsActived = 1, SchoolId = ConfigBase.SchoolId, AddDate = DateTime.Now };
-            Assert.True(Ok(new AddLeaveTypeHandler().PostWithJWT(leaveType)));
+            Assert.True(Done(new AddLeaveTypeHandler().PostWithJWT(leaveType)));
             Assert.Equal("1", Data<List<DicModel>>(new GetLeaveTypeForFilterHander(ConfigBase.SchoolId, false).GetWithJWT()).Single(x => x.Id == leaveType.Id).Tag);
-            Assert.True(Ok(new DelLeaveTypeHandler().PostWithJWT(leaveType.Id)));
+            Assert.True(Done(new DelLeaveTypeHandler().PostWithJWT(leaveType.Id)));
             Assert.DoesNotContain(Data<List<LeaveTypeModel>>(new GetLeaveTypeListHandler(ConfigBase.SchoolId).GetWithJWT()), x => x.Id == leaveType.Id);
         }
 
@@ -123,7 +118,7 @@ namespace SchoolPlat.Tests
             Assert.Equal(7, days.Count);
             Assert.Equal(5, days.Count(d => d.WorkTimeName == "白班"));
 
-            Assert.True(Ok(new DelArrangeWorkTimeHandler().PostWithJWT(new ClearArrangeWorkTimeModel { TeacherIds = new List<string> { teacher }, StartDate = Monday, EndDate = Monday.AddDays(6) })));
+            Assert.True(Done(new DelArrangeWorkTimeHandler().PostWithJWT(new ClearArrangeWorkTimeModel { TeacherIds = new List<string> { teacher }, StartDate = Monday, EndDate = Monday.AddDays(6) })));
             Assert.All(row().ArrangeWorkTimeList, d => Assert.Null(d.WorkTimeId));
         }
 
@@ -137,7 +132,7 @@ namespace SchoolPlat.Tests
             var sign = new AddTeacherSignModel { AdderId = ConfigBase.UserId, TeacherId = teacher, SignId = Guid.NewGuid().ToString(), SignTime = Monday.ToString("yyyy-MM-dd") + " 08:30", SignType = (int)E_Sign_Type.SignIn, TimeSlot = (int)E_Work_TimeSlot.One, WorkTimeName = "白班" };
             Assert.Equal((int)E_SignIn_Status.迟到, Convert.ToInt32(new SignTeacherHandler().PostWithJWT(sign).Data));
 
-            Assert.True(Ok(new AddLeaveRecordHandler().PostWithJWT(new AddLeaveRecordModel { AdderId = ConfigBase.UserId, TeacherIds = new List<string> { teacher }, StartDate = Monday.AddDays(1), EndDate = Monday.AddDays(1).AddHours(23), LeaveDuration = 1, LeaveType = "事假", IsPublic = 0, Note = "" })));
+            Assert.True(Done(new AddLeaveRecordHandler().PostWithJWT(new AddLeaveRecordModel { AdderId = ConfigBase.UserId, TeacherIds = new List<string> { teacher }, StartDate = Monday.AddDays(1), EndDate = Monday.AddDays(1).AddHours(23), LeaveDuration = 1, LeaveType = "事假", IsPublic = 0, Note = "" })));
 
             Func<DateTime, EveryDayAttendModel> day = d => Data<List<TeacherAttendModel>>(new GetAttendListByDayHandler(ConfigBase.SchoolId, "", "", "", "", "", ConfigBase.UserId, "", d).GetWithJWT()).Single(x => x.TeacherId == teacher).EveryDayAttend;
             Assert.Equal(E_SignIn_Status.迟到, day(Monday).FirstSign.SignInStatus);
@@ -154,7 +149,7 @@ namespace SchoolPlat.Tests
             AutoArrangeWeek(groupId);
             var sign = new AddTeacherSignModel { AdderId = ConfigBase.UserId, TeacherId = teacher, SignTime = Monday.ToString("yyyy-MM-dd") + " 09:00", SignType = (int)E_Sign_Type.SignIn, TimeSlot = (int)E_Work_TimeSlot.One };
             new SignTeacherHandler().PostWithJWT(sign);
-            Assert.True(Ok(new AddOvertimeRecordHandler().PostWithJWT(new AddAttendRecordModel { AdderId = ConfigBase.UserId, TeacherIds = new List<string> { teacher }, StartDate = Monday.AddDays(5), EndDate = Monday.AddDays(5).AddHours(4), Duration = 4 })));
+            Assert.True(Done(new AddOvertimeRecordHandler().PostWithJWT(new AddAttendRecordModel { AdderId = ConfigBase.UserId, TeacherIds = new List<string> { teacher }, StartDate = Monday.AddDays(5), EndDate = Monday.AddDays(5).AddHours(4), Duration = 4 })));
 
             var stat = Data<List<AttendStatisticsModel>>(new GetAttendStatisticsHandler(ConfigBase.SchoolId, "", "", groupId, ConfigBase.UserId, "", Monday, Monday.AddDays(6)).GetWithJWT()).Single();
             Assert.Equal(5, stat.AttendTotalDayNum);

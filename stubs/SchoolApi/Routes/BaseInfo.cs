@@ -214,5 +214,27 @@ namespace SchoolApi.Routes
         {
             return TeacherClasses.Where(x => x.ClassId == classId && x.EndDate == null).ToList();
         }
+
+        /// <summary>
+        /// 教师现在所在班的记录
+        /// </summary>
+        public List<TeacherClass> CurrentClassesOf(string teacherId)
+        {
+            return TeacherClasses.Where(x => x.TeacherId == teacherId && x.EndDate == null).ToList();
+        }
+
+        /// <summary>
+        /// 这个手机号码的家长账号（同一手机号码为同一家长），没有时建立
+        /// </summary>
+        public Parent ParentByPhone(string phone)
+        {
+            var parent = string.IsNullOrEmpty(phone) ? null : Parents.FirstOrDefault(p => p.Phone == phone);
+            if (parent == null)
+            {
+                parent = new Parent { Id = Store.NewId(), Phone = phone, Password = DefaultPassword, GrowingNo = NextNo() };
+                Parents.Add(parent);
+            }
+            return parent;
+        }
     }
 }

@@ -21,7 +21,17 @@ namespace SchoolApi.Routes
             return all.TryGetValue(db, out routes) ? routes.TopLevel(objectId).Count() : 0;
         }
 
-        class Comment
+        /// <summary>
+        /// 该 Store 的评论（园内资讯的评论与其他评论同存）
+        /// </summary>
+        internal static CommentRoutes Of(Store db)
+        {
+            CommentRoutes routes;
+            all.TryGetValue(db, out routes);
+            return routes;
+        }
+
+        internal class Comment
         {
             public string CommentId, ObjectId, Content, SenderId, ParentId, ReplyId, ReplyUserName;
             public DateTime AddDate;
@@ -42,7 +52,7 @@ namespace SchoolApi.Routes
         /// <summary>
         /// AddCommentModel：ParentId 为空是一级评论，否则是该评论下的回复
         /// </summary>
-        ApiReply AddComment(ApiRequest r)
+        internal ApiReply AddComment(ApiRequest r)
         {
             var m = r.Json();
             string content = (string)m["Content"], objectId = (string)m["ObjectId"];
@@ -67,7 +77,11 @@ namespace SchoolApi.Routes
         /// </summary>
         ApiReply DelComment(ApiRequest r)
         {
-            string id = (string)r.Json()["Id"];
+            return Delete((string)r.Json()["Id"]);
+        }
+
+        internal ApiReply Delete(string id)
+        {
             return ApiReply.Ok(comments.RemoveAll(c => c.CommentId == id || c.ParentId == id) > 0);
         }
 
@@ -89,7 +103,7 @@ namespace SchoolApi.Routes
         /// <summary>
         /// 对象的一级评论，新的在前
         /// </summary>
-        IEnumerable<Comment> TopLevel(string objectId)
+        internal IEnumerable<Comment> TopLevel(string objectId)
         {
             return comments.Where(c => c.ObjectId == objectId && string.IsNullOrEmpty(c.ParentId)).OrderByDescending(c => c.AddDate);
         }
@@ -97,7 +111,7 @@ namespace SchoolApi.Routes
         /// <summary>
         /// CommentModel：IsManage 表示查看者可删除（本人发的）；回复按时间先后放在 ChildComment
         /// </summary>
-        object ToModel(Comment c, string userId)
+        internal object ToModel(Comment c, string userId)
         {
             var sender = db.FindAccount(c.SenderId);
             return new

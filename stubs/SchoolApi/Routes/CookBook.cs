@@ -36,9 +36,7 @@ namespace SchoolApi.Routes
         {
             api.Add("/api/CookBook/GetAllFoodList", r => ApiReply.Ok(FoodsOf(r["schoolId"], null).Select(ToModel).ToList()));
             api.Add("/api/CookBook/GetFoodCount", r => ApiReply.Ok(FoodsOf(r["schoolId"], r["searchContent"]).Count()));
-            // startNum、endNum 为从 1 起的闭区间
-            api.Add("/api/CookBook/GetFoodList", r => ApiReply.Ok(FoodsOf(r["schoolId"], r["searchContent"])
-                .Skip(r.Int("startNum") - 1).Take(r.Int("endNum") - r.Int("startNum") + 1).Select(ToModel).ToList()));
+            api.Add("/api/CookBook/GetFoodList", r => ApiReply.Ok(r.Page(FoodsOf(r["schoolId"], r["searchContent"])).Select(ToModel).ToList()));
             api.Add("/api/CookBook/AddFood", AddFood);
             api.Add("/api/CookBook/UpdateFood", UpdateFood);
             api.Add("/api/CookBook/DelFood", DelFood);

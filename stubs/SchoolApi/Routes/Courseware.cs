@@ -67,8 +67,7 @@ namespace SchoolApi.Routes
             api.Add("/api/Courseware/DelSeries", r => SetActive((string)r.Json()["Id"], 0));
             api.Add("/api/Courseware/ResumeSeries", r => SetActive(JsonConvert.DeserializeObject<string>(r.Body), 1));
             api.Add("/api/Courseware/GetSchoolCoursewareNum", r => ApiReply.Ok(Filter(r).Count()));
-            // startNum、endNum 为从 1 起的闭区间
-            api.Add("/api/Courseware/GetSchoolCourseware", r => ApiReply.Ok(Filter(r).Skip(r.Int("startNum") - 1).Take(r.Int("endNum") - r.Int("startNum") + 1).Select(c => new
+            api.Add("/api/Courseware/GetSchoolCourseware", r => ApiReply.Ok(r.Page(Filter(r)).Select(c => new
             {
                 Id = c.Id,
                 CoursewareName = c.Name,

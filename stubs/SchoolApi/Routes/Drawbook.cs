@@ -37,8 +37,7 @@ namespace SchoolApi.Routes
             db = api.Store;
             api.Add("/api/Drawbook/GetDrawbookGrades", r => ApiReply.Ok(Grades.Select(g => new { Id = g[0], DicName = g[1] }).ToList()));
             api.Add("/api/Drawbook/GetDrawbookListNum", r => ApiReply.Ok(BooksOf(r).Count()));
-            // startNum、endNum 为从 1 起的闭区间
-            api.Add("/api/Drawbook/GetDrawbookList", r => ApiReply.Ok(BooksOf(r).Skip(r.Int("startNum") - 1).Take(r.Int("endNum") - r.Int("startNum") + 1)
+            api.Add("/api/Drawbook/GetDrawbookList", r => ApiReply.Ok(r.Page(BooksOf(r))
                 .Select(b => new { BookId = b.Id, b.BookName, b.Intro, CoverImg = db.Url(b.CoverImg), b.AddDate, GradeName = GradeName(b.GradeId) }).ToList()));
             api.Add("/api/Drawbook/GetSingleDrawbook", GetSingleDrawbook);
             api.Add("/api/Drawbook/AddDrawbook", r => Save(r, true));

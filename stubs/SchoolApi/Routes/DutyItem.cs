@@ -47,10 +47,10 @@ namespace SchoolApi.Routes
             string schoolId = JsonConvert.DeserializeObject<string>(r.Body);
             if (!items.Any(x => x.SchoolId == schoolId))
             {
-                var grades = BaseInfo.Of(db).Grades.Where(g => g.YearId == db.Settings.School.CurrentYearId).OrderBy(g => g.Level).ToList();
+                var grades = BaseInfo.Of(db).Grades.Where(g => g.YearId == db.School.CurrentYearId).OrderBy(g => g.Level).ToList();
                 foreach (var name in new[] { "擦桌子", "浇花", "整理图书", "分发餐具" })
                 {
-                    items.Add(new DutyItem { Id = System.Guid.NewGuid().ToString(), ItemName = name, SchoolId = schoolId, Intro = string.Empty,
+                    items.Add(new DutyItem { Id = Store.NewId(), ItemName = name, SchoolId = schoolId, Intro = string.Empty,
                         GradeLevels = string.Join(",", grades.Select(g => g.Level)), GradeNames = string.Join(",", grades.Select(g => g.Name)) });
                 }
             }

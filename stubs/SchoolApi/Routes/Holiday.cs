@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 
 namespace SchoolApi.Routes
@@ -19,10 +20,22 @@ namespace SchoolApi.Routes
             public int ObjectType;
         }
 
+        static readonly ConditionalWeakTable<Store, HolidayRoutes> all = new ConditionalWeakTable<Store, HolidayRoutes>();
         readonly List<Holiday> holidays = new List<Holiday>();
+
+        /// <summary>
+        /// 这一天对象（1 教师 2 学生）是否放假：假日放假，调休上班日上班，其余日子周末放假
+        /// </summary>
+        public static bool IsOffDay(Store db, DateTime day, int objectType)
+        {
+            HolidayRoutes routes;
+            var h = all.TryGetValue(db, out routes) ? routes.holidays.LastOrDefault(x => (x.ObjectType == 0 || x.ObjectType == objectType) && x.StartDate <= day && x.EndDate >= day) : null;
+            return h == null ? day.DayOfWeek == DayOfWeek.Saturday || day.DayOfWeek == DayOfWeek.Sunday : !h.IsWork;
+        }
 
         public void Register(ApiServer api)
         {
+            all.Add(api.Store, this);
             api.Add("/api/Holiday/GetHolidayYearList", GetHolidayYearList);
             api.Add("/api/Holiday/GetHolidaysList", GetHolidaysList);
             api.Add("/api/Holiday/AddHolidays", AddHolidays);

@@ -54,20 +54,13 @@ namespace SchoolApi.Routes
         }
 
         /// <summary>
-        /// startDate~endDate 中到今天为止的上学日（周一到周五），每天刷过卡的幼儿数
+        /// startDate~endDate 中到今天为止的上学日，每天刷过卡的幼儿数
         /// </summary>
         List<KeyValuePair<DateTime, int>> AttendByDay(ApiRequest r, List<string> ids)
         {
             var signs = StudentAttendRoutes.SignsOf(db);
-            var list = new List<KeyValuePair<DateTime, int>>();
-            DateTime end = DateTime.Parse(r["endDate"]).Date;
-            if (end > DateTime.Today) end = DateTime.Today;
-            for (DateTime d = DateTime.Parse(r["startDate"]).Date; d <= end; d = d.AddDays(1))
-            {
-                if (d.DayOfWeek == DayOfWeek.Saturday || d.DayOfWeek == DayOfWeek.Sunday) continue;
-                list.Add(new KeyValuePair<DateTime, int>(d, signs.Where(s => s.SignTime.Date == d && ids.Contains(s.StudentId)).Select(s => s.StudentId).Distinct().Count()));
-            }
-            return list;
+            return StudentAttendRoutes.Days(db, r).Select(d => new KeyValuePair<DateTime, int>(d,
+                signs.Where(s => s.SignTime.Date == d && ids.Contains(s.StudentId)).Select(s => s.StudentId).Distinct().Count())).ToList();
         }
 
         /// <summary>

@@ -43,8 +43,7 @@ namespace SchoolApi.Routes
             api.Add("/api/Music/UpdateMusicType", UpdateMusicType);
             api.Add("/api/Music/DelMusicType", r => ApiReply.Ok(types.RemoveAll(t => t.Id == JsonConvert.DeserializeObject<string>(r.Body)) > 0));
             api.Add("/api/Music/GetMusicListNumber", r => ApiReply.Ok(MusicsOf(r).Count()));
-            // startNum、endNum 为从 1 起的闭区间
-            api.Add("/api/Music/GetMusicList", r => ApiReply.Ok(MusicsOf(r).Skip(r.Int("startNum") - 1).Take(r.Int("endNum") - r.Int("startNum") + 1)
+            api.Add("/api/Music/GetMusicList", r => ApiReply.Ok(r.Page(MusicsOf(r))
                 .Select(m => new { m.MusicId, m.MusicName, TotalTime = string.Format("{0:D2}:{1:D2}", m.TotalSecond / 60, m.TotalSecond % 60), m.AddDate, MusicPath = db.Url(m.MusicPath) }).ToList()));
             api.Add("/api/Music/AddMusic", AddMusic);
             api.Add("/api/Music/DelMusic", r => ApiReply.Ok(musics.RemoveAll(m => m.MusicId == JsonConvert.DeserializeObject<string>(r.Body)) > 0));

@@ -16,8 +16,7 @@ namespace SchoolApi.Routes
         {
             db = api.Store;
             api.Add("/api/Notice/GetNoticeNum", r => ApiReply.Ok(NoticesOf(r).Count()));
-            // startNum、endNum 为从 1 起的闭区间
-            api.Add("/api/Notice/GetNoticeList", r => ApiReply.Ok(NoticesOf(r).Skip(r.Int("startNum") - 1).Take(r.Int("endNum") - r.Int("startNum") + 1)
+            api.Add("/api/Notice/GetNoticeList", r => ApiReply.Ok(r.Page(NoticesOf(r))
                 .Select(ToListModel).ToList()));
             api.Add("/api/Notice/AddNotice", AddNotice);
             api.Add("/api/Notice/GetNoticeForUpdate", GetNoticeForUpdate);

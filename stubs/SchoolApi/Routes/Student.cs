@@ -153,12 +153,7 @@ namespace SchoolApi.Routes
         {
             string studentId = (string)m["StudentId"], name = (string)m["RelationName"], phone = (string)m["Phone"];
             if (StudentOf(studentId) == null || string.IsNullOrWhiteSpace(name) || data.Relations.Any(x => x.StudentId == studentId && x.IsDel == 0 && x.RelationName == name)) return false;
-            var parent = string.IsNullOrEmpty(phone) ? null : data.Parents.FirstOrDefault(p => p.Phone == phone);
-            if (parent == null)
-            {
-                parent = new Parent { Id = Store.NewId(), Phone = phone, Password = BaseInfo.DefaultPassword, GrowingNo = data.NextNo() };
-                data.Parents.Add(parent);
-            }
+            var parent = data.ParentByPhone(phone);
             int isMain = (int)m["IsMain"] == 1 ? 1 : 0;
             if (isMain == 1) data.Relations.Where(x => x.StudentId == studentId).ToList().ForEach(x => x.IsMain = 0);
             data.Relations.Add(new Relation { Id = Store.NewId(), StudentId = studentId, UserId = parent.Id, RelationName = name, IsMain = isMain, RelationDate = DateTime.Now });

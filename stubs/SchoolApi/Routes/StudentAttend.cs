@@ -37,16 +37,16 @@ namespace SchoolApi.Routes
         }
 
         /// <summary>
-        /// startDate~endDate 中到今天为止的上学日（周一到周五）
+        /// startDate~endDate 中到今天为止的上学日（学生不放假的日子）
         /// </summary>
-        static List<DateTime> Days(ApiRequest r)
+        internal static List<DateTime> Days(Store db, ApiRequest r)
         {
             var list = new List<DateTime>();
             DateTime end = DateTime.Parse(r["endDate"]).Date;
             if (end > DateTime.Today) end = DateTime.Today;
             for (DateTime d = DateTime.Parse(r["startDate"]).Date; d <= end; d = d.AddDays(1))
             {
-                if (d.DayOfWeek != DayOfWeek.Saturday && d.DayOfWeek != DayOfWeek.Sunday) list.Add(d);
+                if (!HolidayRoutes.IsOffDay(db, d, 2)) list.Add(d);
             }
             return list;
         }
@@ -74,7 +74,7 @@ namespace SchoolApi.Routes
         /// </summary>
         ApiReply GetClassAttendStatistics(ApiRequest r)
         {
-            var days = Days(r);
+            var days = Days(data.Db, r);
             return ApiReply.Ok(data.ClassesOf(r["yearId"], r["gradeId"]).Select(c =>
             {
                 var ids = StudentsOf(c.Id).Select(x => x.StudentId).ToList();
@@ -97,7 +97,7 @@ namespace SchoolApi.Routes
         ApiReply GetClassAttendDetail(ApiRequest r)
         {
             var ids = StudentsOf(r["classId"]).Select(x => x.StudentId).ToList();
-            return ApiReply.Ok(Days(r).Select(d =>
+            return ApiReply.Ok(Days(data.Db, r).Select(d =>
             {
                 int attended = ids.Count(id => SignsOn(id, d).Count > 0);
                 return new { FullDate = d, AttendCount = attended, StudentCount = ids.Count, AttendRate = Rate(attended, ids.Count) };
@@ -109,7 +109,7 @@ namespace SchoolApi.Routes
         /// </summary>
         ApiReply GetStudentAttendStatistics(ApiRequest r)
         {
-            var days = Days(r);
+            var days = Days(data.Db, r);
             var c = data.ClassOf(r["classId"]);
             return ApiReply.Ok(StudentsOf(r["classId"]).Select(x =>
             {
@@ -136,7 +136,7 @@ namespace SchoolApi.Routes
         /// </summary>
         ApiReply GetStudentAttendDetail(ApiRequest r)
         {
-            return ApiReply.Ok(Days(r).Select(d =>
+            return ApiReply.Ok(Days(data.Db, r).Select(d =>
             {
                 var list = SignsOn(r["studentId"], d);
                 return new { FullDate = d, Status = list.Count > 0 ? 1 : 0, SignTimes = string.Join(" ", list.Select(s => s.SignTime.ToString("HH:mm"))) };

@@ -135,12 +135,7 @@ namespace SchoolApi.Routes
             if (!data.Students.Any(s => s.Id == studentId) || string.IsNullOrWhiteSpace(name) || string.IsNullOrEmpty(cardNo) || IsBound(cardNo)) return ApiReply.Ok(4);
             if (relations.Any(x => x.RelationName == name)) return ApiReply.Ok(1);
             if (!string.IsNullOrEmpty(phone) && relations.Any(x => data.ParentOf(x).Phone == phone)) return ApiReply.Ok(2);
-            var parent = string.IsNullOrEmpty(phone) ? null : data.Parents.FirstOrDefault(p => p.Phone == phone);
-            if (parent == null)
-            {
-                parent = new Parent { Id = Store.NewId(), Phone = phone, Password = BaseInfo.DefaultPassword, GrowingNo = data.NextNo() };
-                data.Parents.Add(parent);
-            }
+            var parent = data.ParentByPhone(phone);
             data.Relations.Add(new Relation { Id = Store.NewId(), StudentId = studentId, UserId = parent.Id, RelationName = name, CardNo = cardNo, RelationDate = DateTime.Now });
             return ApiReply.Ok(3);
         }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 
 namespace SchoolApi.Routes
@@ -56,17 +55,6 @@ namespace SchoolApi.Routes
         }
 
         /// <summary>
-        /// 一个幼儿在一次活动记录（RecordId）中某评价项得到的等级；本客户端只读不写（由教师端记下）
-        /// </summary>
-        public class AppraiseResult
-        {
-            public string Id, RecordId, StudentId, ClassId, ItemId, LevelId;
-            public DateTime AppraiseDate;
-        }
-
-        static readonly ConditionalWeakTable<Store, TeachAppraiseRoutes> all = new ConditionalWeakTable<Store, TeachAppraiseRoutes>();
-
-        /// <summary>
         /// 《3-6岁儿童学习与发展指南》的五个领域：名称、简称、颜色、子领域与其目标
         /// </summary>
         static readonly string[][] guide =
@@ -90,24 +78,13 @@ namespace SchoolApi.Routes
 
         public readonly List<AppraiseField> Fields = new List<AppraiseField>();
         public readonly List<AppraiseItem> Items = new List<AppraiseItem>();
-        public readonly List<AppraiseResult> Results = new List<AppraiseResult>();
         BaseInfo data;
         Store db;
-
-        /// <summary>
-        /// 这个 Store 的评价体系与评价结果
-        /// </summary>
-        public static TeachAppraiseRoutes Of(Store db)
-        {
-            TeachAppraiseRoutes routes;
-            return all.TryGetValue(db, out routes) ? routes : null;
-        }
 
         public void Register(ApiServer api)
         {
             db = api.Store;
             data = BaseInfo.Of(db);
-            all.Add(db, this);
             api.Add("/api/TeachAppraise/GetIsExistsAppraise", r => ApiReply.Ok(Fields.Any(f => f.SchoolId == r["schoolId"])));
             api.Add("/api/TeachAppraise/AddDefaultAppraise", AddDefaultAppraise);
             api.Add("/api/TeachAppraise/GetAppraiseFieldList", r => ApiReply.Ok(Fields.Where(f => f.SchoolId == r["schoolId"]
@@ -214,12 +191,13 @@ namespace SchoolApi.Routes
         #region 评价项
 
         /// <summary>
-        /// 评价项及其等级的使用次数（评价结果数）
+        /// 评价项及其等级的使用次数（活动记录中的评价数；评价由教师端记下，本客户端只读）
         /// </summary>
         AppraiseItem Counted(AppraiseItem i)
         {
-            i.UseTimes = Results.Count(x => x.ItemId == i.Id);
-            foreach (var l in i.LevelList) l.UseTimes = Results.Count(x => x.LevelId == l.Id);
+            var appraisals = TeachPlanData.Of(db).Appraisals;
+            i.UseTimes = appraisals.Count(x => x.AppraiseItemId == i.Id);
+            foreach (var l in i.LevelList) l.UseTimes = appraisals.Count(x => x.Id == l.Id);
             return i;
         }
 
@@ -263,7 +241,7 @@ namespace SchoolApi.Routes
         ApiReply DelAppraise(ApiRequest r)
         {
             string id = JsonConvert.DeserializeObject<string>(r.Body);
-            if (Results.Any(x => x.ItemId == id)) return ApiReply.Ok(false);
+            if (TeachPlanData.Of(db).Appraisals.Any(x => x.AppraiseItemId == id)) return ApiReply.Ok(false);
             return ApiReply.Ok(Items.RemoveAll(i => i.Id == id) > 0);
         }
 
@@ -297,7 +275,10 @@ namespace SchoolApi.Routes
             var classIds = string.IsNullOrEmpty(r["classId"])
                 ? data.ClassesOf(r["yearId"], null).Where(c => data.GradeOf(c).Level == level).Select(c => c.Id).ToList()
                 : new List<string> { r["classId"] };
-            var results = Results.Where(x => classIds.Contains(x.ClassId) && x.AppraiseDate.Date >= start && x.AppraiseDate.Date <= end).ToList();
+            // 评价的班级与日期是其活动记录的
+            var plan = TeachPlanData.Of(db);
+            var results = plan.Appraisals.Join(plan.Records, x => x.RecordId, t => t.Id, (x, t) => new { LevelId = x.Id, t.ClassId, AppraiseDate = t.AddDate })
+                .Where(x => classIds.Contains(x.ClassId) && x.AppraiseDate.Date >= start && x.AppraiseDate.Date <= end).ToList();
             return ApiReply.Ok(Fields.Where(f => f.SchoolId == r["schoolId"] && f.GradeLevel == level).OrderBy(f => f.OrderNum).Select(f => new
             {
                 FieldId = f.Id,

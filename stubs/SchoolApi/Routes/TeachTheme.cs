@@ -59,7 +59,7 @@ namespace SchoolApi.Routes
 
         List<Grade> Grades()
         {
-            return BaseInfo.Of(db).Grades.Where(g => g.YearId == db.Settings.School.CurrentYearId).OrderBy(g => g.Level).ToList();
+            return BaseInfo.Of(db).Grades.Where(g => g.YearId == db.School.CurrentYearId).OrderBy(g => g.Level).ToList();
         }
 
         string GradeNames(Theme t)
@@ -87,7 +87,7 @@ namespace SchoolApi.Routes
 
         string AuthorName(Theme t)
         {
-            var a = db.Accounts.FirstOrDefault(x => x.Id == t.AdderId);
+            var a = db.FindAccount(t.AdderId);
             return a == null ? string.Empty : a.TeacherName;
         }
 

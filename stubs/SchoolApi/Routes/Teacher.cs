@@ -58,11 +58,6 @@ namespace SchoolApi.Routes
             return x == null ? null : name(x);
         }
 
-        List<TeacherClass> CurrentClassesOf(string teacherId)
-        {
-            return data.TeacherClasses.Where(x => x.TeacherId == teacherId && x.EndDate == null).ToList();
-        }
-
         #region 列表与详情
         /// <summary>
         /// 有班级时列在这个班任职过的教师（status 1 在班，2 离班，0 全部）；班级为空时列全园教师（status 1 在职，2 离职，0 全部）；
@@ -94,7 +89,7 @@ namespace SchoolApi.Routes
                 RoleName = NameOf(db.Roles, o => o.Id == x.Account.RoleId, o => o.RoleName),
                 IsSuperAdmin = x.Account.IsSuperAdmin,
                 DepartmentName = NameOf(db.Departments, o => o.Id == x.Account.DepartmentId, o => o.DepartmentName),
-                ClassName = string.Join(",", CurrentClassesOf(x.Account.Id).Select(c => data.ClassOf(c.ClassId)).Where(c => data.GradeOf(c).YearId == yearId).Select(c => c.Name)),
+                ClassName = string.Join(",", data.CurrentClassesOf(x.Account.Id).Select(c => data.ClassOf(c.ClassId)).Where(c => data.GradeOf(c).YearId == yearId).Select(c => c.Name)),
                 CurrentStatus = x.CurrentStatus,
                 AddDate = x.Teacher.AddDate,
                 IsManage = 1
@@ -109,7 +104,7 @@ namespace SchoolApi.Routes
             var a = db.FindAccount(r["teacherId"]);
             if (a == null) return ApiReply.Fail(Status.ParamError, "教师不存在");
             var t = data.TeacherOf(a);
-            var current = CurrentClassesOf(a.Id);
+            var current = data.CurrentClassesOf(a.Id);
             return ApiReply.Ok(new
             {
                 TeacherId = a.Id,
@@ -141,7 +136,7 @@ namespace SchoolApi.Routes
         {
             var a = db.FindAccount(r["teacherId"]);
             if (a == null) return ApiReply.Fail(Status.ParamError, "教师不存在");
-            var c = CurrentClassesOf(a.Id).FirstOrDefault();
+            var c = data.CurrentClassesOf(a.Id).FirstOrDefault();
             return ApiReply.Ok(new
             {
                 TeacherId = a.Id, TeacherName = a.TeacherName, Sex = a.Sex, SchoolId = db.School.Id, DepartmentId = a.DepartmentId,
@@ -178,7 +173,7 @@ namespace SchoolApi.Routes
             if (isNew && data.ClassOf(classId) != null)
                 data.TeacherClasses.Add(new TeacherClass { TeacherId = id, ClassId = classId, PositionId = positionId, StartDate = DateTime.Now });
             else
-                CurrentClassesOf(id).Where(x => x.ClassId == classId).ToList().ForEach(x => x.PositionId = positionId);
+                data.CurrentClassesOf(id).Where(x => x.ClassId == classId).ToList().ForEach(x => x.PositionId = positionId);
             return true;
         }
 
@@ -191,7 +186,7 @@ namespace SchoolApi.Routes
             var a = db.FindAccount((string)m["TeacherId"]);
             if (a == null) return ApiReply.Ok(false);
             var date = (DateTime)m["ChangeDate"];
-            CurrentClassesOf(a.Id).ForEach(x => x.EndDate = date);
+            data.CurrentClassesOf(a.Id).ForEach(x => x.EndDate = date);
             var c = data.ClassOf((string)m["NewClassId"]);
             if (c != null) data.TeacherClasses.Add(new TeacherClass { TeacherId = a.Id, ClassId = c.Id, PositionId = (int)m["PositionId"], StartDate = date });
             return ApiReply.Ok(true);
@@ -206,7 +201,7 @@ namespace SchoolApi.Routes
             var a = db.FindAccount((string)m["TeacherId"]);
             if (a == null) return ApiReply.Ok(false);
             data.TeacherOf(a).Status = 1;
-            CurrentClassesOf(a.Id).ForEach(x => x.EndDate = (DateTime)m["LeaveDate"]);
+            data.CurrentClassesOf(a.Id).ForEach(x => x.EndDate = (DateTime)m["LeaveDate"]);
             return ApiReply.Ok(true);
         }
 

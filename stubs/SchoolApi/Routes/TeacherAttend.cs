@@ -122,13 +122,13 @@ namespace SchoolApi.Routes
             api.Add(p + "AddOvertimeRecord", r => ApiReply.Ok(AddRecord(r.Json(), 2)));
             api.Add(p + "AddTravelRecord", r => ApiReply.Ok(AddRecord(r.Json(), 3)));
             api.Add(p + "GetManualRecordCount", r => ApiReply.Ok(ManualSigns(r).Count));
-            api.Add(p + "GetManualRecordList", r => ApiReply.Ok(Page(r, ManualSigns(r)).Select(ManualModel).ToList()));
+            api.Add(p + "GetManualRecordList", r => ApiReply.Ok(r.Page(ManualSigns(r)).Select(ManualModel).ToList()));
             api.Add(p + "DelManualRecord", r => ApiReply.Ok(signs.RemoveAll(s => s.Id == Str(r)) > 0));
             foreach (var kind in new[] { new { Name = "Leave", Kind = 1 }, new { Name = "OverTime", Kind = 2 }, new { Name = "Travel", Kind = 3 } })
             {
                 int k = kind.Kind;
                 api.Add(p + "Get" + kind.Name + "RecordCount", r => ApiReply.Ok(Records(r, k).Count));
-                api.Add(p + "Get" + kind.Name + "RecordList", r => ApiReply.Ok(Page(r, Records(r, k)).Select(RecordModel).ToList()));
+                api.Add(p + "Get" + kind.Name + "RecordList", r => ApiReply.Ok(r.Page(Records(r, k)).Select(RecordModel).ToList()));
                 api.Add(p + "Del" + kind.Name + "Record", r => ApiReply.Ok(records.RemoveAll(x => x.Id == Str(r) && x.Kind == k) > 0));
             }
             // 统计
@@ -169,7 +169,7 @@ namespace SchoolApi.Routes
 
         static bool AddTo(List<JObject> list, JObject o)
         {
-            if (string.IsNullOrEmpty((string)o["Id"])) o["Id"] = Guid.NewGuid().ToString();
+            if (string.IsNullOrEmpty((string)o["Id"])) o["Id"] = Store.NewId();
             if (o["AddDate"] == null || o["AddDate"].Type == JTokenType.Null) o["AddDate"] = DateTime.Now;
             list.Insert(0, o);
             return true;
@@ -191,11 +191,6 @@ namespace SchoolApi.Routes
             return true;
         }
 
-        static List<T> Page<T>(ApiRequest r, List<T> list)
-        {
-            return list.Skip(r.Int("startNum") - 1).Take(r.Int("endNum") - r.Int("startNum") + 1).ToList();
-        }
-
         List<Account> Active()
         {
             return db.Accounts.Where(a => data.TeacherOf(a).Status == 0).ToList();
@@ -203,7 +198,7 @@ namespace SchoolApi.Routes
 
         string ClassNameOf(string teacherId)
         {
-            return string.Join("、", data.TeacherClasses.Where(x => x.TeacherId == teacherId && x.EndDate == null).Select(x => data.ClassOf(x.ClassId)).Where(c => c != null).Select(c => c.Name));
+            return string.Join("、", data.CurrentClassesOf(teacherId).Select(x => data.ClassOf(x.ClassId)).Where(c => c != null).Select(c => c.Name));
         }
 
         Group GroupOf(string teacherId)
@@ -244,7 +239,7 @@ namespace SchoolApi.Routes
         #region 考勤组
         bool SaveGroup(JObject o, bool isNew)
         {
-            var g = isNew ? new Group { Id = string.IsNullOrEmpty((string)o["Id"]) ? Guid.NewGuid().ToString() : (string)o["Id"] } : groups.FirstOrDefault(x => x.Id == (string)o["Id"]);
+            var g = isNew ? new Group { Id = string.IsNullOrEmpty((string)o["Id"]) ? Store.NewId() : (string)o["Id"] } : groups.FirstOrDefault(x => x.Id == (string)o["Id"]);
             if (g == null || string.IsNullOrWhiteSpace((string)o["AttendGroupName"])) return false;
             g.AttendGroupName = (string)o["AttendGroupName"];
             g.LoopRule = (int)o["LoopRule"];
@@ -330,7 +325,7 @@ namespace SchoolApi.Routes
             int n = 0;
             for (var d = start; d <= end; d = d.AddDays(1))
             {
-                if (!g.IsWorkInHoliday && (d.DayOfWeek == DayOfWeek.Saturday || d.DayOfWeek == DayOfWeek.Sunday)) continue;
+                if (!g.IsWorkInHoliday && HolidayRoutes.IsOffDay(db, d, 1)) continue;
                 int i = g.LoopRule == 0 ? n++ : (d - start).Days / 7;
                 foreach (var a in Members(g.Id)) arranged[Key(a.Id, d)] = (string)g.WorkTimeLoop[i % g.WorkTimeLoop.Count]["Id"];
             }
@@ -423,7 +418,7 @@ namespace SchoolApi.Routes
             if (!DateTime.TryParse((string)o["SignTime"], out time) || db.Accounts.All(a => a.Id != (string)o["TeacherId"])) return ApiReply.Ok(-1);
             var s = new Sign
             {
-                Id = string.IsNullOrEmpty((string)o["SignId"]) ? Guid.NewGuid().ToString() : (string)o["SignId"], TeacherId = (string)o["TeacherId"],
+                Id = string.IsNullOrEmpty((string)o["SignId"]) ? Store.NewId() : (string)o["SignId"], TeacherId = (string)o["TeacherId"],
                 Date = time.Date, Time = time.ToString("HH:mm"), SignType = (int)o["SignType"], TimeSlot = (int)o["TimeSlot"],
                 AdderId = (string)o["AdderId"], Note = (string)o["Note"], WorkTimeName = (string)o["WorkTimeName"], AddDate = DateTime.Now
             };
@@ -442,7 +437,7 @@ namespace SchoolApi.Routes
             foreach (var id in ids)
                 records.Add(new Record
                 {
-                    Id = Guid.NewGuid().ToString(), TeacherId = id, Kind = kind, StartDate = start, EndDate = end, AddDate = DateTime.Now,
+                    Id = Store.NewId(), TeacherId = id, Kind = kind, StartDate = start, EndDate = end, AddDate = DateTime.Now,
                     Duration = (double)(kind == 1 ? o["LeaveDuration"] : o["Duration"]), LeaveType = (string)o["LeaveType"],
                     IsPublic = o["IsPublic"] == null ? 0 : (int)o["IsPublic"], Note = (string)o["Note"], AdderId = (string)o["AdderId"]
                 });
@@ -451,7 +446,7 @@ namespace SchoolApi.Routes
 
         string NameOf(string accountId)
         {
-            var a = db.Accounts.FirstOrDefault(x => x.Id == accountId);
+            var a = db.FindAccount(accountId);
             return a == null ? "" : a.TeacherName;
         }
 

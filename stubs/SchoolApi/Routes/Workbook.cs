@@ -54,8 +54,7 @@ namespace SchoolApi.Routes
             info = BaseInfo.Of(db);
             data = WorkbookData.Of(db);
             api.Add("/api/Workbook/GetWorkbookTotalNum", r => ApiReply.Ok(BooksOf(r).Count()));
-            // startNum、endNum 为从 1 起的闭区间
-            api.Add("/api/Workbook/GetWorkbookList", r => ApiReply.Ok(BooksOf(r).Skip(r.Int("startNum") - 1).Take(r.Int("endNum") - r.Int("startNum") + 1).Select(b =>
+            api.Add("/api/Workbook/GetWorkbookList", r => ApiReply.Ok(r.Page(BooksOf(r)).Select(b =>
             {
                 var files = FilesOf(b);
                 return new
@@ -72,7 +71,7 @@ namespace SchoolApi.Routes
             api.Add("/api/Workbook/GetWorkbookClassStatisticsList", ClassStatistics);
             api.Add("/api/Workbook/GetWorkbookStudentStatisticsList", StudentStatistics);
             api.Add("/api/Workbook/GetExcellentWorkbookFileNum", r => ApiReply.Ok(ExcellentFilesOf(r).Count()));
-            api.Add("/api/Workbook/GetExcellentWorkbookFileList", r => ApiReply.Ok(ExcellentFilesOf(r).Skip(r.Int("startNum") - 1).Take(r.Int("endNum") - r.Int("startNum") + 1)
+            api.Add("/api/Workbook/GetExcellentWorkbookFileList", r => ApiReply.Ok(r.Page(ExcellentFilesOf(r))
                 .Select(ToFileModel).ToList()));
         }
 

@@ -243,6 +243,7 @@ namespace Quabetor.Modules.Cookbook.ViewModels
 
                             Task.Factory.StartNew(() =>
                             {
+                                bool isSuccess = true;
                                 foreach (var grade in checkList)
                                 {
                                     // The week string is split into its start and end dates. These
@@ -257,8 +258,13 @@ namespace Quabetor.Modules.Cookbook.ViewModels
 
                                     // One request is sent per target grade, one after another on
                                     // the worker thread.
-                                    new CopyCookbookHandler().PostWithJWT(param);
+                                    var result = new CopyCookbookHandler().PostWithJWT(param);
+                                    if (result == null || result.ResponseStatus != 1)
+                                    {
+                                        isSuccess = false;
+                                    }
                                 }
+                                return isSuccess;
                             }).ContinueWith(t =>
                             {
                                 // The progress bar and message box belong to the UI thread, so
@@ -266,6 +272,12 @@ namespace Quabetor.Modules.Cookbook.ViewModels
                                 ucCookbookManage.Dispatcher.BeginInvoke(new Action(() =>
                                 {
                                     ixrovoProgressBar.Visibility = Visibility.Hidden;
+                                    if (t.IsFaulted || !t.Result)
+                                    {
+                                        IxroVoMessageBox.Show(Window.GetWindow(ucCookbookManage), Application.Current.Resources["CopyCookbookFail"].ToString());
+                                        if (t.IsFaulted) LogHelper.Error(t.Exception);
+                                        return;
+                                    }
                                     IxroVoMessageBox.Show(Window.GetWindow(ucCookbookManage), Application.Current.Resources["CopyCookbookSuccess"].ToString());
                                 }));
                             });

@@ -332,7 +332,11 @@ namespace Quabetor.Modules.Cookbook.ViewModels
         private void AddCookbook(FoodModel iModel)
         {
             // A dish already in the selected meal is detected by comparing DicModel.Id with
-            // FoodId, since the Id stores the dish Id. It throws if no meal is selected.
+            // FoodId, since the Id stores the dish Id. Nothing is added if no meal is selected.
+            if (selectedCookbookModel == null)
+            {
+                return;
+            }
             if (selectedCookbookModel.FoodList.FirstOrDefault(t => { return t.Id == iModel.FoodId; }) == null)
             {
                 AddCookbookModel addCookbookModel = new AddCookbookModel()

@@ -117,6 +117,12 @@ namespace SchoolPlat.Tests
             Assert.True(done.WaitOne(10000));
             Assert.Equal(2, model.DownloadStatus);
             Assert.Equal(bytes, File.ReadAllBytes(savePath));
+
+            // a file the server no longer has: the download goes back to status 0, so it can be started again
+            var missing = new FileModel { FilePath = model.FilePath + ".missing" };
+            missing.StartDownload(savePath, () => { });
+            Assert.True(SpinWait.SpinUntil(() => missing.DownloadStatus != 1, 10000));
+            Assert.Equal(0, missing.DownloadStatus);
         }
 
         [Fact]

@@ -113,8 +113,8 @@ namespace Quabetor.HttpRequest.Models
                             // e.g. 300 KB file, 100 KB pieces, offset 200 KB gives 1.
                             var h = new Handlers.UploadCarveFileHandler(FilePath, uploadedSize, uploadedSize + fs.PieceSize >= fileSize ? 1 : 0, 0);
                             byte[] pieceBuffer = fs.GetPieceByOffset(uploadedSize);
-                            // A null response ends the loop without an error, so the task still
-                            // counts as completed.
+                            // A null response fails the task, so it does not count as
+                            // completed.
                             var response = h.PostFile(pieceBuffer, FileName);
 
                             if (response != null)
@@ -133,12 +133,12 @@ namespace Quabetor.HttpRequest.Models
                             }
                             else
                             {
-                                break;
+                                throw new InvalidOperationException("No response for file piece.");
                             }
                         }
                         else { break; }
                     }
-                    catch (OperationCanceledException) { break; }
+                    catch (OperationCanceledException) { throw; }
                 }
             }, cancellationToken.Token).ContinueWith((t) =>
             {
@@ -193,14 +193,16 @@ namespace Quabetor.HttpRequest.Models
             try
             {
                 DownloadStatus = 1;
-                // Only request creation and BeginGetResponse are covered by this try; exceptions
-                // thrown inside the response callback are not caught here.
+                // Only request creation and BeginGetResponse are covered by this try; the response
+                // callback has its own.
                 request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(FilePath);
                 request.BeginGetResponse((ar) =>
                 {
+                    try
+                    {
                     var response = request.EndGetResponse(ar);
-                    // ContentLength is -1 when the server sends none; the progress division then
-                    // yields a negative value until the stream ends.
+                    // ContentLength is -1 when the server sends none; the progress then stays at 0
+                    // until the stream ends.
                     FileSize = (int)response.ContentLength;
                     using (writer = new System.IO.FileStream(savePath, System.IO.FileMode.Create))
                     {
@@ -219,7 +221,7 @@ namespace Quabetor.HttpRequest.Models
                                 {
                                     writer.Write(bytes, 0, size);
                                     readLength += size;
-                                    DownloadProgress = Math.Round(readLength * 100.0d / FileSize, 1);
+                                    if (FileSize > 0) DownloadProgress = Math.Round(readLength * 100.0d / FileSize, 1);
                                 }
                                 // Finishes on end of stream, or once the known length has been
                                 // read even if the stream has more.
@@ -230,6 +232,12 @@ namespace Quabetor.HttpRequest.Models
                         }
                         writer.Close();
                         writer.Dispose();
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        DownloadStatus = 0;
+                        IxroVo.CoreLibrary.PublicLib.LogHelper.Error(ex);
                     }
                     if (DownloadStatus == 2) callback.Invoke();
                 }, null);
@@ -519,6 +527,8 @@ namespace Quabetor.HttpRequest.Models
                 request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(FilePath);
                 request.BeginGetResponse((ar) =>
                 {
+                    try
+                    {
                     var response = request.EndGetResponse(ar);
                     // ContentLength is -1 when unknown, which FileSizeFormat then shows as a
                     // negative size.
@@ -536,7 +546,7 @@ namespace Quabetor.HttpRequest.Models
                                 {
                                     writer.Write(bytes, 0, size);
                                     readLength += size;
-                                    DownloadProgress = Math.Round(readLength * 100.0d / FileSize, 1);
+                                    if (FileSize > 0) DownloadProgress = Math.Round(readLength * 100.0d / FileSize, 1);
                                 }
                                 // Ends on end of stream or once the known length has been read.
                                 if (size <= 0 || (FileSize > 0 && readLength >= FileSize)) DownloadStatus = 2;
@@ -546,6 +556,12 @@ namespace Quabetor.HttpRequest.Models
                         }
                         writer.Close();
                         writer.Dispose();
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        DownloadStatus = 0;
+                        IxroVo.CoreLibrary.PublicLib.LogHelper.Error(ex);
                     }
                     if (DownloadStatus == 2) callback.Invoke();
                 }, null);

@@ -447,9 +447,9 @@ namespace Quabetor.Modules.Setting.ViewModels.Holiday
                     {
                         this.YearList.Add(item);
                     }
-                    // Selects the first year returned; an empty year list from the service makes
-                    // this index throw inside the Dispatcher call.
-                    this.SelectedYear = this.YearList[0];
+                    // Selects the first year returned; an empty year list from the service leaves
+                    // no year selected.
+                    this.SelectedYear = this.YearList.Count > 0 ? this.YearList[0] : null;
 
                     this.MonthList.Clear();
                     foreach (DicModel item in months)
@@ -464,13 +464,13 @@ namespace Quabetor.Modules.Setting.ViewModels.Holiday
         /// <summary>
         /// Runs on a worker thread in every caller; only the collection update is marshalled to the
         /// UI thread. Reads selectedYear and selectedMonth as they are at call time, so it must run
-        /// after LoadYearList has set them, or the Id access throws on null.
+        /// after LoadYearList has set them; with no year selected the current calendar year is used.
         /// </summary>
         private void LoadHolidayList()
         {
             // An empty month Id stands for the "全部" entry, so a query with it covers the whole
             // selected year.
-            GetHolidaysListHandler handler = new GetHolidaysListHandler(ConfigBase.SchoolId, selectedYear.Id, selectedMonth.Id);
+            GetHolidaysListHandler handler = new GetHolidaysListHandler(ConfigBase.SchoolId, selectedYear == null ? DateTime.Now.Year.ToString() : selectedYear.Id, selectedMonth.Id);
             HttpResponseModel result = handler.GetWithJWT();   
             // On a failed or null response the current HolidayList is left as it was, so the
             // screen keeps showing stale rows without any message.

@@ -537,8 +537,12 @@ namespace Quabetor.Modules.Setting.ViewModels.Role
                         // The parent box is derived from its children: all true gives true, all
                         // false gives false, and any mix gives null (half-checked). For example,
                         // with children true, false and true the parent is null. A parent with no
-                        // children counts as all true, because All on an empty list returns true.
-                        if (subModuleList.All(p => p.IsChecked == true))
+                        // children takes the server's IsAllow flag for itself.
+                        if (subModuleList.Count == 0)
+                        {
+                            module.IsChecked = item.IsAllow;
+                        }
+                        else if (subModuleList.All(p => p.IsChecked == true))
                         {
                             module.IsChecked = true;
                         }

@@ -67,7 +67,7 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
                     OpenFileDialog openFileDialog = new OpenFileDialog();
                     openFileDialog.Multiselect = false;
                     openFileDialog.Filter = ConfigBase.ImageFilter;
-                    if (openFileDialog.ShowDialog().Value)
+                    if (SchoolInfo != null && openFileDialog.ShowDialog().Value)
                     {
                         // The old logo is kept so a failed upload can restore it.
                         oldLogo = SchoolInfo.SchoolLogo;
@@ -88,7 +88,7 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
                 {
                     var updateSchoolWindow = new UpdateSchoolWindow();
                     updateSchoolWindow.Owner = Window.GetWindow(ucSchoolInfo);
-                    if (updateSchoolWindow.ShowDialog().Value)
+                    if (updateSchoolWindow.ShowDialog().Value && SchoolInfo != null)
                     {
                         // This only copies the dialog's values into the displayed model. No
                         // request is sent from here.
@@ -115,7 +115,7 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
                 {
                     var updateMachineWindow = new UpdateMachineWindow();
                     updateMachineWindow.Owner = Window.GetWindow(ucSchoolInfo);
-                    if (updateMachineWindow.ShowDialog().Value)
+                    if (updateMachineWindow.ShowDialog().Value && SchoolInfo != null)
                     {
                         var viewModel = updateMachineWindow.DataContext as UpdateMachineViewModel;
 

@@ -217,6 +217,12 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
                 {
                     // The progress bar stays visible until the server responds. It is collapsed in
                     // the callback whether the save succeeds or fails.
+                    if (lastestInHour == null || lastestInMinute == null || earliestInHour == null || earliestMinute == null
+                        || onHour == null || onMinute == null || offHour == null || offMinute == null)
+                    {
+                        IxroVoMessageBox.Show(updateMachineWindow, "请选择时间");
+                        return;
+                    }
                     ixrovoProgressBar.Visibility = Visibility.Visible;
                     MachineConfigModel model = new MachineConfigModel();
                     // The default ring takes precedence when both flags are set. If neither flag

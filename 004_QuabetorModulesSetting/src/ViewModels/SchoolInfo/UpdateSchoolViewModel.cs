@@ -313,7 +313,7 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
         /// <param name="e"></param>
         void CbCity_DropDownClosed(object sender, EventArgs e)
         {
-            if (!selectedCity.Equals(c))
+            if (!object.Equals(selectedCity, c))
             {
                 Task.Factory.StartNew(LoadCountyList);
             }
@@ -338,7 +338,7 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
         /// <param name="e"></param>
         void CbProvince_DropDownClosed(object sender, EventArgs e)
         {
-            if (!selectedProvince.Equals(p))
+            if (!object.Equals(selectedProvince, p))
             {
                 Task.Factory.StartNew(LoadCityList).ContinueWith((t) =>
                 {
@@ -405,6 +405,11 @@ namespace Quabetor.Modules.Setting.ViewModels.SchoolInfo
                     if (!ValidateHelper.IsMobilePhoneNumber(PhoneNumber))
                     {
                         IxroVoMessageBox.Show(updateSchoolWindow, "手机号码格式不正确");
+                        return;
+                    }
+                    if (selectedSchoolLevel == null || selectedProvince == null || selectedCity == null || selectedCounty == null)
+                    {
+                        IxroVoMessageBox.Show(updateSchoolWindow, "请选择幼儿园级别和地区");
                         return;
                     }
                     // The bar is shown before the request is sent and hidden again in the

@@ -67,6 +67,11 @@ namespace Quabetor.Modules.Setting.Views.Holiday
                 IxroVoMessageBox.Show(this, "请输入节假日名称！");
                 return;
             }
+            if (!dpStartDate.SelectedDate.HasValue || !dpEndDate.SelectedDate.HasValue)
+            {
+                IxroVoMessageBox.Show(this, "请选择开始日期和结束日期！");
+                return;
+            }
             // Equal dates pass, which allows a single-day holiday.
             if (dpEndDate.SelectedDate < dpStartDate.SelectedDate)
             {

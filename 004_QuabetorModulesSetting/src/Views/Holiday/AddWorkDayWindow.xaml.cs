@@ -52,13 +52,18 @@ namespace Quabetor.Modules.Setting.Views.Holiday
         public String Note { get; set; }
 
         /// <summary>
-        /// Only the name is checked, because a single date has no range to order.
+        /// The name and the presence of a date are checked; a single date has no range to order.
         /// </summary>
         private void BtnOK_Click(object sender, RoutedEventArgs e)
         {
             if (txtName.Text.Trim().Length <= 0)
             {
                 IxroVoMessageBox.Show(this, "请输入工作日名称！");
+                return;
+            }
+            if (!dpDate.SelectedDate.HasValue)
+            {
+                IxroVoMessageBox.Show(this, "请选择日期！");
                 return;
             }
             // The result properties are assigned only on a successful OK. Callers should read them

@@ -189,6 +189,7 @@ namespace SchoolPlat.ViewModels
         }
         void storyboardLogin_Completed(object sender, EventArgs e)
         {
+            string password = passwordBox.Password;
             Task.Factory.StartNew(() => 
             {
                 if (ConfigBase.SoftConfigInfo != null)
@@ -199,7 +200,7 @@ namespace SchoolPlat.ViewModels
                     iModel.Ip = ComputerHelper.GetPhysicsNetworkCardIP();
                     iModel.OSName = IxroVo.CoreLibrary.PublicLib.ComputerHelper.GetOSVersion();
                     iModel.PlatId = HttpRequestBase.APPID;
-                    iModel.Pwd = MD5EncryptHelper.Encry(passwordBox.Password + HttpRequestBase.APPID);
+                    iModel.Pwd = MD5EncryptHelper.Encry(password + HttpRequestBase.APPID);
                     iModel.UserName = userName.Trim();
 
                     iModel.VersionName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
@@ -236,7 +237,17 @@ namespace SchoolPlat.ViewModels
                         CancelLogin();
                     }));
                 }
-            });
+            }).ContinueWith(t =>
+            {
+                if (t.Exception != null)
+                {
+                    loginWindow.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        IxroVoMessageBox.Show(loginWindow, Application.Current.Resources["LoginFail"] + "！");
+                        CancelLogin();
+                    }));
+                }
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
         /// <summary>
         /// 登录

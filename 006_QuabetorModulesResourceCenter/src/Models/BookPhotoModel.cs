@@ -380,7 +380,7 @@ namespace Quabetor.Modules.ResourceCenter.Models
                 // Brightness always starts from the original image, not from the displayed one, so
                 // repeated slider moves never add up. It also replaces any earlier rotation or
                 // crop that was shown.
-                BitmapSource source = this.originalImageSource;
+                BitmapSource source = new FormatConvertedBitmap(this.originalImageSource, System.Windows.Media.PixelFormats.Bgr32, null, 0);
                 // Bytes per row at the source's own bit depth. At 32 bits per pixel and 200 pixels
                 // wide, this is 32 * 200 / 8 = 800.
                 int stride = source.Format.BitsPerPixel * source.PixelWidth / 8;
@@ -432,7 +432,7 @@ namespace Quabetor.Modules.ResourceCenter.Models
             brightness = brightness * 255 / 100;
             if (this.originalThumbSource != null)
             {
-                BitmapSource source = this.originalThumbSource;
+                BitmapSource source = new FormatConvertedBitmap(this.originalThumbSource, System.Windows.Media.PixelFormats.Bgr32, null, 0);
                 int stride = source.Format.BitsPerPixel * source.PixelWidth / 8;
                 uint[] pixels = new uint[stride * source.PixelHeight];
                 source.CopyPixels(pixels, stride, 0);

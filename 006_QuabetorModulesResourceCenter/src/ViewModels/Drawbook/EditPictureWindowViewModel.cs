@@ -386,7 +386,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                         {
                             currentIndex = 0;
                         }
-                        SelectedBookPhoto = imageList[currentIndex];
+                        SelectedBookPhoto = imageList.Count > 0 ? imageList[currentIndex] : null;
                     });
             }
         }
@@ -589,7 +589,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                 // For fixed ratios, the larger of the two shrink amounts drives both axes so the
                 // ratio is kept. This also applies the tighter of the two clamps when the frame is
                 // growing.
-                minChange = Math.Max(xChange, yChange);
+                minChange = (!this.Is11 && this.Is34) ? Math.Max(xChange, yChange * 3.0 / 4.0) : Math.Max(xChange, yChange);
                 resizeChrome.Width -= minChange;
                 if (senderBall.HorizontalAlignment == HorizontalAlignment.Left)
                 {
@@ -742,7 +742,8 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
             double widthImage = size.Width;
             double heightImage = size.Height;
             // The image is only ever shrunk, never enlarged. A portrait container fits by width
-            // and a landscape or square container fits by height. For example, a 1200x900 image in
+            // and a landscape or square container fits by height first, then the other side is
+            // shrunk as well if it still overflows. For example, a 1200x900 image in
             // an 800x600 container becomes 800x600.
             if (widthContainer < heightContainer)
             {
@@ -760,6 +761,16 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
                     widthImage = size.Width * (heightContainer / size.Height);
                 }
             }          
+            if (widthImage > widthContainer)
+            {
+                heightImage = heightImage * (widthContainer / widthImage);
+                widthImage = widthContainer;
+            }
+            if (heightImage > heightContainer)
+            {
+                widthImage = widthImage * (heightContainer / heightImage);
+                heightImage = heightContainer;
+            }
             ixrovoImage.Width = widthImage;
             ixrovoImage.Height = heightImage; 
         }
@@ -774,7 +785,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
             {
                 currentIndex = imageList.Count-1;
             }
-            SelectedBookPhoto = imageList[currentIndex];
+            SelectedBookPhoto = currentIndex >= 0 ? imageList[currentIndex] : null;
         }
         /// <summary>
         /// 重新排序绘本图片的下标

@@ -337,8 +337,8 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Drawbook
         void CBoxAge_DropDownClosed(object sender, EventArgs e)
         {
             // age is captured when the drop-down opens, so a reload happens only when the choice
-            // actually changed. This throws if no age was ever selected.
-            if (!selectedAge.Equals(age))
+            // actually changed. A missing selection is compared without throwing.
+            if (!object.Equals(selectedAge, age))
             {
                 currentPageIndex = 1;
                 ixrovoProgressBar.Visibility = Visibility.Visible;

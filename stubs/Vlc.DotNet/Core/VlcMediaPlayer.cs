@@ -73,6 +73,18 @@ namespace Vlc.DotNet.Core
             Raise(Playing, new VlcMediaPlayerPlayingEventArgs());
         }
 
+        /// <summary>
+        /// Plays the media set before from where it was paused.
+        /// </summary>
+        public void Play()
+        {
+            if (Media != null)
+            {
+                State = MediaStates.Playing;
+                Raise(Playing, new VlcMediaPlayerPlayingEventArgs());
+            }
+        }
+
         public void Pause()
         {
             if (State == MediaStates.Playing)

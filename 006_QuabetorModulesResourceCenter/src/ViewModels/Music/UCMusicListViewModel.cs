@@ -61,6 +61,8 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
         }
 
         private MusicModel selectedMusicModel = null;
+        //暂停时播放的音乐路径
+        private string playingMusicPath = null;
 
         public MusicModel SelectedMusicModel
         {
@@ -304,10 +306,17 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
                         }
                         else
                         {
-                            // Anything other than Playing, including Paused, calls Play with the
-                            // path, so the selected track is loaded again from its path; a null
-                            // selection throws here.
-                            control.SourceProvider.MediaPlayer.Play(selectedMusicModel.MusicPath);
+                            // The paused track resumes where it stopped; another selected track
+                            // is played from its path; a null selection throws here.
+                            if (control.SourceProvider.MediaPlayer.State == MediaStates.Paused && playingMusicPath == selectedMusicModel.MusicPath)
+                            {
+                                control.SourceProvider.MediaPlayer.Play();
+                            }
+                            else
+                            {
+                                playingMusicPath = selectedMusicModel.MusicPath;
+                                control.SourceProvider.MediaPlayer.Play(playingMusicPath);
+                            }
                         }
                     }
                 }, () => { return control != null && control.SourceProvider.MediaPlayer != null; });
@@ -411,6 +420,8 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
         #region 文件上传
         private void Upload(string filePath, string serverPath, MusicModel music)
         {
+            string musicType = selectedMusicTypeModel != null ? selectedMusicTypeModel.MenuId : String.Empty;
+            bool uploadSucceeded = false;
             Task.Factory.StartNew(() =>
             {
                 FileSplit fileSplit = new FileSplit(filePath);
@@ -420,6 +431,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
                 {
                     if (UploadedSize >= FileSize)
                     {
+                        uploadSucceeded = true;
                         break;
                     }
                     string ServerPath = serverPath;
@@ -467,6 +479,10 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
             {
                 ucMusicList.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (!uploadSucceeded)
+                    {
+                        return;
+                    }
                     AddMusicModel addMusicModel = new AddMusicModel
                     {
                         MusicId = music.MusicId,
@@ -475,7 +491,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
                         MusicSize = (int)new FileInfo(filePath).Length,
                         TotalSecond = String.IsNullOrEmpty(music.TotalTime) ? 0 : music.TotalTime == "0" ? 0 : (int.Parse(music.TotalTime.Split(':')[0]) * 60 + int.Parse(music.TotalTime.Split(':')[1])),
                         SchoolId = ConfigBase.SchoolId,
-                        MusicType = selectedMusicTypeModel.MenuId,
+                        MusicType = musicType,
                     };
 
                     var result = new AddMusicHandler().PostWithJWT(addMusicModel);

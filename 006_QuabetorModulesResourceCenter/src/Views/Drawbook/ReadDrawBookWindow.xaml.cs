@@ -47,9 +47,9 @@ namespace Quabetor.Modules.ResourceCenter.Views.Drawbook
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    // A JSON parse exception inside the task would surface here when t.Result is
-                    // read, not as a null.
-                    if (t.Result != null)
+                    // A JSON parse exception inside the task is reported the same way as a null
+                    // result.
+                    if (t.Exception == null && t.Result != null)
                     {
                         AddBookPhotoItem(t.Result);
                     }

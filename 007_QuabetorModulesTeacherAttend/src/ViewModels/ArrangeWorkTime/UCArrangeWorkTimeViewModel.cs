@@ -384,8 +384,8 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.ArrangeWorkTime
                                 StartDate = SelectedDateRange.StartDate,
                                 TeacherIds = selectedTeacheList.Select(p => p.TeacherId).ToList(),
                             };
-                            // The progress bar is not hidden here. The reload after a successful
-                            // clear hides it, but on failure it stays visible.
+                            // The progress bar is hidden when the response arrives. The reload after a
+                            // successful clear shows it again and hides it.
                             ixrovoProgressBar.Visibility = Visibility.Visible;
                             DelArrangeWorkTimeHandler requestBase = new DelArrangeWorkTimeHandler();
                             requestBase.PostWithJWTAsync(model, delegate (HttpResponseModel result)
@@ -394,6 +394,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.ArrangeWorkTime
                                 // is marshalled back through the Dispatcher.
                                 this.ucArrangeWorkTime.Dispatcher.Invoke(new Action(() =>
                                 {
+                                    ixrovoProgressBar.Visibility = Visibility.Collapsed;
                                     if (result != null && result.ResponseStatus == 1)
                                     {
                                         // A ResponseStatus of 1 only means the request succeeded.
@@ -500,9 +501,9 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.ArrangeWorkTime
         private void cBoxDepartment_DropDownClosed(object sender, EventArgs e)
         {
             // Reloads only when the selection actually changed while the dropdown was open. The
-            // value saved on DropDownOpened is the reference compared here. This throws if no
-            // department was ever selected.
-            if (!selectedDepartment.Equals(department))
+            // value saved on DropDownOpened is the reference compared here. Either value may be
+            // null if no department was ever selected.
+            if (!object.Equals(selectedDepartment, department))
             {
                 LoadWorkTimeListAsync();
             }
@@ -514,7 +515,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.ArrangeWorkTime
         private void cBoxClass_DropDownClosed(object sender, EventArgs e)
         {
             // Same check for the class filter against the value saved in cBoxClass_DropDownOpened.
-            if (!selectedClass.Equals(oldClass))
+            if (!object.Equals(selectedClass, oldClass))
             {
                 LoadWorkTimeListAsync();
             }
@@ -536,7 +537,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.ArrangeWorkTime
         {
             // Same check for the attendance group against the value saved in
             // CBoxGroup_DropDownOpened.
-            if (!selectedAttendGroup.Equals(group))
+            if (!object.Equals(selectedAttendGroup, group))
             {
                 LoadWorkTimeListAsync();
             }

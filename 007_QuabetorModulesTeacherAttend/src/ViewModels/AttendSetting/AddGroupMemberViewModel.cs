@@ -284,8 +284,8 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendSetting
                     // string.Contains is case-sensitive and ordinal. A teacher matches on either
                     // name or phone, and rows with an empty name or phone are skipped for that
                     // field.
-                    var list = TeacherList.Where(p => (!string.IsNullOrEmpty(p.TeacherName) && p.TeacherName.Contains(searchKey))
-                        || (!string.IsNullOrEmpty(p.TelPhoneNumber) && p.TelPhoneNumber.Contains(searchKey))).ToList();
+                    var list = TeacherList.Where(p => (!string.IsNullOrEmpty(p.TeacherName) && p.TeacherName.Contains(searchKey ?? string.Empty))
+                        || (!string.IsNullOrEmpty(p.TelPhoneNumber) && p.TelPhoneNumber.Contains(searchKey ?? string.Empty))).ToList();
                     if (list != null && list.Count > 0)
                     {
                         // Only the first match is selected and scrolled to. Searching again with

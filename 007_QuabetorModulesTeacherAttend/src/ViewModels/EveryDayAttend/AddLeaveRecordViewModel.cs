@@ -293,14 +293,15 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         IxroVoMessageBox.Show(addLeaveRecordWindow, "请选择教师");
                         return;
                     }
-                    // LeaveTypeList stays null until the leave types have loaded, so this check
-                    // assumes the load has already succeeded.
-                    if (this.LeaveTypeList.All((p) => !p.IsSelected))
+                    // LeaveTypeList stays null until the leave types have loaded, so a missing list
+                    // counts as no leave type selected.
+                    if (this.LeaveTypeList == null || this.LeaveTypeList.All((p) => !p.IsSelected))
                     {
                         IxroVoMessageBox.Show(addLeaveRecordWindow, "请选择请假类型");
                         return;
                     }
-                    if (string.IsNullOrWhiteSpace(Duration))
+                    double leaveDuration;
+                    if (string.IsNullOrWhiteSpace(Duration) || !double.TryParse(Duration, out leaveDuration))
                     {
                         IxroVoMessageBox.Show(addLeaveRecordWindow, "请输入时长");
                         return;
@@ -314,7 +315,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         AdderId = ConfigBase.UserId,
                         EndDate = EndDate,
                         IsPublic = int.Parse(selectedItem.Tag),
-                        LeaveDuration = double.Parse(Duration),
+                        LeaveDuration = leaveDuration,
                         LeaveType = selectedItem.DicName,
                         Note = this.Note,
                         StartDate = StartDate,

@@ -162,13 +162,14 @@ namespace Quabetor.Modules.TeacherAttend.Views.AttendSetting
                 return;
             }
             //判断第一考勤段迟到宽限时间
-            if (string.IsNullOrEmpty(txtFirstTimeRange.Text.Trim()))
+            int range;
+            if (!int.TryParse(txtFirstTimeRange.Text.Trim(), out range))
             {
                 IxroVoMessageBox.Show(this, "请输入第一考勤段迟到宽限范围");
                 return;
             }
             //判断第一考勤段刷卡有效范围
-            if (string.IsNullOrEmpty(txtFirstValidRange.Text.Trim()))
+            if (!int.TryParse(txtFirstValidRange.Text.Trim(), out range))
             {
                 IxroVoMessageBox.Show(this, "请输入第一考勤段刷卡有效范围");
                 return;
@@ -189,13 +190,13 @@ namespace Quabetor.Modules.TeacherAttend.Views.AttendSetting
                     return;
                 }
                 //判断第二考勤段迟到宽限时间
-                if (string.IsNullOrEmpty(txtSecondTimeRange.Text.Trim()))
+                if (!int.TryParse(txtSecondTimeRange.Text.Trim(), out range))
                 {
                     IxroVoMessageBox.Show(this, "请输入第二考勤段迟到宽限范围");
                     return;
                 }
                 //判断第二考勤段刷卡有效范围
-                if (string.IsNullOrEmpty(txtSecondValidRange.Text.Trim()))
+                if (!int.TryParse(txtSecondValidRange.Text.Trim(), out range))
                 {
                     IxroVoMessageBox.Show(this, "请输入第二考勤段刷卡有效范围");
                     return;
@@ -217,13 +218,13 @@ namespace Quabetor.Modules.TeacherAttend.Views.AttendSetting
                     return;
                 }
                 //判断第三考勤段迟到宽限时间
-                if (string.IsNullOrEmpty(txtThirdTimeRange.Text.Trim()))
+                if (!int.TryParse(txtThirdTimeRange.Text.Trim(), out range))
                 {
                     IxroVoMessageBox.Show(this, "请输入第三考勤段迟到宽限范围");
                     return;
                 }
                 //判断第三考勤段刷卡有效范围
-                if (string.IsNullOrEmpty(txtThirdValidRange.Text.Trim()))
+                if (!int.TryParse(txtThirdValidRange.Text.Trim(), out range))
                 {
                     IxroVoMessageBox.Show(this, "请输入第三考勤段刷卡有效范围");
                     return;
@@ -238,8 +239,8 @@ namespace Quabetor.Modules.TeacherAttend.Views.AttendSetting
                 WorkTime.SignCount = 2;
                 WorkTime.FirstStartWorkTime = ucFirstStartTime.CurrentTime;
                 WorkTime.FirstEndWorkTime = ucFirstEndTime.CurrentTime;
-                // The ranges are whole minutes. Only emptiness was checked above, so the text goes
-                // straight to int.Parse.
+                // The ranges are whole minutes. Each was checked above to parse as an int, so the
+                // text goes straight to int.Parse.
                 WorkTime.FirstTimeRange = int.Parse(txtFirstTimeRange.Text.Trim());
                 WorkTime.FirstValidRange = int.Parse(txtFirstValidRange.Text.Trim());
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Net;
+using System.Threading;
 using DevExpress.XtraReports.UI;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
@@ -50,6 +51,35 @@ namespace SchoolPlat.Tests
             var web = new WebClient();
             Assert.Equal(video, web.DownloadData(ConfigBase.SoftConfigInfo.BaseUrl + videoPath));
             Assert.Equal(thumb, web.DownloadData(ConfigBase.SoftConfigInfo.BaseUrl + thumbPath));
+        }
+
+        [Fact]
+        public void ReDownload_OfAPartlyDownloadedFile_SavesTheWholeFile()
+        {
+            var video = new byte[5000];
+            new Random(3).NextBytes(video);
+            string savePath = Path.GetTempFileName();
+            File.WriteAllBytes(savePath, new byte[2000]);
+
+            // a download restored from its cache record with 2000 of its bytes saved, then UCFileDownloadViewModel.ReDownloadCommand
+            var download = new FileDownload
+            {
+                ServerFilePath = ConfigBase.SoftConfigInfo.BaseUrl + ApiFixture.Upload(ConfigBase.SoftConfigInfo.PathNotice, video, ".mp4"),
+                SaveFilePath = savePath,
+                FileTotalSize = video.Length,
+                DownloadedSize = 2000
+            };
+            var done = new ManualResetEvent(false);
+            download.DownloadComplated += (sender, e) => done.Set();
+            download.IsError = false;
+            download.IsDownloading = true;
+            download.IsCompleted = false;
+            download.ReStartDownload();
+
+            Assert.True(done.WaitOne(10000));
+            // completion is raised before the download closes the file, so the file is read once it holds every byte
+            Assert.True(SpinWait.SpinUntil(() => new FileInfo(savePath).Length == video.Length, 10000));
+            Assert.Equal(video, File.ReadAllBytes(savePath));
         }
 
         #region 报表

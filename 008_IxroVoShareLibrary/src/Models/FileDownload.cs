@@ -219,13 +219,15 @@ namespace IxroVo.ShareLibrary.Models
                     request.AddRange(downloadedSize);
                 }
                 // The response is handled on a thread-pool callback, so the catch below covers
-                // only creating and sending the request, not the transfer itself.
+                // only creating and sending the request; the transfer has its own catch.
                 request.BeginGetResponse(ar =>
                 {
+                    try
+                    {
                     var response = request.EndGetResponse(ar);
                     // On a resumed request ContentLength is the size of the remaining range, so
                     // the total is taken only when it is not already known.
-                    if (FileTotalSize == 0)
+                    if (FileTotalSize == 0 && response.ContentLength > 0)
                     {
                         FileTotalSize = response.ContentLength;
                     }
@@ -237,8 +239,7 @@ namespace IxroVo.ShareLibrary.Models
                         using (stream = response.GetResponseStream())
                         {
                             // Loops until StopDownload or Complete clears IsDownloading. A Read of
-                            // 0 before the total is reached leaves the loop spinning without
-                            // writing.
+                            // 0 before the total is reached marks the download as failed.
                             while (IsDownloading)
                             {
                                 byte[] datas = new byte[readBytes];
@@ -250,9 +251,16 @@ namespace IxroVo.ShareLibrary.Models
                                     // notifications from the background thread.
                                     DownloadedSize += length;
                                 }
-                                // Exact equality is required; a byte count that overshoots the
-                                // total never triggers completion.
-                                if (DownloadedSize == FileTotalSize)
+                                else if (FileTotalSize > 0 && DownloadedSize < FileTotalSize)
+                                {
+                                    IsError = true;
+                                    IsDownloading = false;
+                                    Speed = 0;
+                                    break;
+                                }
+                                // The end of the stream, or reaching the known total, completes
+                                // the download.
+                                if (length == 0 || (FileTotalSize > 0 && DownloadedSize >= FileTotalSize))
                                 {
                                     Complete();
                                 }
@@ -264,6 +272,13 @@ namespace IxroVo.ShareLibrary.Models
 
                         writer.Close();
                         writer.Dispose();
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        IsError = true;
+                        IsDownloading = false;
+                        LogHelper.Error(ex);
                     }
                 }, null);
             }
@@ -286,8 +301,8 @@ namespace IxroVo.ShareLibrary.Models
         }
 
         /// <summary>
-        /// Deletes the partial file but does not reset DownloadedSize, so the new request still
-        /// ranges from the old offset.
+        /// Deletes the partial file and resets DownloadedSize, so the new request starts from
+        /// the beginning.
         /// </summary>
         public void ReStartDownload()
         {
@@ -295,6 +310,8 @@ namespace IxroVo.ShareLibrary.Models
             {
                 File.Delete(SaveFilePath);
             }
+            DownloadedSize = 0;
+            downloadedBytes = 0;
             StartDownloadTask();
         }
 

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Vlc.DotNet.Core.Interops.Signatures;
 using Vlc.DotNet.Wpf;
 using IxroVo.CoreLibrary;
 using System.Windows.Media.Animation;
@@ -92,7 +93,10 @@ namespace IxroVo.ShareLibrary.Views
                 {
                     storyboard.RepeatBehavior = RepeatBehavior.Forever;
                     storyboard.Begin();
-                    control.SourceProvider.MediaPlayer.Play(MP3Path);
+                    if (control.SourceProvider.MediaPlayer.State == MediaStates.Paused)
+                        control.SourceProvider.MediaPlayer.Play();
+                    else
+                        control.SourceProvider.MediaPlayer.Play(MP3Path);
                 }
             }
             else

@@ -21,6 +21,7 @@ namespace IxroVo.ShareLibrary.Views
         /// ends the loop.
         /// </summary>
         bool isStart = false;
+        volatile object loopToken;
         public UCIssueCardDevice()
             : base()
         {
@@ -34,7 +35,7 @@ namespace IxroVo.ShareLibrary.Views
         /// </summary>
         private void UCIssueCardDevice_Loaded(object sender, RoutedEventArgs e)
         {
-            if (ViewModelBase.IsInDesignModeStatic == false)
+            if (ViewModelBase.IsInDesignModeStatic == false && !isStart)
             {
                 InitDevice();
             }
@@ -42,6 +43,12 @@ namespace IxroVo.ShareLibrary.Views
 
         private void UCIssueCardDevice_Unloaded(object sender, RoutedEventArgs e)
         {
+            if (isStart)
+            {
+                isStart = false;
+                loopToken = null;
+                CardHelper.UnloadDevice();
+            }
         }
 
         private void btnConnect_Click(object sender, RoutedEventArgs e)
@@ -62,9 +69,11 @@ namespace IxroVo.ShareLibrary.Views
                 // Width 0 hides the connect button while the device is connected.
                 this.btnConnect.Width = 0;
                 isStart = true;
+                object token = new object();
+                loopToken = token;
                 Task.Factory.StartNew(() =>
                 {
-                    while (isStart)
+                    while (isStart && loopToken == token)
                     {
                         CheckDevice();
                         System.Threading.Thread.Sleep(3000);

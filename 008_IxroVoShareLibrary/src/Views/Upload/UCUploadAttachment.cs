@@ -188,7 +188,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                     {
                         // A failed piece leaves the loop. The continuation below runs in either
                         // case.
-                        break; //上传失败
+                        return false; //上传失败
                     }
 
                     var temp = JsonHelper.ToObject<Quabetor.HttpRequest.Models.Upload.FileResponseModel>(result.Data.ToString());
@@ -203,13 +203,21 @@ namespace IxroVo.ShareLibrary.Views.Upload
                         this.pBar.Value = (uploadedSize * 100.0) / totalSize * 1.0;
                     }));
                 }
+                return true;
             }).ContinueWith(t =>
             {
                 // The continuation runs whether the task ends by finishing the loop, by a break or
-                // by an exception. It restores the buttons and raises UploadComplated with the
-                // FileModel.
+                // by an exception. It restores the buttons, and raises UploadComplated with the
+                // FileModel only when every piece was accepted.
+                bool succeeded = t.Exception == null && t.Result;
                 this.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (!succeeded)
+                    {
+                        this.pBar.Visibility = System.Windows.Visibility.Hidden;
+                        this.btnDelete.Visibility = System.Windows.Visibility.Visible;
+                        return;
+                    }
                     this.UploadStatus = E_Upload_Status.上传完成;
                     this.pBar.Visibility = System.Windows.Visibility.Hidden;
                     this.btnDelete.Visibility = System.Windows.Visibility.Visible;

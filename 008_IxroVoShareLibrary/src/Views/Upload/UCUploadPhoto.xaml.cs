@@ -166,16 +166,21 @@ namespace IxroVo.ShareLibrary.Views.Upload
                     else
                         break;
                 }
+                return uploadedSize >= allSize;
             }).ContinueWith((t) =>
             {
-                // Completion is reported whether the upload finished, broke off on a bad reply or
-                // threw. Handlers get PhotoModel but no success flag, and its UploadProgress and
+                // Completion is reported only when every chunk was accepted. On a bad reply or an
+                // exception the delete button shows but the status is not set to completed.
+                // Handlers get PhotoModel but no success flag, and its UploadProgress and
                 // UploadStatus fields are never updated.
+                bool succeeded = t.Exception == null && t.Result;
                 Dispatcher.Invoke(new Action(() =>
                 {
-                    UploadStatus = E_Upload_Status.上传完成;
                     this.cpBar.Visibility = Visibility.Collapsed;
                     this.btnDelete.Visibility = Visibility.Visible;
+                    if (!succeeded)
+                        return;
+                    UploadStatus = E_Upload_Status.上传完成;
                     OnUploadComplated(PhotoModel);
                 }));
             });
@@ -203,7 +208,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
         }
 
         /// <summary>
-        /// Raised on the UI thread once per Upload call.
+        /// Raised on the UI thread once per successful Upload call.
         /// </summary>
         public delegate void UploadComplatedHandler(object sender, FileModel model);
 

@@ -11,6 +11,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using Vlc.DotNet.Core.Interops.Signatures;
 using Vlc.DotNet.Wpf;
 
 namespace IxroVo.ShareLibrary.Views.Upload
@@ -43,6 +44,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
         double timeCount = 0;
         bool isMouseDown = false;
         VlcControl control = null;
+        RunCommandUtils currentUtils = null;
         public string LocalFilePath { get; set; }
         public FileModel VideoModel { get; set; }
         public bool IsNew { get; set; }
@@ -67,9 +69,9 @@ namespace IxroVo.ShareLibrary.Views.Upload
             this.btnDelete.Click += BtnDelete_Click;
             this.Unloaded += (sender, e) =>
             {
-                while (RunCommandUtils.AllUtils.Count > 0)
+                if (currentUtils != null)
                 {
-                    RunCommandUtils.AllUtils[0].Dispose();
+                    currentUtils.Dispose();
                 }
                 control.Dispose();
             };
@@ -123,14 +125,14 @@ namespace IxroVo.ShareLibrary.Views.Upload
                 // The converted file is written beside the source as "temp-<name>.mp4"; any
                 // earlier file of that name is deleted first by FormatVideoMp4.
                 string fileNewFullName = Path.GetDirectoryName(LocalFilePath) + @"\temp-" + Path.GetFileNameWithoutExtension(LocalFilePath) + @".mp4";
+                string sourceFilePath = LocalFilePath;
                 FormatVideoMp4(LocalFilePath, fileNewFullName);
-                // From here on LocalFilePath points at the converted copy, so the thumbnail name
-                // becomes "temp-temp-<name>.jpg" and playback of a new item uses the converted
-                // file.
+                // Until the upload ends LocalFilePath points at the converted copy, so the thumbnail
+                // name becomes "temp-temp-<name>.jpg"; afterwards playback of a new item uses the
+                // source file again.
                 LocalFilePath = fileNewFullName;
                 string thumbFileName = Path.GetDirectoryName(LocalFilePath) + @"\temp-" + Path.GetFileNameWithoutExtension(LocalFilePath) + @".jpg";
-                // If conversion produced no file, nothing is uploaded, yet the worker still
-                // completes without error and the item is reported as uploaded.
+                // If conversion produced no file, nothing is uploaded and the worker fails.
                 if (System.IO.File.Exists(LocalFilePath))
                 {
                     CreateThumbnail(LocalFilePath, thumbFileName);
@@ -144,6 +146,11 @@ namespace IxroVo.ShareLibrary.Views.Upload
                     {
                         System.IO.File.Delete(LocalFilePath);
                     }
+                    LocalFilePath = sourceFilePath;
+                }
+                else
+                {
+                    throw new Exception("转码失败！");
                 }
                 if (File.Exists(thumbFileName))
                 {
@@ -185,11 +192,13 @@ namespace IxroVo.ShareLibrary.Views.Upload
 
         private void OnWorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // On error the progress ring and hidden delete button are left as they are, so the
-            // item can no longer be removed.
+            // On error the progress ring is hidden and the delete button shown, so the item can
+            // still be removed.
             if (e.Error != null)
             {
                 LogHelper.Error(e.Error);
+                cpBar.Visibility = Visibility.Hidden;
+                btnDelete.Visibility = Visibility.Visible;
                 return;
             }
             if (!e.Cancelled)
@@ -207,7 +216,11 @@ namespace IxroVo.ShareLibrary.Views.Upload
             {
                 if (control.SourceProvider.MediaPlayer != null)
                 {
-                    if (IsNew)
+                    if (control.SourceProvider.MediaPlayer.State == MediaStates.Paused)
+                    {
+                        control.SourceProvider.MediaPlayer.Play();
+                    }
+                    else if (IsNew)
                     {
                         control.SourceProvider.MediaPlayer.Play(new FileInfo(LocalFilePath));
                     }
@@ -217,7 +230,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                     }
                 }
             }
-            else
+            else if (control.SourceProvider.MediaPlayer != null)
             {
                 control.SourceProvider.MediaPlayer.Pause();
             }
@@ -364,7 +377,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                     startOffset = JsonHelper.ToObject<FileResponseModel>(msg.Data.ToString()).StartOffset;
                     // Video upload fills 0 to 90 percent of the ring; the thumbnail upload jumps
                     // it to 100. Halfway through the file reports 45.
-                    bgWorker.ReportProgress(1, Convert.ToInt32(startOffset * 100 * 0.9 / fileSize));
+                    bgWorker.ReportProgress(1, Convert.ToInt32(startOffset * 0.9 * 100 / fileSize));
                 }
                 else
                 {
@@ -421,6 +434,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
 
             timeCount = 0;
             RunCommandUtils utils = new RunCommandUtils(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"FFmpeg\ffmpeg.exe"), arguments, string.Empty, false);
+            currentUtils = utils;
             utils.Object1 = Path.GetFileName(iSourceFileFullPath);
             utils.ErrorDataReceived += sqlplus_ErrorDataReceived;
             utils.WaitExit();
@@ -467,6 +481,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
             // the thumbnail read then fails.
             string arguments = string.Format("-ss 00:00:01 -i \"{0}\" -y -f  image2 -vframes 1 \"{1}\"", iSourceFileFullPath, iTargetFullName);
             RunCommandUtils utils = new RunCommandUtils(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"FFmpeg\ffmpeg.exe"), arguments, string.Empty, false);
+            currentUtils = utils;
             utils.WaitExit();
         }
         #endregion

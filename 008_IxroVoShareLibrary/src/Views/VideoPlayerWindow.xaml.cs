@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Vlc.DotNet.Core;
+using Vlc.DotNet.Core.Interops.Signatures;
 using Vlc.DotNet.Wpf;
 using System.Threading.Tasks;
 using IxroVo.CoreLibrary;
@@ -84,7 +85,14 @@ namespace IxroVo.ShareLibrary.Views
             {
                 if (control.SourceProvider.MediaPlayer != null)
                 {
-                    control.SourceProvider.MediaPlayer.Play(videoPath);
+                    if (control.SourceProvider.MediaPlayer.State == MediaStates.Paused)
+                    {
+                        control.SourceProvider.MediaPlayer.Play();
+                    }
+                    else
+                    {
+                        control.SourceProvider.MediaPlayer.Play(videoPath);
+                    }
                 }
             }
             else

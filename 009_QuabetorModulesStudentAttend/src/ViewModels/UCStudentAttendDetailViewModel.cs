@@ -246,6 +246,8 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
             // This must run on the UI thread, because it touches the progress bar directly. The
             // commands and dropdown handlers satisfy this.
             this.ixrovoProgressBar.Visibility = Visibility.Visible;
+            // Rows of the previous query are cleared first, so a failed load shows none.
+            this.AttendList.Clear();
 
             Task.Factory.StartNew(() =>
             {
@@ -263,11 +265,10 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
         private void LoadAttendList()
         {
             // This needs a selected student. With no SelectedStudent the handler throws on the
-            // worker thread, the list is left as it was, and the continuation still hides the bar.
+            // worker thread, the list stays empty, and the continuation still hides the bar.
             GetStudentAttendDetailHandler handler = new GetStudentAttendDetailHandler(this.selectedStudent.StudentId, this.startDate, this.endDate);
             HttpResponseModel result = handler.GetWithJWT();
-            // When the response is null or its status is not 1, the current list is kept
-            // unchanged.
+            // When the response is null or its status is not 1, the list stays empty.
             if (result != null && result.ResponseStatus == 1)
             {
                 // The JSON is parsed off the UI thread, and only the collection update is

@@ -429,6 +429,8 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
         private void LoadAttendListAsync()
         {
             this.ixrovoProgressBar.Visibility = Visibility.Visible;
+            // Rows of the previous query are cleared first, so a failed load shows none.
+            this.AttendList.Clear();
 
             Task.Factory.StartNew(() =>
             {
@@ -502,10 +504,9 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                         }
                         if (ClassList != null && ClassList.Count > 0)
                         {
-                            // The class is matched only against the view's ClassId. If there is no
-                            // match, SelectedClass becomes null and LoadAttendList then throws on
-                            // selectedClass.Id.
-                            SelectedClass = ClassList.FirstOrDefault(p => p.Id == ucStudentStatistics.ClassId);
+                            // The class the view was opened with is preferred. Otherwise the first
+                            // class is used.
+                            SelectedClass = ClassList.FirstOrDefault(p => p.Id == ucStudentStatistics.ClassId) ?? ClassList.FirstOrDefault();
                         }
 
                     }));

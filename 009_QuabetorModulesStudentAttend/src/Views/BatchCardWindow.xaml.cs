@@ -174,7 +174,7 @@ namespace Quabetor.Modules.StudentAttend.Views
                                 // On success the local model is updated to match the server and
                                 // the dialog moves on to the next entry. On failure only Bind is
                                 // re-enabled so the user can retry.
-                                if (t.Result != null)
+                                if (t.Exception == null && t.Result != null)
                                 {
                                     CardInfoModel cardInfo = this.studentList[currentIndex].CardList.First();
                                     cardInfo.CurrentStatus = E_Card_Status.正常;
@@ -184,6 +184,10 @@ namespace Quabetor.Modules.StudentAttend.Views
                                 }
                                 else
                                 {
+                                    if (t.Exception != null)
+                                    {
+                                        IxroVoMessageBox.Show(this, "绑定卡失败");
+                                    }
                                     this.btnOK.IsEnabled = true;
                                 }
                                 // These run after BtnNext_Click, which overrides them by calling

@@ -29,9 +29,14 @@ namespace Quabetor.Modules.StudentAttend.Views
                     IxroVoMessageBox.Show(this, "请输入餐费！");
                     return;
                 }
-                // The text must be a whole number. int.Parse throws on anything else, such as
-                // "12.5".
-                Mondy = int.Parse(txtMoney.Text.Trim());
+                // The text must be a whole number. Anything else, such as "12.5", is rejected.
+                int money;
+                if (!int.TryParse(txtMoney.Text.Trim(), out money))
+                {
+                    IxroVoMessageBox.Show(this, "请输入餐费！");
+                    return;
+                }
+                Mondy = money;
             }
             IsMoney = rbtnYes.IsChecked.Value;
             DialogResult = true;

@@ -115,11 +115,16 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
             {
                 return new RelayCommand(() =>
                 {
-                    // Only the name is checked; grade, subject and series are read without a null
-                    // check and stay null if their lists came back empty or failed to load.
+                    // The name and the grade, subject and series selections are checked; the
+                    // selections stay null if their lists came back empty or failed to load.
                     if (string.IsNullOrEmpty(CoursewareName))
                     {
                         IxroVoMessageBox.Show(coursewareInfoWindow.Owner, "请输入课件名称");
+                        return;
+                    }
+                    if (SelectedGrade == null || SelectedSubject == null || SelectedSeries == null)
+                    {
+                        IxroVoMessageBox.Show(coursewareInfoWindow.Owner, "请选择年级、学科和系列");
                         return;
                     }
 
@@ -179,7 +184,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
                         if (!string.IsNullOrEmpty(coursewareInfoWindow.CourseDetailVM.SeriesId))
                         {
                             // With a stored id the matching entry is chosen; if none matches the
-                            // selection stays null and OKCommand will fail on SelectedSeries.Id.
+                            // selection stays null and OKCommand will ask for a selection.
                             SelectedSeries = SeriesList.FirstOrDefault(p => p.Id == coursewareInfoWindow.CourseDetailVM.SeriesId);
                         }
                         else

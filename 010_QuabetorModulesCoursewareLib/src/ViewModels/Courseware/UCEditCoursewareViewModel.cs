@@ -399,10 +399,13 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
                     if (openFileDialog.ShowDialog().GetValueOrDefault())
                     {
                         string file = openFileDialog.FileName;//文件名
+                        string previousCoverImg = saveCoverImg;
+                        bool uploadFailed = false;
                         // The server path is fixed before the upload starts, and the same path is
                         // passed with every piece so they all join into one file. Each new pick
                         // replaces it, so only the latest cover is saved.
                         saveCoverImg = "/ChildPlat/Resource/Courseware/Cover/" + Guid.NewGuid().ToString() + ".jpg";
+                        string uploadCoverImg = saveCoverImg;
 
                         this.ucEditCourseware.ejBarPhoto.Visibility = Visibility.Visible;
                         System.Threading.Tasks.Task.Factory.StartNew(() =>
@@ -430,9 +433,9 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
                                 }
                                 else
                                 {
-                                    // A failed or empty reply ends the upload quietly; the
-                                    // continuation below still runs and shows the picked file as
-                                    // the cover.
+                                    // A failed or empty reply ends the upload; the continuation
+                                    // below keeps the previous cover and reports the failure.
+                                    uploadFailed = true;
                                     break;
                                 }
                             }
@@ -442,7 +445,18 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
                             {
                                 // CoverImg shows the local file path, while saveCoverImg holds the
                                 // server path that is sent on save.
-                                this.CoverImg = file;
+                                if (uploadFailed || t.IsFaulted)
+                                {
+                                    if (saveCoverImg == uploadCoverImg)
+                                    {
+                                        saveCoverImg = previousCoverImg;
+                                    }
+                                    IxroVoMessageBox.Show(Window.GetWindow(ucEditCourseware), "上传封面图片失败");
+                                }
+                                else
+                                {
+                                    this.CoverImg = file;
+                                }
                                 this.ucEditCourseware.ejBarPhoto.Visibility = Visibility.Collapsed;
                             }));
                         });

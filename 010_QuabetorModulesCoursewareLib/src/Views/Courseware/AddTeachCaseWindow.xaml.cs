@@ -26,7 +26,7 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
         private double timeCount; //视频总长度
         /// <summary>
         /// Starts as the user's chosen file and is replaced by the transcoded temp MP4 inside
-        /// DoWork.
+        /// DoWork until that temp file is deleted.
         /// </summary>
         private string localPath;//要上传的本地视频路径
         /// <summary>
@@ -108,6 +108,8 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
 
         private void BtnSelect_Click(object sender, RoutedEventArgs e)
         {
+            if (bgWorker.IsBusy)
+                return;
             Microsoft.Win32.OpenFileDialog ofd = new Microsoft.Win32.OpenFileDialog();
             ofd.Multiselect = false;
             ofd.Filter = "视频文件(*.avi;*.mpg;*.3gp;*.mov;*.flv;*.mp4;*.wmv)|*.avi;*.mpg;*.3gp;*.mov;*.flv;*.mp4;*.wmv";
@@ -151,8 +153,9 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
                 //转成标准MP4
                 string tempVideoPath = System.IO.Path.GetDirectoryName(localPath) + "\\temp-" + System.IO.Path.GetFileNameWithoutExtension(localPath) + ".mp4";
                 FormatVideoMp4(localPath, tempVideoPath);
-                // From here on localPath points at the temp MP4, which is what UploadVideo sends
-                // and what gets deleted at the end.
+                string sourcePath = localPath;
+                // Until the cleanup below localPath points at the temp MP4, which is what
+                // UploadVideo sends and what gets deleted at the end.
                 localPath = tempVideoPath;
 
                 //生成缩略图
@@ -170,6 +173,7 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
                     System.IO.File.Delete(localPath);
                 if (System.IO.File.Exists(tempVideoImagePath))
                     System.IO.File.Delete(tempVideoImagePath);
+                localPath = sourcePath;
             }
             catch (Exception ex)
             {

@@ -1114,21 +1114,26 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Notice
                 }
             }
 
+            // The target is the photo whose display position the dragged photo now takes, found
+            // by its OrderNum before the insert.
+            UCUploadPhoto target = ucUploadPhotoList.FirstOrDefault(p => p.OrderNum == insertIndex + 1);
+
             foreach (var o in data)
             {
                 destinationList.Insert(insertIndex++, o);
             }
 
-            // This passes the original dropInfo.InsertIndex, not the adjusted local, to find the
-            // photo now at the drop position. Afterwards the OrderNum values are renumbered to
-            // match.
-            SortOrderNum(dropInfo.Data as UCUploadPhoto, ucUploadPhotoList[dropInfo.InsertIndex]);
+            // Afterwards the OrderNum values are renumbered to match.
+            if (target != null)
+            {
+                SortOrderNum(dropInfo.Data as UCUploadPhoto, target);
+            }
         }
 
         private void SortOrderNum(UCUploadPhoto source, UCUploadPhoto target)
         {
-            int targetIndex = ucUploadPhotoList.IndexOf(target);
-            int sourceIndex = ucUploadPhotoList.IndexOf(source);
+            int targetIndex = target.OrderNum - 1;
+            int sourceIndex = source.OrderNum - 1;
             // Moving a photo forward pulls each photo between its old number and the target's
             // number back by one. Moving it backward pushes each of them forward by one. Example:
             // with 1,2,3,4, moving 1 onto 3 makes the old 2 and 3 into 1 and 2, and the moved

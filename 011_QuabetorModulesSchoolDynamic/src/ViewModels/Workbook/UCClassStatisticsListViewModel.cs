@@ -215,6 +215,10 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                 {
                     // When the grade Id is empty, only the year name appears in the title,
                     // followed by a space.
+                    if (selectedYear == null || selectedGrade == null)
+                    {
+                        return;
+                    }
                     string yearAndGradeName = string.Format("{0} {1}各班级作品集统计", selectedYear.DicName,
                         string.IsNullOrEmpty(selectedGrade.Id) ? string.Empty : selectedGrade.DicName);
                     // The date range uses the Chinese long date form for both ends, for example
@@ -345,8 +349,8 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                         if (dicModels != null && dicModels.Count > 0)
                         {
                             // The selection falls back to the year whose Id equals the configured
-                            // current year. If none matches, SelectedYear becomes null.
-                            SelectedYear = dicModels.FirstOrDefault(p => p.Id == IxroVo.CoreLibrary.CoreBase.ConfigBase.CurrentYearId);
+                            // current year. If none matches, the first year is taken.
+                            SelectedYear = dicModels.FirstOrDefault(p => p.Id == IxroVo.CoreLibrary.CoreBase.ConfigBase.CurrentYearId) ?? dicModels[0];
                         }
                     }));
                 }

@@ -262,7 +262,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                                 // happens, with no message to the user.
                                 if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
-                                    string dir = Path.Combine(rootDir, model.StudentName + "的作品");
+                                    string dir = Path.Combine(rootDir, UCWorkbookListViewModel.ToFileName(model.StudentName) + "的作品");
                                     // The student name comes from the server and may hold ".." or
                                     // separators, so the folder is built only if it still resolves
                                     // under the chosen root.
@@ -282,7 +282,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                                         // The file name is the book name plus the extension taken
                                         // from the URL path, so a URL like ".../a/b.mp4?x=1" gives
                                         // ".mp4" without the query.
-                                        string saveFilePath = Path.Combine(dir, workbookFile.BookName + Path.GetExtension(uri.AbsolutePath));
+                                        string saveFilePath = Path.Combine(dir, UCWorkbookListViewModel.ToFileName(workbookFile.BookName) + Path.GetExtension(uri.AbsolutePath));
                                         // A book name that escapes the student folder skips only
                                         // that file; the rest of the list still downloads.
                                         if (!IsInsideDirectory(saveFilePath, dir))
@@ -420,9 +420,9 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                     }
                     if (yearList != null && yearList.Count > 0)
                     {
-                        // When no year matches the current year id, SelectedYear becomes null and
-                        // the later grade and class requests read its Id.
-                        SelectedYear = yearList.FirstOrDefault(p => p.Id == ConfigBase.CurrentYearId);
+                        // When no year matches the current year id, the first year becomes the
+                        // default, since the later grade and class requests read its Id.
+                        SelectedYear = yearList.FirstOrDefault(p => p.Id == ConfigBase.CurrentYearId) ?? yearList[0];
                     }
                 });
             }

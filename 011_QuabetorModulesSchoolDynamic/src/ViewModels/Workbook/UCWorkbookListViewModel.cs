@@ -524,7 +524,7 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
         /// </summary>
         /// <param name="name">名称</param>
         /// <returns>文件名</returns>
-        private static string ToFileName(string name)
+        internal static string ToFileName(string name)
         {
             // Invalid file-name characters are replaced by underscores, e.g. "a/b" becomes "a_b".
             // A null name is treated as empty.

@@ -300,7 +300,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.ClassInfo
                                         {
                                             // The list is reloaded after a delete so that the new
                                             // last class of the grade becomes deletable.
-                                            LoadData();
+                                            Task.Factory.StartNew(LoadClassList);
                                             IxroVoMessageBox.Show(Window.GetWindow(ucClassList), "删除成功");
                                         }
                                         else

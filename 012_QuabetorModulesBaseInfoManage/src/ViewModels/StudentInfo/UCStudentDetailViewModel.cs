@@ -331,7 +331,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
                             // contact or while they have a card number. Either condition disables
                             // the command.
                             RelationUserListModel model = (RelationUserListModel)x;
-                            if (model.IsMain == 1 || !string.IsNullOrWhiteSpace(model.CardNo))
+                            if (model == null || model.IsMain == 1 || !string.IsNullOrWhiteSpace(model.CardNo))
                             {
                                 return false;
                             }
@@ -546,7 +546,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
                             // A guardian who is already the main contact cannot be set as main
                             // again.
                             RelationUserListModel model = (RelationUserListModel)x;
-                            if (model.IsMain == 1) return false;
+                            if (model == null || model.IsMain == 1) return false;
                             return true;
                         });
             }

@@ -289,7 +289,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
                     // Rows whose status is not Normal cannot run this command, so their check box
                     // stays disabled.
                     StudentListModel model = (StudentListModel)x;
-                    return model.Status == E_Student_Status.正常;
+                    return model != null && model.Status == E_Student_Status.正常;
                 });
             }
         }
@@ -364,7 +364,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
                     if (win.ShowDialog().Value)
                     {
                         // Picking the class the student is already in sends no request.
-                        if (selectedClass.Id == win.SelectedClass.Id)
+                        if (selectedClass != null && selectedClass.Id == win.SelectedClass.Id)
                         {
                             return;
                         }

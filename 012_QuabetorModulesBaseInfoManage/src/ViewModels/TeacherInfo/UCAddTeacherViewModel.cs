@@ -563,9 +563,8 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
         {
             AddTeacherModel param = new AddTeacherModel();
 
-            // selectedClass is read without a null check, so a class must already be selected when
-            // saving.
-            param.ClassId = selectedClass.Id;
+            // With no class selected, an empty class id is sent, which means no class.
+            param.ClassId = null == selectedClass ? string.Empty : selectedClass.Id;
             // Class position ids must parse as integers. With no selection, 0 is sent.
             param.ClassPositionId = null == selectedClassPosition ? 0 : int.Parse(selectedClassPosition.Id);
             param.DepartmentId = null == selectedDepartment ? string.Empty : selectedDepartment.Id;
@@ -603,7 +602,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
             AddTeacherModel param = new AddTeacherModel();
 
             // Builds the same fields as AddTeacher, but keys the record by the view's existing Id.
-            param.ClassId = selectedClass.Id;
+            param.ClassId = null == selectedClass ? string.Empty : selectedClass.Id;
             param.ClassPositionId = null == selectedClassPosition ? 0 : int.Parse(selectedClassPosition.Id);
             param.DepartmentId = null == selectedDepartment ? string.Empty : selectedDepartment.Id;
             param.Phone = this.PhoneNumber;

@@ -302,7 +302,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                     {
                         // The first row in the list cannot move up. Equals compares the row object
                         // with the first element as the list currently holds it.
-                        if (((SchoolDepartmentListModel)x).Equals(DepartmentList.First()))
+                        if (x == null || ((SchoolDepartmentListModel)x).Equals(DepartmentList.First()))
                         {
                             return false;
                         }
@@ -351,7 +351,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                     }, x =>
                     {
                         // The last row in the list cannot move down.
-                        if (((SchoolDepartmentListModel)x).Equals(DepartmentList.Last()))
+                        if (x == null || ((SchoolDepartmentListModel)x).Equals(DepartmentList.Last()))
                         {
                             return false;
                         }

@@ -216,7 +216,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                     // unchecked after select-all when non-normal rows are listed.
                     AllSelected = TeacherList.All(p => p.IsSelected == true);
                    
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
+                }, x => { return x != null && ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand ShowDetailCommand
@@ -341,7 +341,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                     templateWindow.AddChild(ucAddTeacher);
                     templateWindow.ShowDialog();
 
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
+                }, x => { return x != null && ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand ChangeClassCommand
@@ -360,7 +360,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                         // The request is sent only when the target class differs from the class
                         // currently filtered. Choosing the same class closes the dialog with no
                         // request and no message.
-                        if (selectedClass.Id != changeClassWindow.SelectedClass.Id)
+                        if ((selectedClass != null ? selectedClass.Id : null) != (changeClassWindow.SelectedClass != null ? changeClassWindow.SelectedClass.Id : null))
                         {
                             ixrovoProgressBar.Visibility = Visibility.Visible;
 
@@ -415,7 +415,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                         }
                     }
 
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
+                }, x => { return x != null && ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand LeaveSchoolCommand
@@ -478,7 +478,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                         });
                     }
 
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
+                }, x => { return x != null && ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand ResetPasswordCommand
@@ -526,7 +526,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                             });
                     }
 
-                }, x => { return ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
+                }, x => { return x != null && ((TeacherListModel)x).CurrentStatus == E_Teacher_Status.正常; });
             }
         }
         public ICommand RestoreCommand

@@ -6,6 +6,7 @@ using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
+using IxroVo.ControlLibrary;
 
 namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
 {
@@ -129,10 +130,20 @@ namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
         private void BtnOK_Click(object sender, RoutedEventArgs e)
         {
 
+                if (cBoxClass.SelectedItem == null)
+                {
+                    IxroVoMessageBox.Show(this, "请选择班级");
+                    return;
+                }
                 SelectedYear = (DicModel)cBoxYear.SelectedItem;
                 SelectedClass = (DicModel)cBoxClass.SelectedItem;
-                // The picker is seeded with today's date in the constructor, but this cast throws
-                // if the user cleared the date.
+                // The picker is seeded with today's date in the constructor; if the user cleared
+                // the date, the dialog stays open.
+                if (!dpChangeDate.SelectedDate.HasValue)
+                {
+                    IxroVoMessageBox.Show(this, "请选择日期！");
+                    return;
+                }
                 ChangeDate =(DateTime) dpChangeDate.SelectedDate;
 
                 DialogResult = true;

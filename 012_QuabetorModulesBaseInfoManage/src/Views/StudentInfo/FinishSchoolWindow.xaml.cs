@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using IxroVo.ControlLibrary;
 
 namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
 {
@@ -59,9 +60,13 @@ namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
         private void BtnOK_Click(object sender, RoutedEventArgs e)
         {
 
-            // This cast throws if the user cleared the date picker, because SelectedDate is then
-            // null.
-            ChangeDate = (DateTime)dpChangeDate.SelectedDate;
+            // SelectedDate is null if the user cleared the date picker, so ask for a date first.
+            if (!dpChangeDate.SelectedDate.HasValue)
+            {
+                IxroVoMessageBox.Show(this, "请选择日期！");
+                return;
+            }
+            ChangeDate = dpChangeDate.SelectedDate.Value;
 
             DialogResult = true;
         }

@@ -6,6 +6,7 @@ using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
+using IxroVo.ControlLibrary;
 
 namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
 {
@@ -124,10 +125,20 @@ namespace Quabetor.Modules.BaseInfoManage.Views.StudentInfo
         private void BtnOK_Click(object sender, RoutedEventArgs e)
         {
 
+            if (cBoxClass.SelectedItem == null)
+            {
+                IxroVoMessageBox.Show(this, "请选择班级");
+                return;
+            }
             SelectedYear = (DicModel)cBoxYear.SelectedItem;
             SelectedClass = (DicModel)cBoxClass.SelectedItem;
-            // The date was seeded in the constructor; the cast throws if the user cleared it.
-            ChangeDate = (DateTime)dpChangeDate.SelectedDate;
+            // The date was seeded in the constructor; the dialog stays open if the user cleared it.
+            if (!dpChangeDate.SelectedDate.HasValue)
+            {
+                IxroVoMessageBox.Show(this, "请选择日期！");
+                return;
+            }
+            ChangeDate = dpChangeDate.SelectedDate.Value;
 
             DialogResult = true;
         }

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using IxroVo.CoreLibrary.CoreBase;
 using IxroVo.CoreLibrary.PublicLib;
+using IxroVo.ControlLibrary;
 using Quabetor.HttpRequest.Handlers;
 using Quabetor.HttpRequest.Models;
 
@@ -65,7 +66,12 @@ namespace Quabetor.Modules.BaseInfoManage.Views.TeacherInfo
             // Either selection can be null, for example when the position list has not loaded yet.
             this.SelectedPosition = (DicModel)cBoxPosition.SelectedItem;
             this.SelectedClass = (DicModel)cBoxClass.SelectedItem;
-            // This fails if the user has cleared the date picker.
+            // The user is asked for a date if the date picker has been cleared.
+            if (!dpChangeDate.SelectedDate.HasValue)
+            {
+                IxroVoMessageBox.Show(this, "请选择日期！");
+                return;
+            }
             this.ChangeDate = dpChangeDate.SelectedDate.Value;
             this.DialogResult = true;
         }

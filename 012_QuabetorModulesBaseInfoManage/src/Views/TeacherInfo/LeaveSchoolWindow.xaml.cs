@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using IxroVo.ControlLibrary;
 
 namespace Quabetor.Modules.BaseInfoManage.Views.TeacherInfo
 {
@@ -24,14 +25,18 @@ namespace Quabetor.Modules.BaseInfoManage.Views.TeacherInfo
             btnOK.Click += BtnOK_Click;
 
             this.Title = title;
-            // Defaults to today; OK reads SelectedDate.Value and fails if the picker has been
-            // cleared.
+            // Defaults to today; OK asks for a date while the picker is cleared.
             this.dpChangeDate.SelectedDate = DateTime.Now;
             runTeacherName.Text = name;
         }
 
         private void BtnOK_Click(object sender, RoutedEventArgs e)
         {
+            if (!dpChangeDate.SelectedDate.HasValue)
+            {
+                IxroVoMessageBox.Show(this, "请选择日期！");
+                return;
+            }
             this.ChangeDate = dpChangeDate.SelectedDate.Value;
             this.DialogResult = true;
         }

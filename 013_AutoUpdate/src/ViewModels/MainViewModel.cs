@@ -196,7 +196,7 @@ namespace AutoUpdate.ViewModels
 				//启动安装包
 				this.Relaunch(downloadFile);
 			}
-			catch (WebException ex)
+			catch (Exception ex)
 			{
 				LogHelper.Error(ex);
 			}

@@ -161,7 +161,10 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
                     Task.Factory.StartNew(LoadFieldList)
                         .ContinueWith(t =>
                         {
-                            LoadAppraiseList();
+                            if (SelectedField == null)
+                            {
+                                LoadAppraiseList();
+                            }
                         })
                         .ContinueWith(t =>
                         {
@@ -429,6 +432,11 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
             {
                 return new RelayCommand(() =>
                 {
+                    if (selectedField == null)
+                    {
+                        IxroVoMessageBox.Show(Window.GetWindow(ucEvaluationList), "请选择领域");
+                        return;
+                    }
                     EditLevelWindow editLevelWindow = new EditLevelWindow();
                     editLevelWindow.Owner = Window.GetWindow(ucEvaluationList);
                     if (editLevelWindow.ShowDialog().Value)
@@ -745,6 +753,10 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
                     if (FieldList.Count > 0)
                     {
                         SelectedField = FieldList[0];
+                    }
+                    else
+                    {
+                        SelectedField = null;
                     }
                 }));
             }

@@ -682,7 +682,10 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                                 }
                                 else
                                 {
-                                    IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "新增类型失败！");
+                                    ucPlanList.Dispatcher.BeginInvoke(new Action(delegate
+                                    {
+                                        IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "新增类型失败！");
+                                    }));
                                 }
                             });
                         }
@@ -729,7 +732,8 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                                 StartTime = editTypeWindow.StartTime,
                                 TypeName = editTypeWindow.TypeName,
                                 WeekId = weekInfo.Id,
-                                FieldList = editTypeWindow.SelectedFieldList
+                                FieldList = editTypeWindow.SelectedFieldList,
+                                TimePeriod = 1
                             };
                             var handler = new AddWeekActivityTypeHandler();
                             handler.PostWithJWTAsync(model, delegate (HttpResponseModel result)
@@ -761,7 +765,10 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                                 }
                                 else
                                 {
-                                    IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "新增类型失败！");
+                                    ucPlanList.Dispatcher.BeginInvoke(new Action(delegate
+                                    {
+                                        IxroVoMessageBox.Show(Window.GetWindow(ucPlanList), "新增类型失败！");
+                                    }));
                                 }
                             });
                         }
@@ -1142,7 +1149,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                             Intro = w.TargetDec,
                             Name = w.TargetName,
                             ObjectId = weekInfo.Id,
-                            OrderNum = weekInfo.GoalList != null && weekInfo.GoalList.Count > 0 ? (weekInfo.GoalList.Max(p => p.OrderNum) + 1) : 1
+                            OrderNum = GoalList.Count > 0 ? (GoalList.Max(p => p.OrderNum) + 1) : 1
                         };
 
                         if (isAdd)
@@ -2011,9 +2018,9 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                 currentIndex++;
             }
             //目标行
-            if (weekInfo.GoalList != null && weekInfo.GoalList.Count > 0)
+            if (GoalList.Count > 0)
             {
-                foreach (var item in weekInfo.GoalList)
+                foreach (var item in GoalList)
                 {
                     var newRow = CreateRow(table, 500);
                     MergeCell(table, currentIndex, currentIndex, 0, 1);

@@ -33,11 +33,13 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
         private int startNum = 1;
         //一页加载数
         private int onePageNum = 20;
+        //是否正在加载
+        private bool isLoading = false;
         //主题列表
         private ObservableCollection<ThemeListModel> themeList = null;
         /// <summary>
-        /// Created on first access, so XAML can bind before any page is loaded. Each load replaces
-        /// the contents instead of appending to them.
+        /// Created on first access, so XAML can bind before any page is loaded. The first page
+        /// replaces the contents and later pages are appended to them.
         /// </summary>
         public ObservableCollection<ThemeListModel> ThemeList
         {
@@ -143,7 +145,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                 }
             }
             //内容高度改变时也会触发滚动事件，因此用ExtentHeightChange == 0判断是否为用户滚动
-            if (topCount && e.ExtentHeightChange == 0)
+            if (topCount && e.ExtentHeightChange == 0 && !isLoading)
             {
                 //显示加载Loading
                 ucSelectTheme.spSprocket.Visibility = System.Windows.Visibility.Visible;
@@ -153,8 +155,16 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                 startNum += onePageNum;
                 // Runs on a pool thread. LoadThemeList marshals its UI updates through the
                 // Dispatcher. The page start was already advanced, so the next window is
-                // requested, for example 21 to 41 after 1 to 21.
-                Task.Factory.StartNew(LoadThemeList);
+                // requested, for example 21 to 40 after 1 to 20.
+                isLoading = true;
+                Task.Factory.StartNew(LoadThemeList).ContinueWith((t) =>
+                {
+                    ucSelectTheme.Dispatcher.Invoke(() =>
+                    {
+                        ucSelectTheme.spSprocket.Visibility = System.Windows.Visibility.Collapsed;
+                        isLoading = false;
+                    });
+                });
             }
         }
         /// <summary>
@@ -166,11 +176,13 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
             // The continuation hides it whether the load succeeded, failed or threw.
             ixrovoProgressBar.Visibility = Visibility.Visible;
             // The first page uses the startNum at the time of the call, initially 1.
+            isLoading = true;
             Task.Factory.StartNew(LoadThemeList).ContinueWith((t) =>
             {
                 ucSelectTheme.Dispatcher.Invoke(() =>
                 {
                     ixrovoProgressBar.Visibility = Visibility.Collapsed;
+                    isLoading = false;
                 });
             });
         }
@@ -180,9 +192,9 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
         private void LoadThemeList()
         {
             //终止记录
-            int endNum = startNum + onePageNum;
-            // startNum is 1-based and the range is start to start+page size, for example 1 and 21
-            // for the first page of 20. The keyword is always empty on this screen.
+            int endNum = startNum + onePageNum - 1;
+            // startNum is 1-based and the range includes both ends, for example 1 and 20 for the
+            // first page of 20. The keyword is always empty on this screen.
             GetTeachThemeListHandler handler = new GetTeachThemeListHandler(ConfigBase.SchoolId,
                 ConfigBase.UserId, ucSelectTheme.GradeLevel,string.Empty, startNum, endNum);
             HttpResponseModel result = handler.GetWithJWT();
@@ -195,9 +207,12 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                     try
                     {
                         PageThemeListModel pageThemeList = JsonHelper.ToObject<PageThemeListModel>(result.Data.ToString());
-                        // The list is cleared before the new page is added. Only the page just
-                        // fetched is shown, and a null or empty page leaves the list empty.
-                        ThemeList.Clear();
+                        // The list is cleared before the first page is added; later pages are
+                        // appended to what is already shown.
+                        if (startNum == 1)
+                        {
+                            ThemeList.Clear();
+                        }
                         if (pageThemeList != null)
                         {
                             if(pageThemeList.ThemeList !=null && pageThemeList.ThemeList.Count >0)

@@ -41,6 +41,10 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
         private List<DicModel> archivesTypeList = null;
         //数据集
         DataTable dt = null;
+        //导出样式缓存
+        private IWorkbook styleWorkbook = null;
+        private ICellStyle boldCellStyle = null;
+        private ICellStyle normalCellStyle = null;
         //年份列表
         private ObservableCollection<DicModel> yearList = null;
         public ObservableCollection<DicModel> YearList
@@ -292,9 +296,9 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                     }
                     if (yearsList != null && yearsList.Count > 0)
                     {
-                        // Selects the configured current year. If no item has that Id,
-                        // SelectedYear becomes null.
-                        SelectedYear = yearsList.FirstOrDefault(p => p.Id == ConfigBase.CurrentYearId);
+                        // Selects the configured current year. If no item has that Id, the
+                        // first year is taken.
+                        SelectedYear = yearsList.FirstOrDefault(p => p.Id == ConfigBase.CurrentYearId) ?? yearsList[0];
                     }
                 });
             }
@@ -304,6 +308,10 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
         /// </summary>
         private void LoadGradeList()
         {
+            if (selectedYear == null)
+            {
+                return;
+            }
             // The second argument passes true to the grade filter handler.
             GetGradeListForFilterHandler handler = new GetGradeListForFilterHandler(selectedYear.Id, true);
             HttpResponseModel result = handler.GetWithJWT();
@@ -406,15 +414,14 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                         dataRow["课件数"] = item.CoursewareCount;
                         dataRow["观察记录数"] = item.RecordCount;
                         dataRow["儿童观察总人次"] = item.StudentAppraiseCount;
-                        if (archivesTypeList != null && archivesTypeList.Count > 0 && 
-                            item.ArticleStatisticsList !=null && item.ArticleStatisticsList.Count >0 )
+                        if (archivesTypeList != null && archivesTypeList.Count > 0)
                         {
                             foreach (DicModel type in archivesTypeList)
                             {
                                 // When a teacher has no record for a type, the cell gets a
                                 // zero-count placeholder. Both the template and the export can
                                 // then read ArticleCount and Score.
-                                var articleForType = item.ArticleStatisticsList.FirstOrDefault(p => p.TypeId == type.Id);
+                                var articleForType = item.ArticleStatisticsList == null ? null : item.ArticleStatisticsList.FirstOrDefault(p => p.TypeId == type.Id);
                                 if (articleForType != null)
                                 {
                                     dataRow[type.DicName] = articleForType;
@@ -674,7 +681,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
         private void CreateCell(IWorkbook workbook, IRow row, int index, string content, bool isBold)
         {
             ICell cell = row.CreateCell(index);
-            // A new style, and for headers a new font, is created for every cell.
+            // One header style and one data style are shared by all cells of a workbook.
             CreateCellStyle(workbook, cell, isBold);
             cell.SetCellValue(content);
         }
@@ -685,7 +692,19 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
         /// <param name="cell"></param>
         private void CreateCellStyle(IWorkbook workbook, ICell cell, bool isBold)
         {
-            ICellStyle style = workbook.CreateCellStyle();
+            if (styleWorkbook != workbook)
+            {
+                styleWorkbook = workbook;
+                boldCellStyle = null;
+                normalCellStyle = null;
+            }
+            ICellStyle style = isBold ? boldCellStyle : normalCellStyle;
+            if (style != null)
+            {
+                cell.CellStyle = style;
+                return;
+            }
+            style = workbook.CreateCellStyle();
             //水平对齐  
             style.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             //垂直对齐  
@@ -698,6 +717,14 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                 font.FontName = "宋体";
                 font.FontHeightInPoints = 11;
                 style.SetFont(font);
+            }
+            if (isBold)
+            {
+                boldCellStyle = style;
+            }
+            else
+            {
+                normalCellStyle = style;
             }
             cell.CellStyle = style;
         }

@@ -229,7 +229,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
             {
                 return new RelayCommand(() =>
                 {
-                    var ucEditTheme = new UCEditTheme(selectedGrade.Id, true);
+                    var ucEditTheme = new UCEditTheme(selectedGrade != null ? selectedGrade.Id : string.Empty, true);
                     ucEditTheme.Closed += ucEditTheme_Closed;
                     templateWindow = new TemplateWindow();
                     templateWindow.Title = "新建主题";

@@ -96,9 +96,9 @@ namespace Quabetor.Modules.TeachManage.Views.TeachPlan
             // Expects a DataContext of type EditTypeViewModel set by the caller; any other type
             // gives a null model and a NullReferenceException below.
             var model = this.DataContext as EditTypeViewModel;
-            // A substring match, so typing "Art" marks the type as existing when "Art class" is
+            // An exact match, so only a type whose name equals the entered name counts as
             // already listed.
-            IsExsit = model.AllTypeList.Any(p => p.DicName.Contains(TypeName));
+            IsExsit = model.AllTypeList.Any(p => p.DicName == TypeName);
             SelectedFieldList = model.SelectedFieldList.ToList();
             this.DialogResult = true;
         }

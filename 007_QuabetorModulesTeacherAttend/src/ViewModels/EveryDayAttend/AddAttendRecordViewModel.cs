@@ -305,9 +305,9 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         IxroVoMessageBox.Show(addAttendRecordWindow, "请选择教师");
                         return;
                     }
-                    // Only empty or blank text is rejected here. Text that does not parse as a
-                    // number throws in double.Parse below.
-                    if (string.IsNullOrWhiteSpace(Duration))
+                    // Empty, blank or non-numeric text is rejected here.
+                    double duration;
+                    if (string.IsNullOrWhiteSpace(Duration) || !double.TryParse(Duration, out duration))
                     {
                         IxroVoMessageBox.Show(addAttendRecordWindow, "请输入时长");
                         return;
@@ -317,7 +317,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                     {
                         AdderId = ConfigBase.UserId,
                         EndDate = EndDate,
-                        Duration = double.Parse(Duration),
+                        Duration = duration,
                         Note = this.Note,
                         StartDate = StartDate,
                         TeacherIds = SelectedTeachers.Select((p) => { return p.Id; }).ToList(),

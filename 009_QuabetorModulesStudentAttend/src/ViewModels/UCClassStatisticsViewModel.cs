@@ -531,6 +531,8 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
             // The progress bar is shown on the calling UI thread and hidden by a continuation that
             // runs whether the load succeeds or fails.
             ixrovoProgressBar.Visibility = Visibility.Visible;
+            // Rows of the previous query are cleared first, so a failed load shows none.
+            AttendList.Clear();
             Task.Factory.StartNew(() =>
             {
                 LoadAttendList();
@@ -545,8 +547,8 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
 
         /// <summary>
         /// Runs on a worker thread. It reads the backing fields directly, so it uses whatever year,
-        /// grade and dates were set before it started. On a failed or non-1 response, the list is
-        /// left as it was rather than cleared.
+        /// grade and dates were set before it started. On a failed or non-1 response, the list
+        /// stays empty.
         /// </summary>
         void LoadAttendList()
         {

@@ -502,10 +502,9 @@ namespace Quabetor.Modules.SchoolDynamic.ViewModels.Workbook
                     // already enumerated it.
                     if (listYear != null && listYear.Count > 0)
                     {
-                        // The default is the configured current year. FirstOrDefault leaves
-                        // SelectedYear null when that year is missing from the list, and later
-                        // loaders read selectedYear.Id.
-                        this.SelectedYear = listYear.FirstOrDefault(p => p.Id == ConfigBase.CurrentYearId);
+                        // The default is the configured current year, or the first year when that
+                        // year is missing from the list, since later loaders read selectedYear.Id.
+                        this.SelectedYear = listYear.FirstOrDefault(p => p.Id == ConfigBase.CurrentYearId) ?? listYear[0];
                     }
                 });
             }

@@ -30,6 +30,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
         private TemplateWindow templateWindow;
         private int startNum = 1;
         private int onePageNum = 20;
+        private bool isLoading = false;
         private string searchKey = string.Empty;
 
         private ObservableCollection<CoursewareListModel> coursewareList = new ObservableCollection<CoursewareListModel>();
@@ -202,14 +203,22 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
             }
 
             //滚动到底部，加载数据
-            if (isBottom && e.ExtentHeightChange == 0)
+            if (isBottom && e.ExtentHeightChange == 0 && !isLoading)
             {
-                // The small sprocket replaces the full progress bar during paging and is not
-                // hidden again in this class.
+                // The small sprocket replaces the full progress bar during paging and is hidden
+                // again once the page has loaded.
                 ucSelectActivityPlan.spSprocket.Visibility = Visibility.Visible;
                 ucSelectActivityPlan.txtNoData.Visibility = Visibility.Hidden;
                 startNum += onePageNum;
-                Task.Factory.StartNew(LoadCoursewareList);
+                isLoading = true;
+                Task.Factory.StartNew(LoadCoursewareList).ContinueWith(t =>
+                {
+                    this.ucSelectActivityPlan.Dispatcher.Invoke(new Action(() =>
+                    {
+                        ucSelectActivityPlan.spSprocket.Visibility = Visibility.Collapsed;
+                        isLoading = false;
+                    }));
+                });
             }
         }
 
@@ -235,7 +244,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
         private void LoadCoursewareList()
         {
             var startNum = this.startNum;
-            var endNum = this.startNum + onePageNum;
+            var endNum = this.startNum + onePageNum - 1;
             // The school id is passed twice and the three filters are left empty, so only the
             // search key narrows the list.
             var result = new GetSchoolCoursewareHandler(ConfigBase.SchoolId, ConfigBase.SchoolId, string.Empty, string.Empty, string.Empty, this.SearchKey, startNum, endNum).GetWithJWT();
@@ -246,8 +255,11 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
 
                 this.ucSelectActivityPlan.Dispatcher.Invoke(new Action(() =>
                 {
-                    // Each page replaces the list rather than appending.
-                    this.CoursewareList.Clear();
+                    // The first page replaces the list; later pages are appended to it.
+                    if (startNum == 1)
+                    {
+                        this.CoursewareList.Clear();
+                    }
                     // A null result from the JSON conversion would throw here, since the list is
                     // not checked.
                     foreach (var item in list)

@@ -222,18 +222,18 @@ namespace Quabetor.Modules.Setting.Views
                 {
                     if (result != null && result.ResponseStatus == 1)
                     {
-                        var browsePhotoModel = JsonHelper.ToObject<PhoneCodeModel>(result.Data.ToString());
+                        var phoneCodeModel = JsonHelper.ToObject<PhoneCodeModel>(result.Data.ToString());
                         //赋值id
-                        codeId = browsePhotoModel.CodeId;
+                        codeId = phoneCodeModel.CodeId;
                         // Any send status not listed leaves the countdown running and the OK
                         // button unchanged.
-                        switch (browsePhotoModel.SendStatus)
+                        switch (phoneCodeModel.SendStatus)
                         {
                             case E_PhoneCode_Send.太频繁:
                             case E_PhoneCode_Send.发送失败:
                             case E_PhoneCode_Send.手机号码有误:
                                 ResetCode();
-                                IxroVoMessageBox.Show(this, browsePhotoModel.SendStatus.ToString());
+                                IxroVoMessageBox.Show(this, phoneCodeModel.SendStatus.ToString());
                                 break;
                             case E_PhoneCode_Send.发送成功://开始
                                 // OK stays disabled until a send succeeds, so no bind can be
@@ -263,11 +263,11 @@ namespace Quabetor.Modules.Setting.Views
                 {
                     if (result != null && result.ResponseStatus == 1)
                     {
-                        var browsePhotoModel = JsonHelper.ToObject<PhoneCodeModel>(result.Data.ToString());
-                        IxroVoMessageBox.Show(this, browsePhotoModel.SendStatus.ToString());
+                        var phoneCodeModel = JsonHelper.ToObject<PhoneCodeModel>(result.Data.ToString());
+                        IxroVoMessageBox.Show(this, phoneCodeModel.SendStatus.ToString());
                         //赋值语音ID
-                        this.codeId = browsePhotoModel.CodeId;
-                        switch (browsePhotoModel.SendStatus)
+                        this.codeId = phoneCodeModel.CodeId;
+                        switch (phoneCodeModel.SendStatus)
                         {
                             case E_PhoneCode_Send.太频繁:
                             case E_PhoneCode_Send.发送失败:

@@ -460,9 +460,9 @@ namespace SchoolPlat.ViewModels
                         // Process.GetCurrentProcess().MainModule.FileName is already a rooted
                         // path, so Path.Combine returns it unchanged and the working directory has
                         // no effect.
-                        string annual = System.IO.Path.Combine(Environment.CurrentDirectory, Process.GetCurrentProcess().MainModule.FileName);
+                        string exePath = System.IO.Path.Combine(Environment.CurrentDirectory, Process.GetCurrentProcess().MainModule.FileName);
                         string arg = Process.GetCurrentProcess().Id.ToString();
-                        Process.Start(annual, arg);
+                        Process.Start(exePath, arg);
                     }
                 });
             }

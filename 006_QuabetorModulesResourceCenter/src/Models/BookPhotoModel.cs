@@ -294,8 +294,8 @@ namespace Quabetor.Modules.ResourceCenter.Models
                 filePath = this.LocalImagePath;
             }
             //新文件名，保留原后缀名
-            string exName = Guid.NewGuid().ToString()+filePath.Substring(filePath.LastIndexOf("."));
-            string serverPath = ConfigBase.SoftConfigInfo.PathDrawbook+exName;
+            string newFileName = Guid.NewGuid().ToString()+filePath.Substring(filePath.LastIndexOf("."));
+            string serverPath = ConfigBase.SoftConfigInfo.PathDrawbook+newFileName;
             // The upload runs on a worker thread, so this method returns the server path before
             // any byte is sent. Callers must watch IsUploading, UploadPercent and UploadComplated
             // for the outcome.

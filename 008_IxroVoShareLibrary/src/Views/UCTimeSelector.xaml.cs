@@ -232,7 +232,7 @@ namespace IxroVo.ShareLibrary.Views
         /// <param name="hour"></param>
         private void LoadMinutes(DicModel hour)
         {
-            List<DicModel> hourList = new List<DicModel>();
+            List<DicModel> minuteList = new List<DicModel>();
             // Minutes 0 up to 59 in IntervalMinute steps; with 15 this gives 0, 15, 30, 45.
             for (int i1 = 0; i1 < 60; i1 += IntervalMinute)
             {
@@ -243,9 +243,9 @@ namespace IxroVo.ShareLibrary.Views
                     Tag = "1",
                     IsSelected = i1.ToString() == currentMinute
                 };
-                hourList.Add(itemModel);
+                minuteList.Add(itemModel);
             }
-            this.lsMinutes.ItemsSource = hourList;
+            this.lsMinutes.ItemsSource = minuteList;
         }
     }
 }

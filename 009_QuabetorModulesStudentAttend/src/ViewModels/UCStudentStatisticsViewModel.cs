@@ -326,13 +326,13 @@ namespace Quabetor.Modules.StudentAttend.ViewModels
                         StudentAttendStatisticsModel student = x as StudentAttendStatisticsModel;
                         // The detail view gets the view's YearId and ClassId and the whole current
                         // list, so that it can offer the other students.
-                        UCStudentAttendDetail class2rate = new UCStudentAttendDetail(ucStudentStatistics.YearId, ucStudentStatistics.ClassId, AttendList.ToList(), student);
+                        UCStudentAttendDetail ucStudentAttendDetail = new UCStudentAttendDetail(ucStudentStatistics.YearId, ucStudentStatistics.ClassId, AttendList.ToList(), student);
                         TemplateWindow window = new TemplateWindow()
                         {
                             Title = "学生考勤详情",
                             Owner = Window.GetWindow(ucStudentStatistics)
                         };
-                        window.AddChild(class2rate);
+                        window.AddChild(ucStudentAttendDetail);
                         // The dialog is modal. This list does not reload after the detail window
                         // closes.
                         window.ShowDialog();

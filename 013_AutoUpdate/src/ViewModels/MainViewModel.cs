@@ -164,10 +164,10 @@ namespace AutoUpdate.ViewModels
 					offset += actualBytes;
 
 					this.DownloadedSize += actualBytes;
-					float totalKilByte = offset / 1024f;
-					float currentKilByte = cachebytes.Length / 1024f;
+					float downloadedKilByte = offset / 1024f;
+					float totalKilByte = cachebytes.Length / 1024f;
 
-					int percent = Convert.ToInt32((totalKilByte / currentKilByte) * 100);
+					int percent = Convert.ToInt32((downloadedKilByte / totalKilByte) * 100);
 					this.DownloadProgress = percent + "%";
 				}
 

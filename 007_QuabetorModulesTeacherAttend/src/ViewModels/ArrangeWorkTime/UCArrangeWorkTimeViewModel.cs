@@ -745,17 +745,17 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.ArrangeWorkTime
                     ArrangeTeacherList.Clear();
                     if (list != null && list.Count > 0)
                     {
-                        var istoryCatch = 1;
+                        var addedCount = 1;
                         foreach (var item in list)
                         {
                             // Every 25 rows, pending UI messages are pumped so a long list does
                             // not freeze the window while it is added on the UI thread.
-                            if (istoryCatch % 25 == 0)
+                            if (addedCount % 25 == 0)
                             {
                                 ConfigBase.DoEvents();
                             }
                             ArrangeTeacherList.Add(item);
-                            istoryCatch++;
+                            addedCount++;
                         }
                         // Keeps the select-all box in step with the loaded rows. It is left
                         // unchanged when the list is empty.

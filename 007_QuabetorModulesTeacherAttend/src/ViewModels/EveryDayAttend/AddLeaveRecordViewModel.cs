@@ -322,9 +322,9 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                         TeacherIds = SelectedTeachers.Select((p) => { return p.Id; }).ToList(),
                     };
 
-                    AddLeaveRecordHandler addGradeHandler = new AddLeaveRecordHandler();
+                    AddLeaveRecordHandler addLeaveRecordHandler = new AddLeaveRecordHandler();
                     // The post runs synchronously on the UI thread.
-                    HttpResponseModel httpResponseModel = addGradeHandler.PostWithJWT(addLeaveRecordModel);
+                    HttpResponseModel httpResponseModel = addLeaveRecordHandler.PostWithJWT(addLeaveRecordModel);
 
                     // A failed or null response shows nothing, and the window stays open.
                     if (httpResponseModel != null && httpResponseModel.ResponseStatus == 1)

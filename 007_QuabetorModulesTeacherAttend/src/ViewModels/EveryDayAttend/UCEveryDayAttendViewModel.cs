@@ -579,15 +579,15 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                             {
                                 if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
-                                    var workTimeId = Convert.ToInt32(result.Data);
-                                    if (workTimeId >= 0)
+                                    var signStatus = Convert.ToInt32(result.Data);
+                                    if (signStatus >= 0)
                                     {
                                         // Only this slot's status and time are updated locally.
                                         // The rest of the row and the overall status stay as last
                                         // loaded.
-                                        model.EveryDayAttend.FirstSign.SignInStatus = (E_SignIn_Status)workTimeId;
+                                        model.EveryDayAttend.FirstSign.SignInStatus = (E_SignIn_Status)signStatus;
                                         model.EveryDayAttend.FirstSign.SignInTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignIn_Status.迟到)
+                                        if (signStatus == (int)E_SignIn_Status.迟到)
                                         {
                                             // Incremented without checking whether this teacher
                                             // was already counted as late. The total can differ
@@ -644,14 +644,14 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                             {
                                 if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
-                                    var workTimeId = Convert.ToInt32(result.Data);
+                                    var signStatus = Convert.ToInt32(result.Data);
                                     // Same reply contract as sign-in, but the value is read as a
                                     // sign-out status.
-                                    if (workTimeId >= 0)
+                                    if (signStatus >= 0)
                                     {
-                                        model.EveryDayAttend.FirstSign.SignOutStatus = (E_SignOut_Status)workTimeId;
+                                        model.EveryDayAttend.FirstSign.SignOutStatus = (E_SignOut_Status)signStatus;
                                         model.EveryDayAttend.FirstSign.SignOutTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignOut_Status.早退)
+                                        if (signStatus == (int)E_SignOut_Status.早退)
                                         {
                                             // Same counting rule as the late total: each
                                             // successful early manual sign-out adds 1.
@@ -709,15 +709,15 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                             {
                                 if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
-                                    var workTimeId = Convert.ToInt32(result.Data);
-                                    if (workTimeId >= 0)
+                                    var signStatus = Convert.ToInt32(result.Data);
+                                    if (signStatus >= 0)
                                     {
                                         // Assumes SecondSign is not null for this row. The
                                         // full-load counting checks for null, but this path does
                                         // not.
-                                        model.EveryDayAttend.SecondSign.SignInStatus = (E_SignIn_Status)workTimeId;
+                                        model.EveryDayAttend.SecondSign.SignInStatus = (E_SignIn_Status)signStatus;
                                         model.EveryDayAttend.SecondSign.SignInTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignIn_Status.迟到)
+                                        if (signStatus == (int)E_SignIn_Status.迟到)
                                         {
                                             BeLateCount++;
                                         }
@@ -772,12 +772,12 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                             {
                                 if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
-                                    var workTimeId = Convert.ToInt32(result.Data);
-                                    if (workTimeId >= 0)
+                                    var signStatus = Convert.ToInt32(result.Data);
+                                    if (signStatus >= 0)
                                     {
-                                        model.EveryDayAttend.SecondSign.SignOutStatus = (E_SignOut_Status)workTimeId;
+                                        model.EveryDayAttend.SecondSign.SignOutStatus = (E_SignOut_Status)signStatus;
                                         model.EveryDayAttend.SecondSign.SignOutTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignOut_Status.早退)
+                                        if (signStatus == (int)E_SignOut_Status.早退)
                                         {
                                             EarlyCount++;
                                         }
@@ -832,12 +832,12 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                             {
                                 if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
-                                    var workTimeId = Convert.ToInt32(result.Data);
-                                    if (workTimeId >= 0)
+                                    var signStatus = Convert.ToInt32(result.Data);
+                                    if (signStatus >= 0)
                                     {
-                                        model.EveryDayAttend.ThirdSign.SignInStatus = (E_SignIn_Status)workTimeId;
+                                        model.EveryDayAttend.ThirdSign.SignInStatus = (E_SignIn_Status)signStatus;
                                         model.EveryDayAttend.ThirdSign.SignInTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignIn_Status.迟到)
+                                        if (signStatus == (int)E_SignIn_Status.迟到)
                                         {
                                             BeLateCount++;
                                         }
@@ -892,12 +892,12 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                             {
                                 if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
                                 {
-                                    var workTimeId = Convert.ToInt32(result.Data);
-                                    if (workTimeId >= 0)
+                                    var signStatus = Convert.ToInt32(result.Data);
+                                    if (signStatus >= 0)
                                     {
-                                        model.EveryDayAttend.ThirdSign.SignOutStatus = (E_SignOut_Status)workTimeId;
+                                        model.EveryDayAttend.ThirdSign.SignOutStatus = (E_SignOut_Status)signStatus;
                                         model.EveryDayAttend.ThirdSign.SignOutTime = manualWindow.SelectedTime;
-                                        if (workTimeId == (int)E_SignOut_Status.早退)
+                                        if (signStatus == (int)E_SignOut_Status.早退)
                                         {
                                             EarlyCount++;
                                         }

@@ -241,7 +241,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
             OnRemoveItem(VideoModel);
         }
 
-        private void sqlplus_ErrorDataReceived(object sender, DataReceivedEventArgs e)
+        private void ffmpeg_ErrorDataReceived(object sender, DataReceivedEventArgs e)
         {
             try
             {
@@ -436,7 +436,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
             RunCommandUtils utils = new RunCommandUtils(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"FFmpeg\ffmpeg.exe"), arguments, string.Empty, false);
             currentUtils = utils;
             utils.Object1 = Path.GetFileName(iSourceFileFullPath);
-            utils.ErrorDataReceived += sqlplus_ErrorDataReceived;
+            utils.ErrorDataReceived += ffmpeg_ErrorDataReceived;
             utils.WaitExit();
         }
 

@@ -123,14 +123,14 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
 
             localPath = ofd.FileName;
             string guid = Guid.NewGuid().ToString();
-            string extension = guid + ".mp4";
-            string imgExtension = guid + ".jpg";
+            string videoFileName = guid + ".mp4";
+            string coverFileName = guid + ".jpg";
             this.videoModel = new PubFileModel()
             {
                 Id = guid,
                 FileName = System.IO.Path.GetFileNameWithoutExtension(localPath),
-                CoverImg = ConfigBase.SoftConfigInfo.PathTeachCase + "img/" + imgExtension,
-                FilePath = ConfigBase.SoftConfigInfo.PathTeachCase + extension,
+                CoverImg = ConfigBase.SoftConfigInfo.PathTeachCase + "img/" + coverFileName,
+                FilePath = ConfigBase.SoftConfigInfo.PathTeachCase + videoFileName,
                 IsSelected = false,
                 IsNew = 1
             };
@@ -232,7 +232,7 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
         /// FFmpeg writes its progress to stderr. A line such as "Duration: 00:01:30.50," gives 90
         /// s, and a later "time=00:00:45.00 bitrate" then reports 45 / 90 * 100 = 50%.
         /// </summary>
-        private void sqlplus_ErrorDataReceived(object sender, System.Diagnostics.DataReceivedEventArgs e)
+        private void ffmpeg_ErrorDataReceived(object sender, System.Diagnostics.DataReceivedEventArgs e)
         {
             try
             {
@@ -374,13 +374,13 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
                 //提交数据
                 byte[] res = fSplit.GetPieceByOffset((int)lOffset);
 
-                HttpResponseModel hResultMode = httpRequest.PostFile(res, sFileName);
+                HttpResponseModel response = httpRequest.PostFile(res, sFileName);
 
                 // A failed chunk is resent from the same offset; on the fourth failure the whole
                 // job throws.
-                if (hResultMode != null && hResultMode.ResponseStatus == 1)
+                if (response != null && response.ResponseStatus == 1)
                 {
-                    FileResponseModel fileResult = JsonHelper.ToObject<FileResponseModel>(hResultMode.Data.ToString());
+                    FileResponseModel fileResult = JsonHelper.ToObject<FileResponseModel>(response.Data.ToString());
                     //把此次上传后，文件已经被上传的字节总数保存到lOffset
                     lOffset = fileResult.StartOffset;
                     bgWorker.ReportProgress(1, lOffset * 100 / lFileSize);
@@ -409,10 +409,10 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
             System.IO.FileInfo file = new System.IO.FileInfo(thumbnailPath);
             byte[] buffer = new byte[file.Length];
 
-            using (System.IO.FileStream iStreamReader = file.OpenRead())
+            using (System.IO.FileStream fileStream = file.OpenRead())
             {
-                iStreamReader.Seek(0, System.IO.SeekOrigin.Current);
-                iStreamReader.Read(buffer, 0, buffer.Length);
+                fileStream.Seek(0, System.IO.SeekOrigin.Current);
+                fileStream.Read(buffer, 0, buffer.Length);
             }
 
             //1.分配key(文件名和参数)
@@ -422,8 +422,8 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
 
             //提交数据
             string sFileName = this.videoModel.CoverImg.Substring(this.videoModel.CoverImg.LastIndexOf(@"/") + 1);
-            HttpResponseModel hResultMode = httpRequest.PostFile(buffer, sFileName);
-            if (hResultMode != null && hResultMode.ResponseStatus == 1)
+            HttpResponseModel response = httpRequest.PostFile(buffer, sFileName);
+            if (response != null && response.ResponseStatus == 1)
             {
                 bgWorker.ReportProgress(2, 100d);
             }
@@ -444,12 +444,12 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
 
             string cmdargus = string.Format("-i \"{0}\" -threads 2 -vcodec libx264 -preset slow -crf 24 -acodec aac -ab 96k -ar 44100 -r 29.97 -movflags +faststart -y -pix_fmt yuv420p \"{1}\"", iSourceFileFullPath, iTargetFullName);
             this.timeCount = 0;
-            RunCommandUtils sqlplus = new RunCommandUtils(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"FFmpeg", @"ffmpeg.exe"), cmdargus, string.Empty, false)
+            RunCommandUtils ffmpeg = new RunCommandUtils(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"FFmpeg", @"ffmpeg.exe"), cmdargus, string.Empty, false)
             {
                 Object1 = System.IO.Path.GetFileName(iSourceFileFullPath)
             };
-            sqlplus.ErrorDataReceived += this.sqlplus_ErrorDataReceived;
-            sqlplus.WaitExit();
+            ffmpeg.ErrorDataReceived += this.ffmpeg_ErrorDataReceived;
+            ffmpeg.WaitExit();
         }
 
         /// <summary>
@@ -458,23 +458,23 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
         /// </summary>
         private double ConvertStringtoSecond(string input)
         {
-            double num = 0.0;
+            double seconds = 0.0;
             try
             {
-                char[] chArray = new char[] { ':', '.' };
-                string[] strArray = input.Split(chArray);
-                double num2 = int.Parse(strArray[0]) * 0xe10;
-                double num3 = int.Parse(strArray[1]) * 60;
-                double num4 = int.Parse(strArray[2]);
-                double num5 = int.Parse(strArray[3]) / 1000;
-                num = ((num2 + num3) + num4) + num5;
+                char[] separators = new char[] { ':', '.' };
+                string[] parts = input.Split(separators);
+                double hourSeconds = int.Parse(parts[0]) * 3600;
+                double minuteSeconds = int.Parse(parts[1]) * 60;
+                double wholeSeconds = int.Parse(parts[2]);
+                double fractionSeconds = int.Parse(parts[3]) / 1000;
+                seconds = ((hourSeconds + minuteSeconds) + wholeSeconds) + fractionSeconds;
             }
             catch (Exception ex)
             {
                 LogHelper.Error(ex);
             }
 
-            return num;
+            return seconds;
         }
 
         /// <summary>

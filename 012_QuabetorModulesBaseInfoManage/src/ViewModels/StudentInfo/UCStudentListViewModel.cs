@@ -369,7 +369,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
                             return;
                         }
                         ixrovoProgressBar.Visibility = System.Windows.Visibility.Visible;
-                        JoinNewClassModel leaveModel = new JoinNewClassModel()
+                        JoinNewClassModel joinModel = new JoinNewClassModel()
                         {
                             JoinDate = win.ChangeDate,
                             NewClassId = win.SelectedClass.Id,
@@ -379,7 +379,7 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.StudentInfo
                         };
                         // The async handler calls back off the UI thread, so the result is
                         // marshalled through BeginInvoke.
-                        new JoinNewClassHandler().PostWithJWTAsync(leaveModel, result =>
+                        new JoinNewClassHandler().PostWithJWTAsync(joinModel, result =>
                         {
                             ucStudentList.Dispatcher.BeginInvoke((Action)(() =>
                             {

@@ -163,9 +163,9 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
 
                             Task.Factory.StartNew(() =>
                             {
-                                UpdateDepartmentNameHandler addHandler = new UpdateDepartmentNameHandler();
-                                var addResult = addHandler.PostWithJWT(dic);
-                                if (addResult != null && addResult.ResponseStatus == 1 && Convert.ToBoolean(addResult.Data))
+                                UpdateDepartmentNameHandler updateHandler = new UpdateDepartmentNameHandler();
+                                var updateResult = updateHandler.PostWithJWT(dic);
+                                if (updateResult != null && updateResult.ResponseStatus == 1 && Convert.ToBoolean(updateResult.Data))
                                     return true;
                                 return false;
                             }).ContinueWith(t =>

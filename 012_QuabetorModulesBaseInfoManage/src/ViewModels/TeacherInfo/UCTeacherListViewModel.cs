@@ -379,12 +379,12 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
                             // passed on so the UI step can choose the message.
                             Task.Factory.StartNew(() =>
                             {
-                                var t = new ChangeTeacherClassHandler().PostWithJWT(joinModel);
-                                if (t != null && t.ResponseStatus == 1)
+                                var result = new ChangeTeacherClassHandler().PostWithJWT(joinModel);
+                                if (result != null && result.ResponseStatus == 1)
                                 {
                                     // The server's Data field holds the boolean outcome. A null
                                     // response or a status other than 1 counts as failure.
-                                    return Convert.ToBoolean(t.Data);
+                                    return Convert.ToBoolean(result.Data);
                                 }
 
                                 return false;
@@ -445,10 +445,10 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
 
                         Task.Factory.StartNew(() =>
                         {
-                            var t = new LeaveTeacherHandler().PostWithJWT(leaveModel);
-                            if (t != null && t.ResponseStatus == 1)
+                            var result = new LeaveTeacherHandler().PostWithJWT(leaveModel);
+                            if (result != null && result.ResponseStatus == 1)
                             {
-                                return Convert.ToBoolean(t.Data);
+                                return Convert.ToBoolean(result.Data);
                             }
 
                             return false;
@@ -555,13 +555,13 @@ namespace Quabetor.Modules.BaseInfoManage.ViewModels.TeacherInfo
 
                         Task.Factory.StartNew(() =>
                         {
-                            var t = new RestoreTeacherHandler().PostWithJWT(restoreModel);
-                            if (t != null && t.ResponseStatus == 1)
+                            var result = new RestoreTeacherHandler().PostWithJWT(restoreModel);
+                            if (result != null && result.ResponseStatus == 1)
                             {
                                 // The restore result is a status rather than a boolean, so the UI
                                 // can tell a plain failure from a teacher already in another
                                 // school.
-                                return t.Data.ToString().ToObject<E_Restore_Status>();
+                                return result.Data.ToString().ToObject<E_Restore_Status>();
                             }
 
                             return E_Restore_Status.失败;

@@ -292,8 +292,8 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
                 else
                 {
                     //存在则匹配包含输入内容的现有类型
-                    var startsWith = allTypeList.Where(p => p.DicName.Contains(key));
-                    TypeList = startsWith.ToList();
+                    var matches = allTypeList.Where(p => p.DicName.Contains(key));
+                    TypeList = matches.ToList();
                 }
             }
         }

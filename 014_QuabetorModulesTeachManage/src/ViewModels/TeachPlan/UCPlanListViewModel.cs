@@ -382,14 +382,14 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
         {
             // Relies on CanPreviousWeek so the index is never 0 here; the previous week may lie in
             // another year than the visible list.
-            get { return new RelayCommand(() => { Int32 m_index = allWeekList.IndexOf(selectedWeek); SelectedWeek = allWeekList[m_index - 1]; LoadWeekInfoAsync(); }); }
+            get { return new RelayCommand(() => { Int32 index = allWeekList.IndexOf(selectedWeek); SelectedWeek = allWeekList[index - 1]; LoadWeekInfoAsync(); }); }
         }
         /// <summary>
         /// 查看下周计划
         /// </summary>
         public ICommand NextWeekCommand
         {
-            get { return new RelayCommand(() => { Int32 m_index = allWeekList.IndexOf(selectedWeek); SelectedWeek = allWeekList[m_index + 1]; LoadWeekInfoAsync(); }); }
+            get { return new RelayCommand(() => { Int32 index = allWeekList.IndexOf(selectedWeek); SelectedWeek = allWeekList[index + 1]; LoadWeekInfoAsync(); }); }
         }
         /// <summary>
         /// 查看上一年

@@ -119,33 +119,33 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachPlan
             // offset plus viewport height exactly matches the extent height.
             ScrollViewer scrollViewer = (ScrollViewer)sender;
             //底部标记
-            bool topCount = false;
+            bool isBottom = false;
             //上边滚动条位置
-            double upPosition = scrollViewer.VerticalOffset;
+            double verticalOffset = scrollViewer.VerticalOffset;
             //可视区域高度
-            double heightPosition = scrollViewer.ViewportHeight;
+            double viewportHeight = scrollViewer.ViewportHeight;
             //滚动条高度 
             double totalHeight = scrollViewer.ExtentHeight;
             //说明滚动条在顶部
-            if (upPosition == 0)
+            if (verticalOffset == 0)
             {
                 // At offset 0 the view is at the top. A short list that fits without scrolling
                 // therefore never triggers paging.
-                topCount = false;
+                isBottom = false;
             }
             else
             {
-                if (upPosition + heightPosition == totalHeight)
+                if (verticalOffset + viewportHeight == totalHeight)
                 {
-                    topCount = true;
+                    isBottom = true;
                 }
                 else
                 {
-                    topCount = false;
+                    isBottom = false;
                 }
             }
             //内容高度改变时也会触发滚动事件，因此用ExtentHeightChange == 0判断是否为用户滚动
-            if (topCount && e.ExtentHeightChange == 0 && !isLoading)
+            if (isBottom && e.ExtentHeightChange == 0 && !isLoading)
             {
                 //显示加载Loading
                 ucSelectTheme.spSprocket.Visibility = System.Windows.Visibility.Visible;

@@ -529,7 +529,7 @@ namespace Quabetor.HttpRequest.Handlers
             HttpResponseModel model = null;
             GetNewTokenHandler handler = new GetNewTokenHandler(ConfigBase.UserId);
             HttpResponseModel responseToken = handler.GetWithSign();
-            if (responseToken != null && responseToken.ResponseStatus == 1)
+            if (responseToken != null && responseToken.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 ConfigBase.JWTToken = responseToken.Data.ToString();
                 try
@@ -567,7 +567,7 @@ namespace Quabetor.HttpRequest.Handlers
             HttpResponseModel model = null;
             GetNewTokenHandler handler = new GetNewTokenHandler(ConfigBase.UserId);
             HttpResponseModel responseToken = handler.GetWithSign();
-            if (responseToken != null && responseToken.ResponseStatus == 1)
+            if (responseToken != null && responseToken.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 ConfigBase.JWTToken = responseToken.Data.ToString();
                 try

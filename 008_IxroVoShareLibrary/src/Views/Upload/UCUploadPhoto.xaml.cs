@@ -65,7 +65,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                 FileType = 0,
                 OrderNum = 1,
                 UploadProgress = 0,
-                UploadStatus = 0
+                UploadStatus = (int)E_Upload_Status.未开始
             };
             this.img.EJImageUrl = localPath;
             Upload();
@@ -113,7 +113,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                 FileType = 0,
                 OrderNum = 1,
                 UploadProgress = 0,
-                UploadStatus = 0
+                UploadStatus = (int)E_Upload_Status.未开始
             };
             this.img.EJImageUrl = localPath;
             Upload();

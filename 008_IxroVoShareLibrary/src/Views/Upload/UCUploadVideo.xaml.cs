@@ -103,7 +103,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                 FileType = 1,
                 OrderNum = 1,
                 UploadProgress = 0,
-                UploadStatus = 0,
+                UploadStatus = (int)E_Upload_Status.未开始,
             };
             bgWorker.RunWorkerAsync();
         }

@@ -253,7 +253,7 @@ namespace IxroVo.ControlLibrary
         {
             // A result is applied only if its URL is still the image's current request, so late
             // results for an older URL are dropped.
-            if (GetSource(i).url == u.ToString())
+            if (GetSource(i).url == u)
             {
                 i.Source = b.Clone();
                 //下面的作用，如果上面是一个网格 下面的Border是阴影 则在这里可以控制 阴影是否要显示

@@ -576,7 +576,7 @@ namespace Quabetor.Modules.Cookbook.ViewModels
                 DateTime now = DateTime.Now.Date;
                 // The default week is the one whose "start~end" range contains today, with both
                 // ends included.
-                int index = weeks.ToList().FindIndex(s =>
+                int index = weeks.FindIndex(s =>
                 {
                     var days = s.Split('~');
                     if (now <= Convert.ToDateTime(days[1]) && now >= Convert.ToDateTime(days[0]))

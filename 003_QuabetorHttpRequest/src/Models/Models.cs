@@ -89,7 +89,7 @@ namespace Quabetor.HttpRequest.Models
         /// </summary>
         public void Upload(System.Windows.UIElement ue)
         {
-            var task = System.Threading.Tasks.Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 UploadStatus = 1;
 
@@ -216,7 +216,7 @@ namespace Quabetor.HttpRequest.Models
                             {
                                 // Reads at most 102400 bytes per pass.
                                 byte[] bytes = new byte[102400];
-                                int size = stream.Read(bytes, 0, (int)bytes.Length);
+                                int size = stream.Read(bytes, 0, bytes.Length);
                                 if (size > 0)
                                 {
                                     writer.Write(bytes, 0, size);
@@ -541,7 +541,7 @@ namespace Quabetor.HttpRequest.Models
                             while (DownloadStatus == 1)
                             {
                                 byte[] bytes = new byte[102400];
-                                int size = stream.Read(bytes, 0, (int)bytes.Length);
+                                int size = stream.Read(bytes, 0, bytes.Length);
                                 if (size > 0)
                                 {
                                     writer.Write(bytes, 0, size);

@@ -172,7 +172,6 @@ namespace AutoUpdate.ViewModels
 				}
 
 				//3. 创建存储目录,创建存储文件
-				string downloadFilePath = this.downloadFilePath;
 				if (!Directory.Exists(downloadFilePath))
 				{
 					Directory.CreateDirectory(downloadFilePath);

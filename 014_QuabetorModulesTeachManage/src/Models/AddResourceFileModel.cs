@@ -141,7 +141,7 @@ namespace Quabetor.Modules.TeachManage.Models
                             var result = handler.PostFile(data, FilePath);
                             if (result != null && result.ResponseStatus == 1)
                             {
-                                var tempImage = ((object) result.Data).ToString().ToObject<FileResponseModel>();
+                                var tempImage = result.Data.ToString().ToObject<FileResponseModel>();
                                 // The next offset comes from the server's StartOffset rather than
                                 // from adding the piece length, so the server decides where to
                                 // resume. If it never advances, this loop repeats.

@@ -453,7 +453,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
                     HttpResponseModel result = uploadCarveFileHandler.PostFile(buffer, serverPath);
                     if (result != null && result.ResponseStatus == 1)
                     {
-                        FileResponseModel file = (FileResponseModel)JsonHelper.ToObject<FileResponseModel>(result.Data.ToString());
+                        FileResponseModel file = JsonHelper.ToObject<FileResponseModel>(result.Data.ToString());
 
                         // The next offset comes from the server's reply rather than from adding
                         // the chunk length locally; whatever offset the server returns is where
@@ -542,7 +542,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
             HttpResponseModel result = new GetAllMusicTypeHandler(ConfigBase.SchoolId).GetWithJWT();
             if (result != null && result.ResponseStatus == 1)
             {
-                List<MusicMenuModel> list = (List<MusicMenuModel>)JsonHelper.ToObject<List<MusicMenuModel>>(result.Data.ToString());
+                List<MusicMenuModel> list = JsonHelper.ToObject<List<MusicMenuModel>>(result.Data.ToString());
                 ucMusicList.Dispatcher.Invoke(new Action(() =>
                 {
                     MusicTypeList.Clear();
@@ -589,7 +589,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
             HttpResponseModel result = new GetMusicListHandler(selectedMusicTypeModel != null ? selectedMusicTypeModel.MenuId : String.Empty, ConfigBase.SchoolId, searchKey.Trim(), startRowIndex, endRowIndex).GetWithJWT();
             if (result != null && result.ResponseStatus == 1)
             {
-                List<MusicModel> list = (List<MusicModel>)JsonHelper.ToObject<List<MusicModel>>(result.Data.ToString());
+                List<MusicModel> list = JsonHelper.ToObject<List<MusicModel>>(result.Data.ToString());
                 ucMusicList.Dispatcher.Invoke(new Action(() =>
                 {
                     // Clearing and refilling the list replaces any new, still-uploading rows that

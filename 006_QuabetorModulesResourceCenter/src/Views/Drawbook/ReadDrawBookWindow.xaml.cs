@@ -40,7 +40,7 @@ namespace Quabetor.Modules.ResourceCenter.Views.Drawbook
                 // a load failure.
                 if (result != null && result.ResponseStatus == 1)
                 {
-                    return (DrawbookModel)JsonHelper.ToObject<DrawbookModel>(result.Data.ToString());
+                    return JsonHelper.ToObject<DrawbookModel>(result.Data.ToString());
                 }
                 return null;
             }).ContinueWith(t =>

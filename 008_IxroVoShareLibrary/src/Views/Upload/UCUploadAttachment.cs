@@ -200,7 +200,7 @@ namespace IxroVo.ShareLibrary.Views.Upload
                     {
                         // Percentage of bytes the server has accepted. With 1000 of 2500 sent, the
                         // bar shows 40.
-                        this.pBar.Value = (uploadedSize * 100.0) / totalSize * 1.0;
+                        this.pBar.Value = (uploadedSize * 100.0) / totalSize;
                     }));
                 }
                 return true;

@@ -300,7 +300,7 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Series
         {
             // The count is loaded before the list so the page control's total is known when the
             // first page arrives; both steps stop if the shared cancellation token fires.
-            Task task = Task.Factory
+            Task.Factory
                 .StartNew(() => LoadSeriesCount(), ConfigBase.CancellationToken.Token)
                 .ContinueWith(t =>
                 {

@@ -261,7 +261,6 @@ namespace Quabetor.Modules.CoursewareLib.Views.Courseware
                     // If no duration was parsed, timeCount is 0 and this divides by zero, giving
                     // Infinity or NaN rather than throwing.
                     var tempint = ConvertStringtoSecond(time) / timeCount * 100;
-                    string objectstring = ((RunCommandUtils)sender).Object1.ToString();
                     bgWorker.ReportProgress(0, tempint);
                 }
             }

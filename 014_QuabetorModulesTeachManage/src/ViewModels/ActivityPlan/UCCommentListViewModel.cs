@@ -319,7 +319,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.ActivityPlan
                     // Data is turned back into a string and parsed as JSON on the UI thread; if
                     // the result holds a null list, the foreach below throws after the list has
                     // already been cleared.
-                    var list = ((object)result.Data).ToString().ToObject<List<CommentModel>>();
+                    var list = result.Data.ToString().ToObject<List<CommentModel>>();
                     CommentList.Clear();
                     foreach (var item in list)
                     {

@@ -386,7 +386,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
         {
             // The cast to object makes this a reference null check, bypassing any == operator
             // defined on the model.
-            var gradeRequest = new GetGradeListForFilterHandler((object)selectedYear == null ? string.Empty : selectedYear.YearId, false);
+            var gradeRequest = new GetGradeListForFilterHandler(selectedYear == null ? string.Empty : selectedYear.YearId, false);
             var result = gradeRequest.GetWithJWT();
             if (result != null && result.ResponseStatus == 1)
             {
@@ -417,7 +417,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
         /// </summary>
         private void LoadClassList()
         {
-            var classRequest = new GetClassListForFilterHandler((object)selectedYear == null ? string.Empty : selectedYear.YearId, (object)selectedGrade == null ? string.Empty : selectedGrade.Id, true);
+            var classRequest = new GetClassListForFilterHandler(selectedYear == null ? string.Empty : selectedYear.YearId, selectedGrade == null ? string.Empty : selectedGrade.Id, true);
             var result = classRequest.GetWithJWT();
             if (result != null && result.ResponseStatus == 1)
             {
@@ -450,7 +450,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachAppraise
             {
                 // Convert.ToInt32 throws when the grade Tag is not numeric; the catch below logs
                 // it and shows the failure message.
-                var result = new GetAppraiseStatisticsListHandler((object)selectedYear == null ? string.Empty : selectedYear.YearId, ConfigBase.SchoolId, (object)selectedGrade == null ? 0 : Convert.ToInt32(selectedGrade.Tag), (object)selectedClass == null ? string.Empty : selectedClass.Id, this.StartDate, this.EndDate).GetWithJWT();
+                var result = new GetAppraiseStatisticsListHandler(selectedYear == null ? string.Empty : selectedYear.YearId, ConfigBase.SchoolId, selectedGrade == null ? 0 : Convert.ToInt32(selectedGrade.Tag), selectedClass == null ? string.Empty : selectedClass.Id, this.StartDate, this.EndDate).GetWithJWT();
                 if (result != null && result.ResponseStatus == 1)
                 {
                     var modelList = JsonHelper.ToObject<List<AppraiseStatisticsModel>>(result.Data.ToString());

@@ -53,7 +53,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
                 {
                     ucThemeDetail = (UCThemeDetail)x;
                     ixrovoProgressBar = (IxroVoSprocketProgressBar)ucThemeDetail.FindName("ixrovoProgressBar");
-                    var task = Task.Factory.StartNew(() =>
+                    Task.Factory.StartNew(() =>
                     {
                         LoadThemeDetail();
                     })

@@ -137,7 +137,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
                 {
                     currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = System.Windows.Visibility.Visible;
-                    var task = Task.Factory.StartNew(() =>
+                    Task.Factory.StartNew(() =>
                     {
                         LoadThemeList();
                     })
@@ -185,7 +185,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
                     SelectedGrade = grade;
                     currentPageIndex = 1;
                     ixrovoProgressBar.Visibility = System.Windows.Visibility.Visible;
-                    var task = Task.Factory.StartNew(() =>
+                    Task.Factory.StartNew(() =>
                     {
                         LoadThemeList();
                     })
@@ -309,7 +309,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
         void ucEditTheme_Closed(object sender, AddThemeModel model)
         {
             ixrovoProgressBar.Visibility = System.Windows.Visibility.Visible;
-            var task = Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                 LoadThemeList();
             })
@@ -338,7 +338,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
             {
                 currentPageIndex = args.NewPage;
                 ixrovoProgressBar.Visibility = Visibility.Visible;
-                var task = Task.Factory.StartNew(() =>
+                Task.Factory.StartNew(() =>
                 {
                     LoadThemeList();
                 })
@@ -357,7 +357,7 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
         /// </summary>
         private void Init()
         {
-            var task = Task.Factory.StartNew(LoadGradeList)
+            Task.Factory.StartNew(LoadGradeList)
                         .ContinueWith(t =>
                         {
                             LoadThemeList();

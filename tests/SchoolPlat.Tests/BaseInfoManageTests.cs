@@ -15,7 +15,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 012 BaseInfoManage: the school years, classes and grades, students and teachers screens, driven through the
+    /// BaseInfoManage: the school years, classes and grades, students and teachers screens, driven through the
     /// handlers their view models call, with the arguments they pass, against stubs/SchoolApi.
     /// </summary>
     [Collection("Api")]

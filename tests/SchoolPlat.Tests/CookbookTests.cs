@@ -11,7 +11,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 001 Cookbook: 食物管理 (UCFoodManageViewModel) and 食谱管理 (UCCookbookViewModel, UCEditCookbookViewModel), driven
+    /// Cookbook: 食物管理 (UCFoodManageViewModel) and 食谱管理 (UCCookbookViewModel, UCEditCookbookViewModel), driven
     /// through the handlers their view models call, with the arguments they pass, against stubs/SchoolApi.
     /// </summary>
     [Collection("Api")]

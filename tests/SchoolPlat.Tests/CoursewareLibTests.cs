@@ -17,7 +17,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 010 CoursewareLib: the school's courseware library (幼儿园课件库), its editor, detail and series screens, driven
+    /// CoursewareLib: the school's courseware library (幼儿园课件库), its editor, detail and series screens, driven
     /// through the handlers their view models call, with the arguments they pass, against stubs/SchoolApi.
     /// </summary>
     [Collection("Api")]

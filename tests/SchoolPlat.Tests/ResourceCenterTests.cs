@@ -13,7 +13,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 006 ResourceCenter: the picture books and music screens, driven through the handlers their view models call,
+    /// ResourceCenter: the picture books and music screens, driven through the handlers their view models call,
     /// with the arguments they pass, against stubs/SchoolApi.
     /// </summary>
     [Collection("Api")]

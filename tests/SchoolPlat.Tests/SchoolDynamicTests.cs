@@ -17,7 +17,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 011 SchoolDynamic: notices and their comments, the school news' comments, workbooks and their statistics,
+    /// SchoolDynamic: notices and their comments, the school news' comments, workbooks and their statistics,
     /// driven through the handlers their view models call, with the arguments they pass, against stubs/SchoolApi.
     /// </summary>
     [Collection("Api")]

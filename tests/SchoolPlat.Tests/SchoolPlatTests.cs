@@ -14,7 +14,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 005 SchoolPlat: forgot password, phone binding, device check, the menu's permission list and the home page,
+    /// SchoolPlat: forgot password, phone binding, device check, the menu's permission list and the home page,
     /// driven through the handlers the way its view models call them.
     /// </summary>
     [Collection("Api")]

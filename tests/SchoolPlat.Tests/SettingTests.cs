@@ -17,7 +17,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 004 Setting: personal info, school info, roles and holidays, driven through the handlers their view models and
+    /// Setting: personal info, school info, roles and holidays, driven through the handlers their view models and
     /// dialogs call, with the arguments they pass, against stubs/SchoolApi.
     /// </summary>
     [Collection("Api")]

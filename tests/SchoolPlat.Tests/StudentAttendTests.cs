@@ -13,7 +13,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 009 StudentAttend: 接送卡管理 (UCCardListViewModel, BatchCardWindow, ReadCardWindow) and 幼儿考勤统计
+    /// StudentAttend: 接送卡管理 (UCCardListViewModel, BatchCardWindow, ReadCardWindow) and 幼儿考勤统计
     /// (UCClassStatistics, UCStudentStatistics, UCStudentAttendDetail view models), driven through the handlers they call,
     /// with the arguments they pass, against stubs/SchoolApi.
     /// </summary>

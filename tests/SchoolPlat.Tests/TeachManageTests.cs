@@ -11,7 +11,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 014 TeachManage: duty items, themes, appraisal, weekly plans, comments and statistics, driven through the handlers
+    /// TeachManage: duty items, themes, appraisal, weekly plans, comments and statistics, driven through the handlers
     /// their view models call, with the arguments they pass, against stubs/SchoolApi. Models are posted as plain objects
     /// (the module's models are MVVM Light types).
     /// </summary>

@@ -14,7 +14,7 @@ using static SchoolPlat.Tests.ApiFixture;
 namespace SchoolPlat.Tests
 {
     /// <summary>
-    /// 007 TeacherAttend: 教师发卡, 考勤设置, 排班管理, 每日考勤, 考勤统计, driven through the handlers their view models
+    /// TeacherAttend: 教师发卡, 考勤设置, 排班管理, 每日考勤, 考勤统计, driven through the handlers their view models
     /// call, with the arguments they pass, against stubs/SchoolApi.
     /// </summary>
     [Collection("Api")]

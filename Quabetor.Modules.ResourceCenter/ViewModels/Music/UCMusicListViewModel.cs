@@ -61,7 +61,7 @@ namespace Quabetor.Modules.ResourceCenter.ViewModels.Music
         }
 
         private MusicModel selectedMusicModel = null;
-        //暂停时播放的音乐路径
+        //当前播放的音乐路径，暂停后再播放时据此判断是否续播
         private string playingMusicPath = null;
 
         public MusicModel SelectedMusicModel

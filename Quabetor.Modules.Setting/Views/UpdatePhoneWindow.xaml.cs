@@ -194,7 +194,7 @@ namespace Quabetor.Modules.Setting.Views
             }));
         }
         /// <summary>
-        /// ResetCode leaves btnGetCode disabled; only the timer-end path swaps in the voice button.
+        /// ResetCode enables btnGetCode again; only the timer-end path swaps in the voice button.
         /// </summary>
         private void ResetCode()
         {
@@ -202,6 +202,7 @@ namespace Quabetor.Modules.Setting.Views
             //计时器结束
             codeTimer.Stop();
             btnGetCode.Content = "获取验证码";
+            btnGetCode.IsEnabled = true;
         }
 
         private void ResetVoiceCode()
@@ -210,6 +211,7 @@ namespace Quabetor.Modules.Setting.Views
             //计时器结束
             voiceCodeTimer.Stop();
             btnGetVoiceCode.Content = "获取语音验证码";
+            btnGetVoiceCode.IsEnabled = true;
         }
         /// <summary>
         /// 发送验证码

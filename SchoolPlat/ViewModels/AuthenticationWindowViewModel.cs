@@ -167,8 +167,7 @@ namespace SchoolPlat.ViewModels
                 return new RelayCommand(() =>
                 {
                     // The button is disabled before the request goes out, so repeated clicks
-                    // cannot start the timer twice. Nothing shown here sets IsCodeEnabled back to
-                    // true, not even ResetCode.
+                    // cannot start the timer twice. ResetCode enables it again.
                     IsCodeEnabled = false;
                     codeTimer.Start();
                     SendCode();
@@ -295,6 +294,7 @@ namespace SchoolPlat.ViewModels
             waitTime = 30;
             codeTimer.Stop();
             CodeTitle = "获取验证码";
+            IsCodeEnabled = true;
         }
 
         /// <summary>
@@ -305,6 +305,7 @@ namespace SchoolPlat.ViewModels
             waitTime = 30;
             voiceCodeTimer.Stop();
             VoiceCodeTitle = "获取语音验证码";
+            IsVoiceCodeEnabled = true;
         }
 
         /// <summary>
@@ -331,9 +332,8 @@ namespace SchoolPlat.ViewModels
                             case E_PhoneCode_Send.发送失败:
                             case E_PhoneCode_Send.手机号码有误:
                             case E_PhoneCode_Send.太频繁:
-                                // Stops the countdown and restores the title at once, so an
-                                // immediate retry is offered. The button is still disabled,
-                                // though.
+                                // Stops the countdown and restores the title and the button at
+                                // once, so an immediate retry is offered.
                                 ResetCode();
                                 // The message shows the enum member's name.
                                 IxroVoMessageBox.Show(window, Convert.ToString(codeModel.SendStatus));

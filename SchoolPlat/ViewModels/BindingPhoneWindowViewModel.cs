@@ -247,6 +247,7 @@ namespace SchoolPlat.ViewModels
             waitTime = 30;
             codeTimer.Stop();
             CodeTitle = "获取验证码";
+            IsCodeEnabled = true;
         }
 
         private void ResetVoiceCode()
@@ -254,6 +255,7 @@ namespace SchoolPlat.ViewModels
             waitTime = 30;
             voiceCodeTimer.Stop();
             VoiceCodeTitle = "获取语音验证码";
+            IsVoiceCodeEnabled = true;
         }
 
         /// <summary>

@@ -200,9 +200,8 @@ namespace SchoolPlat.ViewModels
                             // This must be set before SendCode, because OkCommand later uses it as
                             // the user id.
                             teacherId = result.Data.ToString();
-                            // The button stays disabled after the countdown ends. ResetCode only
-                            // restores the title, and after the countdown the voice button
-                            // replaces this one.
+                            // The button stays disabled until ResetCode; after the countdown the
+                            // voice button replaces this one.
                             IsCodeEnabled = false;
                             codeTimer.Start();
                             SendCode();
@@ -392,6 +391,7 @@ namespace SchoolPlat.ViewModels
             waitTime = 30;
             codeTimer.Stop();
             CodeTitle = "获取验证码";
+            IsCodeEnabled = true;
         }
 
         private void ResetVoiceCode()
@@ -399,6 +399,7 @@ namespace SchoolPlat.ViewModels
             waitTime = 30;
             voiceCodeTimer.Stop();
             VoiceCodeTitle = "获取语音验证码";
+            IsVoiceCodeEnabled = true;
         }
 
         /// <summary>

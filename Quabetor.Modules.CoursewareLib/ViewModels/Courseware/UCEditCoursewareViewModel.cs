@@ -518,6 +518,12 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
             {
                 return new RelayCommand(() =>
                 {
+                    // A resource still uploading, or whose upload failed, keeps status 1.
+                    if (this.ResList.Any(p => p.UploadStatus == 1))
+                    {
+                        IxroVoMessageBox.Show(Window.GetWindow(ucEditCourseware), "请等待资源上传完成");
+                        return;
+                    }
                     var model = new UpdateCoursewareModel
                     {
                         CoursewareId = this.CoursewareId,

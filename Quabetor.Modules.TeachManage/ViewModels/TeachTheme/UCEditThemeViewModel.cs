@@ -261,11 +261,17 @@ namespace Quabetor.Modules.TeachManage.ViewModels.TeachTheme
                         return;
                     }
 
+                    // A resource still uploading, or whose upload failed, keeps status 1.
+                    if (ResourceList.Any(p => p.UploadStatus == 1))
+                    {
+                        IxroVoMessageBox.Show(Window.GetWindow(ucEditTheme), "请等待资源上传完成");
+                        return;
+                    }
+
                     try
                     {
-                        // All current resources are sent, including ones whose upload may not be
-                        // finished; the grade goes as a one-item list, or null when its Tag is
-                        // empty.
+                        // All current resources are sent; the grade goes as a one-item list, or
+                        // null when its Tag is empty.
                         AddThemeModel model = new AddThemeModel()
                         {
                             AdderId = ConfigBase.UserId,

@@ -94,7 +94,8 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
 
                 // Duration counts both ends inclusively, so the same start and end day gives "1",
                 // and 3rd to 5th gives 5 - 3 + 1 = "3". When the range is invalid, Duration keeps
-                // its last value and only a message is shown; the bad date is still stored.
+                // its last value and only a message is shown; the bad date is still stored, and
+                // OKCommand refuses it.
                 if (startDate != DateTime.MinValue && endDate != DateTime.MinValue
                     && startDate.Date <= endDate.Date)
                 {
@@ -303,6 +304,12 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                     if (SelectedTeachers.Count == 0)
                     {
                         IxroVoMessageBox.Show(addAttendRecordWindow, "请选择教师");
+                        return;
+                    }
+                    // A range left invalid after the date message is refused here.
+                    if (StartDate.Date > EndDate.Date)
+                    {
+                        IxroVoMessageBox.Show(addAttendRecordWindow, "请选择合适的时间范围");
                         return;
                     }
                     // Empty, blank or non-numeric text is rejected here.

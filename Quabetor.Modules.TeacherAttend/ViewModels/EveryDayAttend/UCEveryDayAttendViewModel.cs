@@ -1300,6 +1300,9 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
         {
             // Called on the UI thread, because it touches the progress bar directly.
             ixrovoProgressBar.Visibility = Visibility.Visible;
+            // Rows and totals of the previous query are cleared first, so a failed load shows none.
+            TeacherAttendList.Clear();
+            BeLateCount = EarlyCount = LeaveCount = OvertimeCount = TravelCount = 0;
 
             // Uses no cancellation token, unlike Init, so a reload always runs to completion.
             Task.Factory.StartNew(() =>
@@ -1320,8 +1323,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
             // Each null filter is sent as an empty string. Unlike the other filters, SearchKey is
             // passed as is and may be null.
             var result = new GetAttendListByDayHandler(ConfigBase.SchoolId, SelectedDepartment==null?string.Empty:SelectedDepartment.Id, SelectedClass == null ? string.Empty : SelectedClass.Id, SelectedAttendGroup == null ? string.Empty : SelectedAttendGroup.Id, SelectedWorkTime == null ? string.Empty : SelectedWorkTime.Id, SelectedAttendStatus == null ? string.Empty : SelectedAttendStatus.Id, ConfigBase.UserId, SearchKey, SelectedDate).GetWithJWT();
-            // On failure nothing below runs. The old rows and totals stay on screen with no
-            // message.
+            // On failure nothing below runs, and no message is shown.
             if (result != null && result.ResponseStatus == (int)ResponseStatusCode.Success)
             {
                 var list = JsonHelper.ToObject<List<TeacherAttendModel>>(result.Data.ToString());

@@ -106,7 +106,8 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                 RaisePropertyChanged("StartDate");
 
                 // Duration counts both ends inclusively: the same day gives "1", and 10th to 12th
-                // gives "3". An invalid range keeps the old Duration and only shows a message.
+                // gives "3". An invalid range keeps the old Duration and only shows a message;
+                // OKCommand refuses it.
                 if (startDate != DateTime.MinValue && endDate != DateTime.MinValue
                     && startDate.Date <= endDate.Date)
                 {
@@ -291,6 +292,12 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.EveryDayAttend
                     if (SelectedTeachers.Count == 0)
                     {
                         IxroVoMessageBox.Show(addLeaveRecordWindow, "请选择教师");
+                        return;
+                    }
+                    // A range left invalid after the date message is refused here.
+                    if (StartDate.Date > EndDate.Date)
+                    {
+                        IxroVoMessageBox.Show(addLeaveRecordWindow, "请选择合适的时间范围");
                         return;
                     }
                     // LeaveTypeList stays null until the leave types have loaded, so a missing list

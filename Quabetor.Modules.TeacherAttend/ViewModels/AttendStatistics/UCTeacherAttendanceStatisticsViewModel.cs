@@ -569,6 +569,9 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendStatistics
         private void LoadAttendStatisticsListAsync()
         {
             ixrovoProgressBar.Visibility = Visibility.Visible;
+            // Rows and totals of the previous query are cleared first, so a failed load shows none.
+            AttendStatisticsList.Clear();
+            BeLateCount = EarlyCount = LeaveCount = OvertimeCount = TravelCount = 0;
             Task.Factory.StartNew(LoadAttendStatisticsList).ContinueWith(t =>
             {
                 ucTeacherAttendanceStatistics.Dispatcher.Invoke(new Action(() =>
@@ -591,7 +594,7 @@ namespace Quabetor.Modules.TeacherAttend.ViewModels.AttendStatistics
                 var result = JsonHelper.ToObject<List<AttendStatisticsModel>>(response.Data.ToString());
                 // Counters and list are reset and refilled in one dispatcher call so the grid and
                 // the five totals always describe the same result. If the request fails or the
-                // status isn't 1, nothing runs and the previous list and counts stay on screen.
+                // status isn't 1, nothing runs.
                 ucTeacherAttendanceStatistics.Dispatcher.Invoke(new System.Action(() =>
                 {
                     AttendStatisticsList.Clear();

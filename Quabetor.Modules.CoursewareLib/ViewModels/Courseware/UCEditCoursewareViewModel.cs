@@ -524,6 +524,12 @@ namespace Quabetor.Modules.CoursewareLib.ViewModels.Courseware
                         IxroVoMessageBox.Show(Window.GetWindow(ucEditCourseware), "请等待资源上传完成");
                         return;
                     }
+                    // saveCoverImg already names the new cover while its upload runs.
+                    if (this.ucEditCourseware.ejBarPhoto.Visibility == Visibility.Visible)
+                    {
+                        IxroVoMessageBox.Show(Window.GetWindow(ucEditCourseware), "请等待封面图片上传完成");
+                        return;
+                    }
                     var model = new UpdateCoursewareModel
                     {
                         CoursewareId = this.CoursewareId,
